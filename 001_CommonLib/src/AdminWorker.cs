@@ -3,9 +3,8 @@ using System.Collections;
 using System.Data;
 using System.Runtime.InteropServices;
 using ClientLoader;
-using SpbBSKnownLayer.Application;
+using SpbBSKnownLayer;
 using SpbBSKnownLayer.Framework;
-using SpbBSKnownLayer.MainDataset;
 using SpbBSKnownLayer.Services;
 
 namespace CommonLib {

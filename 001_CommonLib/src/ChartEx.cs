@@ -12,7 +12,7 @@ using SpbBSKnownLayer;
 using SpbBSKnownLayer.Resources;
 using SpbBSKnownLayer.Framework;
 
-using ClientSecurity;
+using static CommonLib.ClientSecurity;
 using ClientLoader;
 
 using DevExpress.XtraBars;
@@ -493,25 +493,25 @@ namespace CommonLib
         {
             switch (_actionSupported._currentInterval)
             {
-                case AcrQuotationFactory.IntervalType.AIT_M1:
+                case AcrQuotationFactory.IntervalType.MINUTE1:
                     this.SetInterval(true, TimeSpan.FromMinutes(1));
                     break;
-                case AcrQuotationFactory.IntervalType.AIT_M5:
+                case AcrQuotationFactory.IntervalType.MINUTE5:
                     this.SetInterval(true, TimeSpan.FromMinutes(5));
                     break;
-                case AcrQuotationFactory.IntervalType.AIT_M15:
+                case AcrQuotationFactory.IntervalType.MINUTE15:
                     this.SetInterval(true, TimeSpan.FromMinutes(15));
                     break;
-                case AcrQuotationFactory.IntervalType.AIT_M30:
+                case AcrQuotationFactory.IntervalType.MINUTE30:
                     this.SetInterval(true, TimeSpan.FromMinutes(30));
                     break;
-                case AcrQuotationFactory.IntervalType.AIT_H1:
+                case AcrQuotationFactory.IntervalType.HOUR1:
                     this.SetInterval(true, TimeSpan.FromHours(1));
                     break;
-                case AcrQuotationFactory.IntervalType.AIT_H4:
+                case AcrQuotationFactory.IntervalType.HOUR4:
                     this.SetInterval(true, TimeSpan.FromHours(4));
                     break;
-                case AcrQuotationFactory.IntervalType.AIT_D1:
+                case AcrQuotationFactory.IntervalType.DAY1:
                     this.SetInterval(true, TimeSpan.FromDays(1));
                     break;
             }
@@ -584,31 +584,31 @@ namespace CommonLib
                     {
                         switch (_arcTableWorker.IntervalType)
                         {
-                            case AcrQuotationFactory.IntervalType.AIT_M1:
+                            case AcrQuotationFactory.IntervalType.MINUTE1:
                                 sInterval = ResourceStrings.Instance.MSG_INTERVAL_1M;
                                 sTabInterval = " (1M)";
                                 break;
-                            case AcrQuotationFactory.IntervalType.AIT_M5:
+                            case AcrQuotationFactory.IntervalType.MINUTE5:
                                 sInterval = ResourceStrings.Instance.MSG_INTERVAL_5M;
                                 sTabInterval = " (5M)";
                                 break;
-                            case AcrQuotationFactory.IntervalType.AIT_M15:
+                            case AcrQuotationFactory.IntervalType.MINUTE15:
                                 sInterval = ResourceStrings.Instance.MSG_INTERVAL_15M;
                                 sTabInterval = " (15M)";
                                 break;
-                            case AcrQuotationFactory.IntervalType.AIT_M30:
+                            case AcrQuotationFactory.IntervalType.MINUTE30:
                                 sInterval = ResourceStrings.Instance.MSG_INTERVAL_30M;
                                 sTabInterval = " (30M)";
                                 break;
-                            case AcrQuotationFactory.IntervalType.AIT_H1:
+                            case AcrQuotationFactory.IntervalType.HOUR1:
                                 sInterval = ResourceStrings.Instance.MSG_INTERVAL_1H;
                                 sTabInterval = " (1H)";
                                 break;
-                            case AcrQuotationFactory.IntervalType.AIT_H4:
+                            case AcrQuotationFactory.IntervalType.HOUR4:
                                 sInterval = ResourceStrings.Instance.MSG_INTERVAL_4H;
                                 sTabInterval = " (4H)";
                                 break;
-                            case AcrQuotationFactory.IntervalType.AIT_D1:
+                            case AcrQuotationFactory.IntervalType.DAY1:
                                 sInterval = ResourceStrings.Instance.MSG_INTERVAL_1D;
                                 sTabInterval = " (1D)";
                                 break;

@@ -5,10 +5,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
 using DevExpress.XtraBars;
-using SpbBSKnownLayer.Framework;
 using SpbBSKnownLayer.Resources;
-using SpbBSKnownLayer.Framework.SpbBSLocalizer;
-using SpbBSKnownLayer.Framework.AcrQuotationFactory;
+using static SpbBSKnownLayer.Framework.SpbBSLocalizer;
+using static SpbBSKnownLayer.Framework.AcrQuotationFactory;
 
 namespace CommonLib
 {
@@ -247,7 +246,7 @@ namespace CommonLib
             new DevExpress.XtraBars.LinkPersistInfo( _barCross, true)});
             // Language is read once, at construction. Changing it later does not relabel the
             // toolbar.
-            if (ResourceStrings.Instance.Localizer.Language != LANGUAGE.RUSSIAN_UI)
+            if (ResourceStrings.Instance.Localizer.Language != LANGUAGE.RUS)
             {
                 this._toolBar.Text = "Chart management";
             }
@@ -258,7 +257,7 @@ namespace CommonLib
             // 
             // _barZoomIn
             // 
-            if (ResourceStrings.Instance.Localizer.Language != LANGUAGE.RUSSIAN_UI)
+            if (ResourceStrings.Instance.Localizer.Language != LANGUAGE.RUS)
             {
                 this._barZoomIn.Caption = "Zoom in";
                 this._barZoomIn.Hint = "Zoom in";

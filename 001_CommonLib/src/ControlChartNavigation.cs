@@ -99,7 +99,7 @@ namespace CommonLib
         /// <summary>
         /// Not wrapped in try, so an error from ChangeInterval reaches the caller.
         /// </summary>
-        public void ChangeInterval(LanveViaKnownLayer.Framework.AcrQuotationFactory.IntervalType intervalType)
+        public void ChangeInterval(SpbBSKnownLayer.Framework.AcrQuotationFactory.IntervalType intervalType)
         {
             _chartControl.ChangeInterval(intervalType);
             // A new interval resets the zoom, so both zoom buttons are re-enabled without asking

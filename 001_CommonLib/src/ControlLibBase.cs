@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Docking;
 using System.Xml;
-using LanveViaKnownLayer.Resources;
+using SpbBSKnownLayer.Resources;
 
 namespace CommonLib
 {

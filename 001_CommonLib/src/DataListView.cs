@@ -3,7 +3,7 @@ using System.Data;
 using System.Collections;
 using System.Windows.Forms;
 using System.Drawing;
-using SpbBSKnownLayer.MainDataset;
+using static SpbBSKnownLayer.MainDataset;
 using ClientLoader;
 using System.Collections.Generic;
 using DevExpress.XtraGrid.Views.Grid;

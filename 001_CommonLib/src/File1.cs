@@ -3,9 +3,8 @@ using System.Windows.Forms;
 using ClientLoader;
 using SpbBSKnownLayer.Resources;
 using DevExpress;
-using SpbBSKnownLayer;
 using SpbBSKnownLayer.Framework;
-using SpbBSKnownLayer.MainDataset;
+using static SpbBSKnownLayer.MainDataset;
 using DevExpress.XtraBars;
 using System.Data;
 using DevExpress.XtraEditors;
@@ -59,7 +58,7 @@ namespace CommonLib
         /// </summary>
         public ChartActionSupported()
         {
-            this._currentInterval = AcrQuotationFactory.IntervalType.MINUTE;
+            this._currentInterval = AcrQuotationFactory.IntervalType.MINUTE1;
             this.EnableAll(true);
         }
 
@@ -482,7 +481,13 @@ namespace CommonLib
             Add,
             Change,
             Delete,
-            View
+            View,
+            ALL,
+            Read,
+            Write,
+            Modify,
+            Execute,
+            imsSecAppendEdit
         }
 
         /// <summary>
@@ -511,7 +516,12 @@ namespace CommonLib
             Broker,
             Refresh,
             UploadClientVersions,
-            ViewOrganizationMoney
+            ViewOrganizationMoney,
+            Update,
+            Action,
+            CommandExpertAdviser,
+            CommandEnableAdviser,
+            AdviserSettings
         }
     }
 

@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Data;
 
-using SpbBSKnownLayer.Resources;
-using SpbBSKnownLayer.MainDataset;
 
 using ClientLoader;
 
@@ -325,7 +323,7 @@ namespace CommonLib
 			// The Russian defaults for the loading and no-data texts are kept only for the Russian
 			// localizer.
 			if (SpbBSKnownLayer.Resources.ResourceStrings.Instance.Localizer.Language !=
-				SpbBSKnownLayer.Framework.SpbBSLocalizer.LANGUAGE.RUSSIAN)
+				SpbBSKnownLayer.Framework.SpbBSLocalizer.LANGUAGE.RUS)
 			{
 				_loadInfo = "Downloading...";
 				_noDataInfo = "No data";

@@ -82,7 +82,7 @@ namespace CommonLib
 			EnableAll(false);
 			// This overwrites the Russian defaults set in InitializeComponent2. The MetaStock
 			// button gets a caption here even though no click handler is attached to it.
-			if (LanveViaKnownLayer.Resources.ResourceStrings.Instance.Localizer.Language == LanveViaKnownLayer.Framework.LanveViaLocalizer.LANGUAGE.RUSSIAN) 
+			if (SpbBSKnownLayer.Resources.ResourceStrings.Instance.Localizer.Language == SpbBSKnownLayer.Framework.SpbBSLocalizer.LANGUAGE.RUS) 
 			{
 				_toolBar.Text = "Управление таблицей";
 			    _sharedToolbar.Text = "Быстрый запуск";

@@ -16,11 +16,8 @@ using System.Drawing;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Localization;
 using SpbBSKnownLayer.Resources;
-using SpbBSKnownLayer;
 using SpbBSKnownLayer.Framework;
 using DevExpress.Utils.Drawing;
-using CommonLib.LocalSettings;
-using SpbBSKnownLayer.Settings;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraGrid.Menu;
 using DevExpress.XtraEditors.ViewInfo;
@@ -142,7 +139,7 @@ namespace CommonLib
             string res = string.Empty;
             if (IsGroupRow(ind))
             {
-                if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.Russian)
+                if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                 {
                     res = "Group: " + GetGroupRowDisplayText(ind);
                 }
@@ -177,7 +174,7 @@ namespace CommonLib
                         }
                     }
                 }
-                if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.Russian)
+                if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                 {
                     res = "Row: " + indText;
                 }
@@ -781,7 +778,7 @@ namespace CommonLib
         {
             try
             {
-                if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.Russian)
+                if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                 {
                     CustomizationForm.Text = "Move column heading here";
                 }

@@ -1,7 +1,6 @@
 using System;
 using DevExpress.XtraBars;
 using System.Xml;
-using PribenixBSKnownLayer;
 using System.Windows.Forms;
 
 namespace CommonLib

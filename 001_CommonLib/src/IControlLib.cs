@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using DevExpress.XtraBars;
-using PribenixBSKnownLayer;
 
 namespace CommonLib
 {

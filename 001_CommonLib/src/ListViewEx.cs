@@ -1,4 +1,3 @@
-using SpbBSKnownLayer.Framework;
 using System;
 using System.Windows.Forms;
 

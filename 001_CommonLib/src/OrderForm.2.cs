@@ -6,14 +6,10 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using CommonLib.BL;
-using CommonLib.Exceptions;
-using CommonLib.Utils;
 using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DigitalSign;
 
 #endregion
 

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
 using ClientLoader;
-using SpbBSKnownLayer;
 using DevExpress.Data.Filtering;
 using SpbBSKnownLayer.Resources;
 using MainTable = SpbBSKnownLayer.MainDataset;

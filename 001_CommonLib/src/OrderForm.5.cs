@@ -9,20 +9,12 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.Utils;
-using SpbBSKnownLayer;
 using SpbBSKnownLayer.Resources;
-using SpbBSKnownLayer.Controls;
-using SpbBSKnownLayer.Utils;
-using SpbBSKnownLayer.BSConst;
 
-using SpbBSKnownLayer.Modules;
-using SpbBSKnownLayer.Classes;
 using ClientLoader;
-using SpbBSKnownLayer.MainDataset;
+using static SpbBSKnownLayer.MainDataset;
 using SpbBSKnownLayer.Services;
 using SpbBSKnownLayer.Framework;
-using SpbBSKnownLayer.Enums;
-using SpbBSKnownLayer.ClientExternalData;
 
 namespace CommonLib
 {
@@ -150,7 +142,7 @@ namespace CommonLib
 
                 // Message text is chosen by UI language here rather than taken from the resource
                 // strings. The ticker and amount come from the controls just filled above.
-                if (ResourceStrings.Instance.Localizer.Language == SpbBSLocalizer.LANGUAGE.RUSSIAN)
+                if (ResourceStrings.Instance.Localizer.Language == SpbBSLocalizer.LANGUAGE.RUS)
                 {
                     if (adrDeal.isBid)
                     {

@@ -7,10 +7,9 @@ using DevExpress.XtraEditors;
 using BSChartControl;
 using ClientLoader;
 
-using LanveViaKnownLayer;
-using LanveViaKnownLayer.Framework;
-using LanveViaKnownLayer.MainDataset;
-using LanveViaKnownLayer.Resources;
+using SpbBSKnownLayer.Framework;
+using static SpbBSKnownLayer.MainDataset;
+using SpbBSKnownLayer.Resources;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraBars.Docking2010.Views;
 
@@ -258,7 +257,7 @@ namespace CommonLib
 
                 // Any language other than Russian gets English captions; Russian is the default
                 // branch.
-                if (ResourceStrings.Instance.Localizer.Language != LanveViaLocalizer.LANGUAGE.RUSSIAN)
+                if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                 {
                     switch (_formMode)
                     {
@@ -596,7 +595,7 @@ namespace CommonLib
                 else if (!_isLoading)
                 {
                     _tickerLookUpEdit.Select();
-                    if (ResourceStrings.Instance.Localizer.Language != LanveViaLocalizer.LANGUAGE.RUSSIAN)
+                    if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                         throw new Exception("Instrument not found");
                     else
                         throw new Exception("Не выбран инструмент");
@@ -738,7 +737,7 @@ namespace CommonLib
                 // special-section, which fires its handler.
                 _ceAddrDeal.Checked = false;
                 _ceByMarket.Enabled = false;
-                if (ResourceStrings.Instance.Localizer.Language != LanveViaLocalizer.LANGUAGE.RUSSIAN)
+                if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                 {
                     this.Text = "Address order";
                 }
@@ -760,7 +759,7 @@ namespace CommonLib
                 if (!_ceAddrDeal.Checked)
                 {
                     _ceByMarket.Enabled = false;
-                    if (ResourceStrings.Instance.Localizer.Language != LanveViaLocalizer.LANGUAGE.RUSSIAN)
+                    if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                     {
                         this.Text = "No address order";
                     }
@@ -774,7 +773,7 @@ namespace CommonLib
                 }
                 else
                 {
-                    if (ResourceStrings.Instance.Localizer.Language != LanveViaLocalizer.LANGUAGE.RUSSIAN)
+                    if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                     {
                         this.Text = "In special section";
                     }
@@ -815,7 +814,7 @@ namespace CommonLib
                 _dtDelayAddrOrder.Visible = true;
                 _dtDelayAddrOrder.Enabled = _ceDelayAddrOrder.Checked;
 
-                if (ResourceStrings.Instance.Localizer.Language != LanveViaLocalizer.LANGUAGE.RUSSIAN)
+                if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                 {
                     this.Text = "In special section";
                 }
@@ -832,7 +831,7 @@ namespace CommonLib
                 if (!_cbAddr.Checked)
                 {
                     _ceByMarket.Enabled = false;
-                    if (ResourceStrings.Instance.Localizer.Language != LanveViaLocalizer.LANGUAGE.RUSSIAN)
+                    if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                     {
                         this.Text = "No address order";
                     }
@@ -843,7 +842,7 @@ namespace CommonLib
                 }
                 else
                 {
-                    if (ResourceStrings.Instance.Localizer.Language != LanveViaLocalizer.LANGUAGE.RUSSIAN)
+                    if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                     {
                         this.Text = "Address order";
                     }
@@ -895,7 +894,7 @@ namespace CommonLib
 
                     if (ticker.lotSize <= 0)
                     {
-                        if (ResourceStrings.Instance.Localizer.Language != LanveViaLocalizer.LANGUAGE.RUSSIAN)
+                        if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                             throw new Exception("Wrong units mult on server");
                         else
                             throw new Exception("Неправильно задан множитель ед. изм. на сервере");
@@ -916,7 +915,7 @@ namespace CommonLib
                     if (!_isLoading)
                     {
                         _tickerLookUpEdit.Select();
-                        if (ResourceStrings.Instance.Localizer.Language != LanveViaLocalizer.LANGUAGE.RUSSIAN)
+                        if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                             throw new Exception("Select instrument");
                         else
                             throw new Exception("Не выбран инструмент");
@@ -948,7 +947,7 @@ namespace CommonLib
 
                     if (ticker.lotSize <= 0)
                     {
-                        if (ResourceStrings.Instance.Localizer.Language != LanveViaLocalizer.LANGUAGE.RUSSIAN)
+                        if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                             throw new Exception("Wrong units mult on server");
                         else
                             throw new Exception("Неправильно задан множитель ед. изм. на сервере");
@@ -962,7 +961,7 @@ namespace CommonLib
                     if (!_isLoading)
                     {
                         _tickerLookUpEdit.Select();
-                        if (ResourceStrings.Instance.Localizer.Language != LanveViaLocalizer.LANGUAGE.RUSSIAN)
+                        if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                             throw new Exception("Select instrument");
                         else
                             throw new Exception("Не выбран инструмент");
@@ -989,7 +988,7 @@ namespace CommonLib
 
                     if (ticker.lotSize <= 0)
                     {
-                        if (ResourceStrings.Instance.Localizer.Language != LanveViaLocalizer.LANGUAGE.RUSSIAN)
+                        if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                             throw new Exception("Wrong units mult on server");
                         else
                             throw new Exception("Неправильно задан множитель ед. изм. на сервере");
@@ -1001,7 +1000,7 @@ namespace CommonLib
                     if (!_isLoading)
                     {
                         _tickerLookUpEdit.Select();
-                        if (ResourceStrings.Instance.Localizer.Language != LanveViaLocalizer.LANGUAGE.RUSSIAN)
+                        if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
                             throw new Exception("Select instrument");
                         else
                             throw new Exception("Не выбран инструмент");

@@ -7,12 +7,7 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraTab;
 using ClientLoader;
 using SpbBSKnownLayer;
-using SpbBSKnownLayer.Application;
-using SpbBSKnownLayer.Framework;
-using SpbBSKnownLayer.MainDataset;
-using SpbBSKnownLayer.Modules;
 using SpbBSKnownLayer.Resources;
-using SpbBSKnownLayer.Services;
 
 namespace CommonLib
 {

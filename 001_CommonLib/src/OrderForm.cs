@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ClientCommon;
 using ClientLoader;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraEditors;
@@ -12,13 +11,9 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
-using SpbBSKnownLayer.Consts;
-using SpbBSKnownLayer.MainDataset;
-using SpbBSKnownLayer.PortfolioInterfaces;
+using static SpbBSKnownLayer.MainDataset;
 using SpbBSKnownLayer.Services;
-using SpbBSKnownLayer.UIServices;
 using SpbBSKnownLayer.Resources;
-using BidAskGraphControl;
 
 namespace CommonLib
 {

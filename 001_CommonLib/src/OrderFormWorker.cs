@@ -1,7 +1,5 @@
 using System;
 using SpbBSKnownLayer;
-using SpbBSKnownLayer.MainDataset;
-using SpbBSKnownLayer.Services;
 
 namespace CommonLib
 {

@@ -23,7 +23,7 @@ namespace CommonLib
 
         private List<CertData> _certs = new List<CertData>();
 
-        private PribenixBSKnownLayer.MainDataset.ClientTableRow _clientRow;
+        private SpbBSKnownLayer.MainDataset.ClientTableRow _clientRow;
 
         private System.ComponentModel.IContainer components;
         private DevExpress.XtraEditors.SimpleButton _btnCancel;
@@ -33,7 +33,7 @@ namespace CommonLib
         private DevExpress.XtraGrid.Columns.GridColumn gridColumn1;
         private DevExpress.XtraGrid.Columns.GridColumn gridColumn2;
 
-        public SelectCertificateForm(IBSHost ibsHost, string telegram, PribenixBSKnownLayer.MainDataset.ClientTableRow clientRow, Guid userId)
+        public SelectCertificateForm(IBSHost ibsHost, string telegram, SpbBSKnownLayer.MainDataset.ClientTableRow clientRow, Guid userId)
         {
             InitializeComponent();
 
@@ -46,7 +46,7 @@ namespace CommonLib
 
             if (!_clientRow.IsbrokerClientIdNull())
             {
-                PribenixBSKnownLayer.MainDataset.ClientTableRow brokerRow =
+                SpbBSKnownLayer.MainDataset.ClientTableRow brokerRow =
                     ClientLoader.ClientDataCache.Instance.DataSet.ClientTable.FindByid(_clientRow.brokerClientId);
                 if (brokerRow != null)
                 {
@@ -54,7 +54,7 @@ namespace CommonLib
                 }
             }
 
-            foreach (PribenixBSKnownLayer.MainDataset.CertificateTableRow row in ClientLoader.ClientDataCache.Instance.DataSet.CertificateTable)
+            foreach (SpbBSKnownLayer.MainDataset.CertificateTableRow row in ClientLoader.ClientDataCache.Instance.DataSet.CertificateTable)
             {
                 if (row.userId == userId)
                 {
@@ -112,7 +112,7 @@ namespace CommonLib
                     // The handle is mapped to a data-source index because sorting in the view
                     // changes the display order.
                     CertData data = _certs[_gridView.GetDataSourceRowIndex(focusedRow)];
-                    PribenixBSKnownLayer.MainDataset.CertificateTableRow row =
+                    SpbBSKnownLayer.MainDataset.CertificateTableRow row =
                         ClientLoader.ClientDataCache.Instance.DataSet.CertificateTable.FindByid(data.ID);
 
                     if (row != null)

@@ -3,8 +3,6 @@ using System.Resources;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using ClientLoader;
-using PribenixBSKnownLayer.Framework;
-using PribenixBSKnownLayer.Resources;
 
 namespace CommonLib
 {

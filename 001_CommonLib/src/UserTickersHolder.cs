@@ -5,7 +5,6 @@ using ClientLoader;
 using System.Collections;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using ClientCommon;
 
 namespace CommonLib
 {

@@ -3,8 +3,6 @@ using System.Data;
 using CommonLib;
 using DevExpress.XtraEditors;
 using DevExpress.XtraBars;
-using SpbBSKnownLayer.Resources;
-using SpbBSKnownLayer.MainDataset;
 using ClientLoader;
 
 namespace CalraNor

@@ -13,7 +13,6 @@ using KamiData;
 using SpbBSKnownLayer;
 using SpbBSKnownLayer.Framework;
 using SpbBSKnownLayer.Resources;
-using SpbBSKnownLayer.TickerValidators;
 #endregion
 
 namespace CalraNor
@@ -72,7 +71,7 @@ namespace CalraNor
 			InitializeComponent();
 			_tickerId = tickerId;
 
-            if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.Russian)
+            if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
             {
                 _cbOrderType.Properties.Items.Add("Any");
                 _cbOrderType.Properties.Items.Add("Only targeted");
@@ -505,7 +504,7 @@ namespace CalraNor
 				_teLowLimit.Text = (trow.lowLimit / trow.lotSize).ToString(format);
 				_teHiLimit.Text = (trow.hiLimit / trow.lotSize).ToString(format);
 				_teUnitDescr.Text = trow.unitDescription;
-				if (ResourceStrings.Instance.Localizer.Language == SpbBSLocalizer.LANGUAGE.Russian)
+				if (ResourceStrings.Instance.Localizer.Language == SpbBSLocalizer.LANGUAGE.RUS)
 				    _teESignInfo.Text = trow.needESign ? "да" : "нет";
                 else
 				    _teESignInfo.Text = trow.needESign ? "Yes" : "No";

@@ -7,8 +7,7 @@ using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 
-using SpbBSKnownLayer;
-using SpbBSKnownLayer.MainDataset;
+using static SpbBSKnownLayer.MainDataset;
 using SpbBSKnownLayer.Resources;
 
 using CylevoData;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data;
 using System.Windows.Forms;
 
-using SpbBSKnownLayer.Dataset.MainDatasetTableAdapters;
 using SpbBSKnownLayer;
 using CommonLib;
 using CylevoData;
@@ -12,8 +11,6 @@ using SpbBSKnownLayer.Resources;
 using DevExpress.XtraBars;
 using System.Threading;
 using DXChannels.DXQueries;
-using ClientLoader.HTML;
-using ClientLoader.RichItems.RichActions;
 
 
 

@@ -3,7 +3,7 @@ using System.Data;
 using CommonLib;
 using DevExpress.XtraEditors;
 using SpbBSKnownLayer.Resources;
-using SpbBSKnownLayer.MainDataset;
+using static SpbBSKnownLayer.MainDataset;
 using ClientLoader;
 
 namespace CalraNor

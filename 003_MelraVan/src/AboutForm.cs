@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using ClientLoader;
-using PribenixBSKnownLayer.Resources;
+using SpbBSKnownLayer.Resources;
 
 namespace MelraVan
 {

@@ -6,7 +6,7 @@ using System.Text;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using ClientLoader;
-using PribenixBSKnownLayer.Resources;
+using SpbBSKnownLayer.Resources;
 
 namespace MelraVan
 {

@@ -8,7 +8,7 @@ using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using DevExpress.XtraLayout;
 using CommonLib;
-using PribenixBSKnownLayer.Resources;
+using SpbBSKnownLayer.Resources;
 
 namespace MelraVan
 {

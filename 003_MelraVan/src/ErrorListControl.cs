@@ -4,9 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Security;
 using CommonLib;
-using CommonLib.Framework;
 using ClientLoader;
-using LanveViaKnownLayer.Framework;
 using DevExpress.XtraEditors;
 
 namespace MelraVan
@@ -247,7 +245,7 @@ namespace MelraVan
         {
             try
             {
-                if (LanveViaKnownLayer.Resources.ResourceStrings.Instance.Localizer.Language != LanveViaKnownLayer.Framework.LanveViaLocalizer.LANGUAGE.RUS)
+                if (SpbBSKnownLayer.Resources.ResourceStrings.Instance.Localizer.Language != SpbBSKnownLayer.Framework.SpbBSLocalizer.LANGUAGE.RUS)
                 {
                     _barDetail = _contextMenu.AddMenuItem("Details...", 
                         new DevExpress.XtraBars.ItemClickEventHandler(_btnFullErrMsg_ItemClick), 

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using System.Runtime.InteropServices;
-using LanveViaKnownLayer.Framework;
 
 namespace MelraVan
 {

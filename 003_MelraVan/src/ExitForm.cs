@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using CommonLib;
 using DevExpress.XtraEditors;
-using LanveViaKnownLayer.Framework;
 using System.Runtime.InteropServices;
 
 namespace MelraVan

@@ -10,7 +10,7 @@ using DXChannels;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using DevExpress.XtraEditors;
-using LanveViaKnownLayer.Framework;
+using SpbBSKnownLayer.Framework;
 using LanveViaCompressor;
 using Convert = System.Convert;
 
@@ -174,28 +174,28 @@ namespace MelraVan
 				{
 					_teOldPwd.Select();
 					_teOldPwd.SelectAll();
-					throw new Exception(LanveViaKnownLayer.Resources.ResourceStrings.Instance.MSG_EMPTY_PWD);
+					throw new Exception(SpbBSKnownLayer.Resources.ResourceStrings.Instance.MSG_EMPTY_PWD);
 				}
 
 				if(_teNewPwd.Text == null || _teNewPwd.Text.Length <= 0)
 				{
 					_teNewPwd.Select();
 					_teNewPwd.SelectAll();
-					throw new Exception(LanveViaKnownLayer.Resources.ResourceStrings.Instance.MSG_EMPTY_PWD);
+					throw new Exception(SpbBSKnownLayer.Resources.ResourceStrings.Instance.MSG_EMPTY_PWD);
 				}
 				
 				if(_teConfirmPwd.Text != _teNewPwd.Text)
 				{					
 					_teConfirmPwd.Select();
 					_teConfirmPwd.SelectAll();
-					throw new Exception(LanveViaKnownLayer.Resources.ResourceStrings.Instance.MSG_PWD_NOT_CONFIRMED);
+					throw new Exception(SpbBSKnownLayer.Resources.ResourceStrings.Instance.MSG_PWD_NOT_CONFIRMED);
 				}
 
 				if(_teNewPwd.Text == _teOldPwd.Text)
 				{					
 					_teNewPwd.Select();
 					_teNewPwd.SelectAll();
-					throw new Exception(LanveViaKnownLayer.Resources.ResourceStrings.Instance.MSG_PWD_EQUALS);
+					throw new Exception(SpbBSKnownLayer.Resources.ResourceStrings.Instance.MSG_PWD_EQUALS);
 				}
 
 				DXChannelData objChannelData = new DXChannelData(new DXQueries.DXChangePassword(CommonHelper.Encode(_teOldPwd.Text), CommonHelper.Encode(_teNewPwd.Text)) );
@@ -224,7 +224,7 @@ namespace MelraVan
 					throw new Exception(serverException.Message, serverException);
 				}
 
-				XtraMessageBox.Show(this,LanveViaKnownLayer.Resources.ResourceStrings.Instance.MSG_PWD_CHANGED_OK, LanveViaKnownLayer.Resources.ResourceStrings.Instance.MSG_WARNING, MessageBoxButtons.OK, MessageBoxIcon.Information);
+				XtraMessageBox.Show(this,SpbBSKnownLayer.Resources.ResourceStrings.Instance.MSG_PWD_CHANGED_OK, SpbBSKnownLayer.Resources.ResourceStrings.Instance.MSG_WARNING, MessageBoxButtons.OK, MessageBoxIcon.Information);
 				this.DialogResult = DialogResult.OK;
 				this.Close();
 			}
@@ -236,7 +236,7 @@ namespace MelraVan
 
 		private void _btnCancel_Click(object sender, System.EventArgs e)
 		{
-			if(XtraMessageBox.Show(this, LanveViaKnownLayer.Resources.ResourceStrings.Instance.MSG_CHANGE_PWD_CANCEL, LanveViaKnownLayer.Resources.ResourceStrings.Instance.MSG_WARNING, MessageBoxButtons.YesNo, MessageBoxIcon.Warning)
+			if(XtraMessageBox.Show(this, SpbBSKnownLayer.Resources.ResourceStrings.Instance.MSG_CHANGE_PWD_CANCEL, SpbBSKnownLayer.Resources.ResourceStrings.Instance.MSG_WARNING, MessageBoxButtons.YesNo, MessageBoxIcon.Warning)
 				== DialogResult.No)
 			{
 				this.DialogResult = DialogResult.Cancel;

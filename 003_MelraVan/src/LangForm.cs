@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using System.Drawing;
 using System.ComponentModel;
-using LanveViaKnownLayer.Resources;
 
 namespace MelraVan
 {

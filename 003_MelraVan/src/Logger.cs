@@ -1,10 +1,10 @@
 using System;
 using System.IO;
-using LanveViaKnownLayer.Logger;
-using LanveViaKnownLayer.Resources;
+using SpbBSKnownLayer.Logger;
+using SpbBSKnownLayer.Resources;
 using System.Text;
 using ClientLoader;
-using LanveViaKnownLayer.MainDataset;
+using static SpbBSKnownLayer.MainDataset;
 
 namespace MelraVan
 {
@@ -82,7 +82,7 @@ namespace MelraVan
 			string description = null;
 			if (type == RowType.ORDER)
 			{
-				LanveViaKnownLayer.MainDataset.OrderTableRow row =
+				SpbBSKnownLayer.MainDataset.OrderTableRow row =
 					ClientDataCache.Instance.DataSet.OrderTable.FindByid(id);
 				if (row != null)
 				{

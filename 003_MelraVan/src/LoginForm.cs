@@ -7,12 +7,10 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
-using LanveViaKnownLayer.Resources;
+using SpbBSKnownLayer.Resources;
 using System.Threading;
 using ClientLoader;
-using LanveViaKnownLayer;
-using LanveViaKnownLayer.CryptoPro;
-using LanveViaKnownLayer.Framework;
+using SpbBSKnownLayer.Framework;
 
 namespace MelraVan
 {
@@ -88,7 +86,7 @@ namespace MelraVan
       // showing the restart prompt during start-up.
       _bDisableWarningLang = true;
       // Any language other than Russian maps to item 1, so only two languages are supported.
-      if (LanveViaKnownLayer.Resources.ResourceStrings.Instance.Localizer.Language != LanveViaLocalizer.LANGUAGE.LANG_RU)
+      if (SpbBSKnownLayer.Resources.ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
         _cbLang.SelectedIndex = 1;
       else
         _cbLang.SelectedIndex = 0;

@@ -19,7 +19,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraBars;
 using SpbBSKnownLayer;
 using SpbBSKnownLayer.Framework;
-using SpbBSKnownLayer.Logger;
 using SpbBSKnownLayer.Resources;
 using MelraVan;
 using CommonLib;
@@ -1026,7 +1025,7 @@ namespace MelraVan
 
 					if(ClientBaseSettings.Instance.Culture=="ru-RU")
 					{
-						ResourceStrings.Instance.Localizer = new SpbBSLocalizer(SpbBSLocalizer.LANGUAGE.LANGUAGE_RUSSIAN);
+						ResourceStrings.Instance.Localizer = new SpbBSLocalizer(SpbBSLocalizer.LANGUAGE.RUS);
 					}
 					else
 					{
@@ -1602,7 +1601,7 @@ namespace MelraVan
 				{
 					// Only the first panel of the first workspace is renamed, and only for a
 					// non-Russian localizer.
-					if(ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.LANGUAGE_RUSSIAN)
+					if(ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
 					{
 						_workspaceManager.BSWorkspaces[0].Panels[0].Text = "Quotations";
 					}
@@ -2209,7 +2208,7 @@ namespace MelraVan
 			// The per-user folder is Documents\Tradex\<login>_<server>. "EN" is appended for a
 			// non-Russian localizer, so each language keeps its own layouts.
 			string strLoginDirectory = RemoteServices.Instance.LoginName + "_" + RemoteServices.Instance.ServerName;
-			if( ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.LANGUAGE_RUSSIAN )
+			if( ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS )
 			{
 				strLoginDirectory += "EN";
 			}

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using DevExpress.XtraEditors;
 using ClientLoader;
 using CommonLib;
-using LanveViaKnownLayer.Framework;
-using LanveViaKnownLayer.Resources;
+using SpbBSKnownLayer.Framework;
+using SpbBSKnownLayer.Resources;
 
 namespace MelraVan
 {
@@ -16,7 +16,7 @@ namespace MelraVan
         {
             InitializeComponent();
 
-            if (ResourceStrings.Instance.Localizer.Language != LanveViaLocalizer.LANGUAGE.RUS)
+            if (ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS)
             {
                 Text = "Add new instrument";
             }

@@ -13,7 +13,6 @@ using Belikov.GenuineChannels.Security.ZeroProofAuthorization;
 using Belikov.GenuineChannels.TransportContext;
 
 using LanveViaCompressor;
-using LanveViaKnownLayer;
 using DXChannels;
 using DXChannels.DXQueries;
 

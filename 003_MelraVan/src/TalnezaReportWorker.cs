@@ -42,18 +42,18 @@ namespace MelraVan
         public void GenerateReport()
         {
             //просмотр моих заявок
-            foreach (LanveViaKnownLayer.MainDataset.OrderTableRow row in ClientLoader.OrderDataCache.Instance.MyAddrOrdersTable)
+            foreach (SpbBSKnownLayer.MainDataset.OrderTableRow row in ClientLoader.OrderDataCache.Instance.MyAddrOrdersTable)
             {
                 if (!row.deleted && !row.IsclientIdNull())
                 {
                     // Bids whose client or ticker is missing from the cache are skipped silently.
-                    LanveViaKnownLayer.MainDataset.ClientTableRow clr = ClientLoader.ClientDataCache.Instance.DataSet.ClientTable.FindByid(row.clientId);
+                    SpbBSKnownLayer.MainDataset.ClientTableRow clr = ClientLoader.ClientDataCache.Instance.DataSet.ClientTable.FindByid(row.clientId);
                     if (clr == null)
                     {
                         continue;
                     }
 
-                    LanveViaKnownLayer.MainDataset.TickerTableRow tr = ClientLoader.ClientDataCache.Instance.DataSet.TickerTable.FindByid(row.tickerId);
+                    SpbBSKnownLayer.MainDataset.TickerTableRow tr = ClientLoader.ClientDataCache.Instance.DataSet.TickerTable.FindByid(row.tickerId);
                     if (tr == null)
                     {
                         continue;
@@ -73,19 +73,19 @@ namespace MelraVan
             }
 
             //просмотр чужих заявок
-            foreach (LanveViaKnownLayer.MainDataset.OrderTableRow row in ClientLoader.OrderDataCache.Instance.MyOrdersTable)
+            foreach (SpbBSKnownLayer.MainDataset.OrderTableRow row in ClientLoader.OrderDataCache.Instance.MyOrdersTable)
             {
                 // Only own bids that name a target client are kept, since matching below is done
                 // by client name.
                 if (!row.deleted && !row.IstargetClientIdNull())
                 {
-                    LanveViaKnownLayer.MainDataset.ClientTableRow clr = ClientLoader.ClientDataCache.Instance.DataSet.ClientTable.FindByid(row.targetClientId);
+                    SpbBSKnownLayer.MainDataset.ClientTableRow clr = ClientLoader.ClientDataCache.Instance.DataSet.ClientTable.FindByid(row.targetClientId);
                     if (clr == null)
                     {
                         continue;
                     }
 
-                    LanveViaKnownLayer.MainDataset.TickerTableRow tr = ClientLoader.ClientDataCache.Instance.DataSet.TickerTable.FindByid(row.tickerId);
+                    SpbBSKnownLayer.MainDataset.TickerTableRow tr = ClientLoader.ClientDataCache.Instance.DataSet.TickerTable.FindByid(row.tickerId);
                     if (tr == null)
                     {
                         continue;
@@ -104,7 +104,7 @@ namespace MelraVan
             }
 
             //фильтр сделок
-            foreach (LanveViaKnownLayer.MainDataset.DealTableRow dr in ClientLoader.ClientDataCache.Instance.DataSet.DealTable)
+            foreach (SpbBSKnownLayer.MainDataset.DealTableRow dr in ClientLoader.ClientDataCache.Instance.DataSet.DealTable)
             {
                 // Deals lacking either party are ignored.
                 if (dr.IssellerClientIdNull() || dr.IsbuyerClientIdNull())
@@ -113,13 +113,13 @@ namespace MelraVan
                 // Deals are kept only if dated today by the local clock.
                 if (dr.orderTime.Date == DateTime.Now.Date)
                 {
-                    LanveViaKnownLayer.MainDataset.ClientTableRow buyerClr = ClientLoader.ClientDataCache.Instance.DataSet.ClientTable.FindByid(dr.buyerClientId);
+                    SpbBSKnownLayer.MainDataset.ClientTableRow buyerClr = ClientLoader.ClientDataCache.Instance.DataSet.ClientTable.FindByid(dr.buyerClientId);
                     // Deals whose buyer cannot be found, or whose buyer name contains "Pelbera",
                     // are skipped; section 3 below takes messages only from such senders.
                     if (buyerClr == null || buyerClr.name.IndexOf("Pelbera") >= 0)
                         continue;
 
-                    LanveViaKnownLayer.MainDataset.TickerTableRow tr = ClientLoader.ClientDataCache.Instance.DataSet.TickerTable.FindByid(dr.tickerId);
+                    SpbBSKnownLayer.MainDataset.TickerTableRow tr = ClientLoader.ClientDataCache.Instance.DataSet.TickerTable.FindByid(dr.tickerId);
                     if (tr == null)
                     {
                         continue;
@@ -137,14 +137,14 @@ namespace MelraVan
             }
 
             //просмотр специальных адресных сообщений
-            foreach (LanveViaKnownLayer.MainDataset.AdrDealsMessagesTableRow amr in ClientLoader.ClientDataCache.Instance.DataSet.AdrDealsMessagesTable)
+            foreach (SpbBSKnownLayer.MainDataset.AdrDealsMessagesTableRow amr in ClientLoader.ClientDataCache.Instance.DataSet.AdrDealsMessagesTable)
             {
-                LanveViaKnownLayer.MainDataset.ClientTableRow senderClr = ClientLoader.ClientDataCache.Instance.DataSet.ClientTable.FindByid(amr.senderClientId);
+                SpbBSKnownLayer.MainDataset.ClientTableRow senderClr = ClientLoader.ClientDataCache.Instance.DataSet.ClientTable.FindByid(amr.senderClientId);
                 // A message counts only if it is not deleted and its sender name contains
                 // "Pelbera".
                 if (!amr.deleted && senderClr != null && senderClr.name.IndexOf("Pelbera") >= 0)
                 {
-                    LanveViaKnownLayer.MainDataset.TickerTableRow tr = ClientLoader.ClientDataCache.Instance.DataSet.TickerTable.FindByid(amr.tickerId);
+                    SpbBSKnownLayer.MainDataset.TickerTableRow tr = ClientLoader.ClientDataCache.Instance.DataSet.TickerTable.FindByid(amr.tickerId);
                     if (tr == null)
                     {
                         continue;

@@ -2,9 +2,8 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using ClientLoader;
-using ClientLoader.Forms;
 using SpbBSKnownLayer.Framework;
-using SpbBSKnownLayer.MainDataset;
+using static SpbBSKnownLayer.MainDataset;
 
 namespace CommonLib.Export
 {

@@ -10,8 +10,8 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 
-using PribenixBSKnownLayer.Framework.AcrQuotationFactory;
-using PribenixBSKnownLayer.Resources;
+using static SpbBSKnownLayer.Framework.AcrQuotationFactory;
+using SpbBSKnownLayer.Resources;
 using System.Text;
 
 namespace CommonLib.Export
@@ -51,16 +51,16 @@ namespace CommonLib.Export
 			{
 				case SelectMetaStockProp.ExportUnit.Quotes:
 					_cbInterval.Enabled = true;
-					_cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_MINUTE, IntervalType.IT_MIN));
-					_cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_HOUR, IntervalType.IT_HOUR));
-					_cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_DAY, IntervalType.IT_DAY));
+					_cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_MINUTE, IntervalType.MINUTE1));
+					_cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_HOUR, IntervalType.HOUR1));
+					_cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_DAY, IntervalType.DAY1));
 					// Indexes follow the order of the three Add calls; any other interval falls
 					// back to minutes at index 0.
-					if(selInterval == IntervalType.IT_MIN)
+					if(selInterval == IntervalType.MINUTE1)
 						_cbInterval.SelectedIndex = 0;
-					else if(selInterval == IntervalType.IT_HOUR)
+					else if(selInterval == IntervalType.HOUR1)
 						_cbInterval.SelectedIndex = 1;
-					else if(selInterval == IntervalType.IT_DAY)
+					else if(selInterval == IntervalType.DAY1)
 						_cbInterval.SelectedIndex = 2;
 					else
 						_cbInterval.SelectedIndex = 0;
@@ -69,7 +69,7 @@ namespace CommonLib.Export
 				// Deals have only the tick interval, so the single item is selected and the box is
 				// locked.
 				case SelectMetaStockProp.ExportUnit.Deals :
-					_cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_TICKS, IntervalType.IT_TICKS));
+					_cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_TICKS, IntervalType.TICKS));
 					_cbInterval.SelectedIndex = 0;
 					_cbInterval.Enabled = false;
 					break;
@@ -237,9 +237,9 @@ namespace CommonLib.Export
                     // Bytes 1–6 depend only on whether the interval is ticks, days, or
                     // minutes/hours, which share one set.
                     newbuf[0] = countSec;
-                    if (secType != IntervalType.IT_TICKS)
+                    if (secType != IntervalType.TICKS)
                     {
-                        if (secType == IntervalType.IT_DAY)
+                        if (secType == IntervalType.DAY1)
                         {
                             newbuf[1] = 101;
                             newbuf[2] = 0;
@@ -294,25 +294,25 @@ namespace CommonLib.Export
                     // unchanged.
                     switch (secType)
                     {
-                        case IntervalType.IT_TICKS:
+                        case IntervalType.TICKS:
                             newbuf[33] = 73;
                             newbuf[34] = 0;
                             newbuf[35] = 0;
                             break;
 
-                        case IntervalType.IT_MIN:
+                        case IntervalType.MINUTE1:
                             newbuf[33] = 73;
                             newbuf[34] = 1;
                             newbuf[35] = 0;
                             break;
 
-                        case IntervalType.IT_HOUR:
+                        case IntervalType.HOUR1:
                             newbuf[33] = 73;
                             newbuf[34] = 60;
                             newbuf[35] = 0;
                             break;
 
-                        case IntervalType.IT_DAY:
+                        case IntervalType.DAY1:
                             newbuf[33] = 68;
                             newbuf[34] = 0;
                             newbuf[35] = 0;

@@ -58,7 +58,7 @@ namespace CommonLib.Export
             {
                 // Any other data source type cannot be followed for refreshes, so construction
                 // fails here.
-                throw new Exception(LanveViaKnownLayer.Resources.ResourceStrings.Instance.MSG_UNKNOWN_DATA_SOURCE_TYPE);
+                throw new Exception(SpbBSKnownLayer.Resources.ResourceStrings.Instance.MSG_UNKNOWN_DATA_SOURCE_TYPE);
             }
 
             // Saved settings for this grid are used when present. Otherwise the defaults from
@@ -261,7 +261,7 @@ namespace CommonLib.Export
             }
             catch (Exception ex)
             {
-                ClientLogger.ShowErrorInPanel(new Exception(LanveViaKnownLayer.Resources.ResourceStrings.Instance.MSG_ERROR_OUTPUT_DATA_TO_EXCEL, ex), false);
+                ClientLogger.ShowErrorInPanel(new Exception(SpbBSKnownLayer.Resources.ResourceStrings.Instance.MSG_ERROR_OUTPUT_DATA_TO_EXCEL, ex), false);
 
 
 				_errCount++;
@@ -276,7 +276,7 @@ namespace CommonLib.Export
 					}
 					catch (Exception ex2)
 					{
-						ClientLogger.ShowErrorInPanel(new Exception(LanveViaKnownLayer.Resources.ResourceStrings.Instance.MSG_ERROR_OUTPUT_DATA_TO_EXCEL, ex2), false);
+						ClientLogger.ShowErrorInPanel(new Exception(SpbBSKnownLayer.Resources.ResourceStrings.Instance.MSG_ERROR_OUTPUT_DATA_TO_EXCEL, ex2), false);
 					}
 				}
 				

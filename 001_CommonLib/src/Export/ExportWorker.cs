@@ -1,6 +1,5 @@
 using System;
 using ClientLoader;
-using ClientCommonControls;
 
 namespace CommonLib.Export
 {

@@ -3,7 +3,6 @@ using System.Data;
 using System.IO;
 using System.Collections;
 using System.Text;
-using SpbBSKnownLayer;
 using SpbBSKnownLayer.Framework;
 using SpbBSKnownLayer.Resources;
 using ArcCandelsTemplRow = SpbBSKnownLayer.MainDataset.ArcCandelsTemplRow;
@@ -87,10 +86,10 @@ namespace CommonLib.Export
                                         it = IntervalType.TICKS;
                                         break;
 									case 1:
-										it = IntervalType.MIN1;
+										it = IntervalType.MINUTE1;
 										break;
                                     case 60:
-                                        it = IntervalType.HOURLY;
+                                        it = IntervalType.HOUR1;
                                         break;
                                     default:
                                         // пропускаем если не знаем что за интервал
@@ -99,7 +98,7 @@ namespace CommonLib.Export
                             }
 							else // DAY
 							{
-								it = IntervalType.DAY;
+								it = IntervalType.DAY1;
 							}
 
 							// The instrument name is a 16-byte space-padded field starting at byte
@@ -253,7 +252,7 @@ namespace CommonLib.Export
                         // конвертируем и выводим в файл
                         bw.Write(MetaStockConverter.fieee2msbin(MetaStockConverter.GetDate(AcrQuotationFactory.IntervalToDate(acr.intervalNumber, intervalType))));
                         // если не день - добавляем время 
-                        if (intervalType != IntervalType.DAY)
+                        if (intervalType != IntervalType.DAY1)
                             bw.Write(MetaStockConverter.fieee2msbin(MetaStockConverter.GetTime(AcrQuotationFactory.IntervalToDate(acr.intervalNumber, intervalType))));
                         bw.Write(MetaStockConverter.fieee2msbin((float)acr.openPrice));
                         bw.Write(MetaStockConverter.fieee2msbin((float)acr.highPrice));
@@ -314,7 +313,7 @@ namespace CommonLib.Export
 					// конвертируем и выводим в файл
 					bw.Write(MetaStockConverter.fieee2msbin(MetaStockConverter.GetDate(AcrQuotationFactory.IntervalToDate(arcRow.intervalNumber, intervalType))));
 					// если не день - добавляем время 
-					if(intervalType != IntervalType.DAY)
+					if(intervalType != IntervalType.DAY1)
 						bw.Write(MetaStockConverter.fieee2msbin(MetaStockConverter.GetTime(AcrQuotationFactory.IntervalToDate(arcRow.intervalNumber, intervalType))));
 					bw.Write(MetaStockConverter.fieee2msbin((float)arcRow.openPrice));
 					bw.Write(MetaStockConverter.fieee2msbin((float)arcRow.highPrice));
@@ -367,7 +366,7 @@ namespace CommonLib.Export
                     float f = MetaStockConverter.fmsbin2ieee(BitConverter.ToSingle(b, offset));
                     DateTime date = MetaStockConverter.GetDate(f);
                     DateTime intervalNumber;
-                    if (intervalType != IntervalType.DAY)
+                    if (intervalType != IntervalType.DAY1)
                     {
                         //время
                         offset += 4;
@@ -455,11 +454,11 @@ namespace CommonLib.Export
 				case IntervalType.TICKS:
 					length = 16;
 					break;
-                case IntervalType.MIN1:
-				case IntervalType.HOURLY:
+                case IntervalType.MINUTE1:
+				case IntervalType.HOUR1:
 					length = 28;
 					break;
-				case IntervalType.DAY:
+				case IntervalType.DAY1:
 					length = 24;
 					break;
 				default:

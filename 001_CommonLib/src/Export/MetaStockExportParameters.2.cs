@@ -385,7 +385,7 @@ namespace CommonLib.Export
 			newRow["tickerId"] = tickerId;
 			newRow["datFile"] = datFile;
 			newRow["secName"] = secName;
-			newRow["interval"] = (int) SpbBSKnownLayer.Framework.AcrQuotationFactory.IntervalType.intDay;
+			newRow["interval"] = (int) SpbBSKnownLayer.Framework.AcrQuotationFactory.IntervalType.DAY1;
 
 			_dtTickerForQuot.Rows.Add(newRow);
 		}

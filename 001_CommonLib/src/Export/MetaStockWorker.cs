@@ -6,11 +6,8 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using System.Threading;
 using ClientLoader;
-using ClientLoader.Forms;
-using SpbBSKnownLayer;
 using SpbBSKnownLayer.Framework;
-using SpbBSKnownLayer.MainDataset;
-using CommonLib.QuotData;
+using static SpbBSKnownLayer.MainDataset;
 
 namespace CommonLib.Export
 {

@@ -80,13 +80,13 @@ namespace CommonLib.Export
 
 			_cbQuotIntervals.Items.Add(new MetastockIntervalItem(
 				SpbBSKnownLayer.Resources.ResourceStrings.Instance.METASTOCK_INT_MINUTE,
-				SpbBSKnownLayer.Framework.AcrQuotationFactory.IntervalType.intMinute));
+				SpbBSKnownLayer.Framework.AcrQuotationFactory.IntervalType.MINUTE1));
 			_cbQuotIntervals.Items.Add(new MetastockIntervalItem(
 				SpbBSKnownLayer.Resources.ResourceStrings.Instance.METASTOCK_INT_HOUR,
-				SpbBSKnownLayer.Framework.AcrQuotationFactory.IntervalType.intHour));
+				SpbBSKnownLayer.Framework.AcrQuotationFactory.IntervalType.HOUR1));
 			_cbQuotIntervals.Items.Add(new MetastockIntervalItem(
 				SpbBSKnownLayer.Resources.ResourceStrings.Instance.METASTOCK_INT_DAY,
-				SpbBSKnownLayer.Framework.AcrQuotationFactory.IntervalType.intDay));
+				SpbBSKnownLayer.Framework.AcrQuotationFactory.IntervalType.DAY1));
 
 			// The full refresh flag always starts off each time the dialog opens, whatever was
 			// loaded.
@@ -611,13 +611,13 @@ namespace CommonLib.Export
 							// Unknown interval values fall through and leave the cell empty.
 							switch ((SpbBSKnownLayer.Framework.AcrQuotationFactory.IntervalType) row["interval"])
 							{
-							case SpbBSKnownLayer.Framework.AcrQuotationFactory.IntervalType.intMinute:
+							case SpbBSKnownLayer.Framework.AcrQuotationFactory.IntervalType.MINUTE1:
 								e.Value = SpbBSKnownLayer.Resources.ResourceStrings.Instance.METASTOCK_INT_MINUTE;
 								break;
-							case SpbBSKnownLayer.Framework.AcrQuotationFactory.IntervalType.intHour:
+							case SpbBSKnownLayer.Framework.AcrQuotationFactory.IntervalType.HOUR1:
 								e.Value = SpbBSKnownLayer.Resources.ResourceStrings.Instance.METASTOCK_INT_HOUR;
 								break;
-							case SpbBSKnownLayer.Framework.AcrQuotationFactory.IntervalType.intDay:
+							case SpbBSKnownLayer.Framework.AcrQuotationFactory.IntervalType.DAY1:
 								e.Value = SpbBSKnownLayer.Resources.ResourceStrings.Instance.METASTOCK_INT_DAY;
 								break;
 							}

@@ -5,8 +5,8 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using System.Data;
 using ClientLoader;
-using PribenixBSKnownLayer.Resources;
-using PribenixBSKnownLayer.Framework;
+using SpbBSKnownLayer.Resources;
+using SpbBSKnownLayer.Framework;
 using DevExpress.XtraEditors.Repository;
 
 namespace CommonLib.Export
@@ -72,9 +72,9 @@ namespace CommonLib.Export
         case SelectMetaStockProp.ExportUnit.Quotations:
           {
             _cbInterval.Enabled = true;
-            _cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_MINUTE, AcrQuotationFactory.IntervalType.Minute));
-            _cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_HOUR, AcrQuotationFactory.IntervalType.Hour));
-            _cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_DAY, AcrQuotationFactory.IntervalType.Day));
+            _cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_MINUTE, AcrQuotationFactory.IntervalType.MINUTE1));
+            _cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_HOUR, AcrQuotationFactory.IntervalType.HOUR1));
+            _cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_DAY, AcrQuotationFactory.IntervalType.DAY1));
             // Setting the index raises SelectedIndexChanged, which fills the data file list for
             // minutes.
             _cbInterval.SelectedIndex = 0;
@@ -83,7 +83,7 @@ namespace CommonLib.Export
         case SelectMetaStockProp.ExportUnit.Deals:
           {
             // Deals use ticks only, so the combo is filled with one item and then disabled.
-            _cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_TICKS, AcrQuotationFactory.IntervalType.Ticks));
+            _cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_TICKS, AcrQuotationFactory.IntervalType.TICKS));
             _cbInterval.SelectedIndex = 0;
             _cbInterval.Enabled = false;
             
@@ -91,7 +91,7 @@ namespace CommonLib.Export
             // index changes are not expected.
             ArrayList arrD = new ArrayList();
             foreach (MetaStockDatFile msdf in _msdfs)
-              if (msdf.IntervalType == AcrQuotationFactory.IntervalType.Ticks)
+              if (msdf.IntervalType == AcrQuotationFactory.IntervalType.TICKS)
                 arrD.Add(msdf);
             _secNameLookUpEdit.Properties.DataSource = arrD;
             break;
@@ -305,7 +305,7 @@ namespace CommonLib.Export
         if (_cbInterval.Properties.Items.Count > 0 && _cbInterval.SelectedItem != null)
           return ((MetastockIntervalItem)_cbInterval.SelectedItem).IntervalType;
         else
-          return AcrQuotationFactory.IntervalType.Minute;
+          return AcrQuotationFactory.IntervalType.MINUTE1;
       }
     }
 

@@ -10,8 +10,8 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.Skins;
 using DevExpress.LookAndFeel;
-using LanveViaKnownLayer.Framework;
-using LanveViaKnownLayer.Resources;
+using SpbBSKnownLayer.Framework;
+using SpbBSKnownLayer.Resources;
 
 namespace CommonLib.Localization
 {
@@ -96,7 +96,7 @@ namespace CommonLib.Localization
 			// The language is checked once, at construction. The Russian and English layouts
 			// create the same controls and differ only in caption text, so a language change only
 			// affects instances created afterwards.
-			if(ResourceStrings.Instance.Localizer.Language == LanveViaLocalizer.LANGUAGE.RUS)
+			if(ResourceStrings.Instance.Localizer.Language == SpbBSLocalizer.LANGUAGE.RUS)
 			{
 				_skinMask  = "Вид: ";
 				InitializeComponentRU();
