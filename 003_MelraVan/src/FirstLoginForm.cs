@@ -198,7 +198,7 @@ namespace MelraVan
 					throw new Exception(SpbBSKnownLayer.Resources.ResourceStrings.Instance.MSG_PWD_EQUALS);
 				}
 
-				DXChannelData objChannelData = new DXChannelData(new DXQueries.DXChangePassword(CommonHelper.Encode(_teOldPwd.Text), CommonHelper.Encode(_teNewPwd.Text)) );
+				DXChannelData objChannelData = new DXChannelData(new DXChannels.DXQueries.DXChangePassword(CommonHelper.Encode(_teOldPwd.Text), CommonHelper.Encode(_teNewPwd.Text)) );
 				// Сериализуем объект.
 				MemoryStream memStr = new MemoryStream();
 				BinaryWriter bw = new BinaryWriter(memStr);
