@@ -255,7 +255,7 @@ namespace MelraVan
 		{
 			get
 			{
-				return TabControl;
+				return (BSWorkspaceManager)TabControl;
 			}
 		}
 

@@ -21,12 +21,7 @@ namespace SpbBSKnownLayer.Framework
 		/// </summary>
 		private static readonly Dictionary<string, string[]> _menuNames = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase)
 		{
-			{ "Trading", new string[] { "Торговля", "Trading" } },
-			{ "Quotes", new string[] { "Котировки", "Quotes" } },
-			{ "Charts", new string[] { "Графики", "Charts" } },
-			{ "Reports", new string[] { "Отчеты", "Reports" } },
-			{ "Export", new string[] { "Экспорт", "Export" } },
-			{ "Administration", new string[] { "Администрирование", "Administration" } }
+			{ "Trading", new string[] { "Торговля", "Trading" } }
 		};
 
 		private readonly LANGUAGE _language;
