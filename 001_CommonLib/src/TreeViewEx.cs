@@ -63,7 +63,7 @@ namespace CommonLib
                 // Текущий контрол картинки в картинке
 				if (this.Parent != null && this.Parent.Tag != null)
 				{
-					_iBSHost.CurrentControlWrapper = (ClientLoader.UserControlWrapper)this.Parent.Tag;
+					_iBSHost.CurrentControlWrapper = (CommonLib.UserControlWrapper)this.Parent.Tag;
 				}
             }
         }

@@ -20,10 +20,13 @@ namespace ClientLoader
 			_provider = provider;
 		}
 
-		/// <summary>Shows the error dialog (on owner's thread when called from another) and lists the error as shown.</summary>
+		/// <summary>
+		/// Shows the error dialog (on owner's thread when called from another; with no owner, on the error
+		/// provider's) and lists the error as shown.
+		/// </summary>
 		public static void ShowError(IWin32Window owner, Exception ex)
 		{
-			Control control = owner as Control;
+			Control control = owner as Control ?? _provider as Control;
 			if (control != null && control.InvokeRequired)
 			{
 				control.Invoke(new Action<IWin32Window, Exception>(ShowError), owner, ex);

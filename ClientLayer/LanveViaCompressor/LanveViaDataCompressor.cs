@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.IO.Compression;
 using System.Security.Cryptography;
@@ -6,7 +7,9 @@ namespace LanveViaCompressor
 {
 	/// <summary>
 	/// Message bodies: a flag byte (1 = encrypted, 0 = plain), then the rest of the data Deflate-compressed and,
-	/// given a transform, encrypted with it. Transforms may be shared by threads: each use is locked.
+	/// given a transform, encrypted with it after one random block. Transforms may be shared by threads: each use
+	/// is locked. One transform serves many messages (MainForm makes them once per login); Mono's CBC transforms
+	/// do not restart at the IV after a message, which garbles only the first block, so that block is a throwaway.
 	/// </summary>
 	public static class LanveViaDataCompressor
 	{
@@ -18,8 +21,12 @@ namespace LanveViaCompressor
 			byte[] bytes = packed.ToArray();
 			if (encryptor != null)
 			{
+				byte[] block = new byte[encryptor.InputBlockSize + bytes.Length];
+				using (RandomNumberGenerator random = RandomNumberGenerator.Create())
+					random.GetBytes(block, 0, encryptor.InputBlockSize);
+				bytes.CopyTo(block, encryptor.InputBlockSize);
 				lock (encryptor)
-					bytes = encryptor.TransformFinalBlock(bytes, 0, bytes.Length);
+					bytes = encryptor.TransformFinalBlock(block, 0, block.Length);
 			}
 			MemoryStream result = new MemoryStream(bytes.Length + 1);
 			result.WriteByte(encryptor != null ? (byte)1 : (byte)0);
@@ -41,6 +48,10 @@ namespace LanveViaCompressor
 					throw new CryptographicException("The message is encrypted and there is no session key");
 				lock (decryptor)
 					bytes = decryptor.TransformFinalBlock(bytes, 0, bytes.Length);
+				int skip = Math.Min(decryptor.OutputBlockSize, bytes.Length);
+				byte[] plain = new byte[bytes.Length - skip];
+				Buffer.BlockCopy(bytes, skip, plain, 0, plain.Length);
+				bytes = plain;
 			}
 			else if (flag != 0)
 			{

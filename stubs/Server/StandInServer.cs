@@ -2,7 +2,9 @@
 // answers the client's DX queries (one QueryHandler per query type) from them.
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using Belikov.GenuineChannels.GenuineTcp;
 using Belikov.GenuineChannels.Security.ZeroProofAuthorization;
@@ -29,6 +31,7 @@ namespace Server
 			_dataFile = Path.GetFullPath(dataFile);
 			Data = new MainDataset();
 			Data.ReadXml(_dataFile);
+			MoveToToday();
 			Data.AcceptChanges();
 			_tcp.SetKeyProvider(ZPA_KEY, new KeyProvider_ZpaServer(GetVerifier, "Неверное имя пользователя или пароль"));
 			_tcp.RegisterServerService(SERVICE, Handle);
@@ -62,6 +65,34 @@ namespace Server
 		{
 			lock (Data)
 				Data.WriteXml(_dataFile);
+		}
+
+		/// <summary>
+		/// The data file's market days are moved, whole days at a time, so that its last deal falls on the latest day
+		/// before now: the trading tables' times (not the 2000-01-01 "no delay" mark) shift by the same days.
+		/// </summary>
+		private void MoveToToday()
+		{
+			if (Data.DealTable.Count == 0)
+				return;
+			DateTime last = Data.DealTable.Cast<MainDataset.DealTableRow>().Max(d => d.orderTime);
+			int days = (DateTime.Today - last.Date).Days;
+			if (last.AddDays(days) > DateTime.Now)
+				days--;
+			if (days == 0)
+				return;
+			DataTable[] tables = { Data.DealTable, Data.OrderTable, Data.QuotationTable, Data.MessagesTable, Data.AdrDealsMessagesTable };
+			foreach (DataTable table in tables)
+			{
+				foreach (DataColumn column in table.Columns.Cast<DataColumn>().Where(c => c.DataType == typeof(DateTime)))
+				{
+					foreach (DataRow row in table.Rows)
+					{
+						if (row[column] is DateTime && (DateTime)row[column] > new DateTime(2000, 1, 1))
+							row[column] = ((DateTime)row[column]).AddDays(days);
+					}
+				}
+			}
 		}
 
 		public RSAParameters PublicKey

@@ -1,0 +1,82 @@
+// Stand-in server: the checks orders share (instrument, section, gateway, account, signature) and the ticker's
+// quotation (best bid and ask of the active plain orders).
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using DXChannels;
+using DXChannels.DXQueries;
+using SpbBSKnownLayer;
+
+namespace Server
+{
+	internal static class Orders
+	{
+		public static MainDataset.TickerTableRow FindTicker(MainDataset data, Guid id)
+		{
+			MainDataset.TickerTableRow ticker = data.TickerTable.FindByid(id);
+			if (ticker == null || ticker.deleted)
+				throw new ArgumentException("Не найден инструмент");
+			MainDataset.SectionsTableRow section = ticker.IssectionIdNull() ? null : data.SectionsTable.FindByid(ticker.sectionId);
+			if (section != null && section.disabled)
+				throw new InvalidOperationException("Торги в секции " + section.name + " закрыты");
+			MainDataset.GatewayTableRow gateway = data.GatewayTable.FindByid(ticker.gatewayId);
+			if (gateway == null || gateway.deleted || gateway.paused)
+				throw new InvalidOperationException("Шлюз инструмента " + ticker.name + " не работает");
+			return ticker;
+		}
+
+		public static MainDataset.ClientTableRow FindClient(MainDataset data, UserScope scope, Guid id)
+		{
+			MainDataset.ClientTableRow client = data.ClientTable.FindByid(id);
+			if (client == null || client.deleted)
+				throw new ArgumentException("Не найден счет");
+			if (!scope.IsOwn(id))
+				throw new UnauthorizedAccessException("Нет доступа к счету " + client.name);
+			if (client.disabled)
+				throw new InvalidOperationException("Счет " + client.name + " заблокирован");
+			return client;
+		}
+
+		/// <summary>Where both the instrument and the account need it, a signature with a valid certificate of the user.</summary>
+		public static void CheckSign(MainDataset data, ClientSession session, MainDataset.TickerTableRow ticker, MainDataset.ClientTableRow client, byte[] sign, Guid certId)
+		{
+			if (!ticker.needESign || !client.needESign)
+				return;
+			MainDataset.CertificateTableRow cert = data.CertificateTable.FindByid(certId);
+			if (sign == null || sign.Length == 0 || cert == null || cert.userId != session.UserId || cert.endDate < DateTime.Now)
+				throw new UnauthorizedAccessException("Заявка должна быть подписана действующим сертификатом пользователя");
+		}
+
+		/// <summary>The best bid and ask of the ticker's active plain orders.</summary>
+		public static void UpdateQuotation(MainDataset data, Guid tickerId)
+		{
+			MainDataset.QuotationTableRow quote = data.QuotationTable.FindBytickerId(tickerId);
+			if (quote == null)
+			{
+				quote = data.QuotationTable.NewQuotationTableRow();
+				quote.tickerId = tickerId;
+				data.QuotationTable.AddQuotationTableRow(quote);
+			}
+			var book = data.OrderTable.Cast<MainDataset.OrderTableRow>().Where(o => o.tickerId == tickerId && !o.deleted && o.amount > 0 && o.IstargetClientIdNull()).ToList();
+			var bids = book.Where(o => !o.isSell).Select(o => o.price).ToList();
+			var asks = book.Where(o => o.isSell).Select(o => o.price).ToList();
+			if (bids.Count > 0)
+				quote.bidPrice = bids.Max();
+			else
+				quote.SetbidPriceNull();
+			if (asks.Count > 0)
+				quote.askPrice = asks.Min();
+			else
+				quote.SetaskPriceNull();
+			quote.quotTime = DateTime.Now;
+		}
+
+		public static void Write(BinaryWriter result, DataRow row, UserScope scope)
+		{
+			DXRows rows = DXRows.FromRows(row.Table, new DataRow[0], DataRowVersion.Current);
+			rows.Rows.Add(scope.Values(row));
+			rows.Write(result);
+		}
+	}
+}

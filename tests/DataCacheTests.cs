@@ -1,0 +1,195 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Belikov.GenuineChannels;
+using ClientLoader;
+using CommonLib;
+using DXChannels.DXQueries;
+using DXChannels.Proxies;
+using MelraVan;
+using SpbBSKnownLayer;
+using SpbBSKnownLayer.Framework;
+using SpbBSKnownLayer.Resources;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The client's data layer against the in-process stand-in server: logged in through RemoteServices and set up as
+	/// MainForm.LoadData does, each test on a UI thread of its own whose form is the cache's sync control.
+	/// </summary>
+	[Collection("RemoteServices")]
+	public class DataCacheTests : IDisposable
+	{
+		private static readonly Guid AdminId = new Guid("7d6e0a03-0000-4000-8000-000000000001");
+		private static readonly Guid Sber = new Guid("7d6e0a06-0000-4000-8000-000000000001");
+		private static readonly Guid Alpha = new Guid("7d6e0a07-0000-4000-8000-000000000001");
+		private static readonly Guid Gamma = new Guid("7d6e0a07-0000-4000-8000-000000000004");
+		private readonly string _dataFile = Path.GetTempFileName();
+		private readonly Server.StandInServer _server;
+
+		public DataCacheTests()
+		{
+			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerData.xml"), _dataFile, true);
+			_server = new Server.StandInServer(_dataFile);
+			_server.Start(0);
+			RemoteServices.Instance.Login("127.0.0.1", "test", _server.Port.ToString(), "admin", "admin", true, null);
+		}
+
+		public void Dispose()
+		{
+			RemoteServices.Instance.Reset();
+			_server.Stop();
+			File.Delete(_dataFile);
+		}
+
+		/// <summary>Runs the test on a UI thread with ClientDataCache made as MainForm.LoadData makes it.</summary>
+		private void OnUiThread(Action<MainDataset> test)
+		{
+			Exception failure = null;
+			Thread thread = new Thread(delegate()
+			{
+				using (Form form = new Form())
+				{
+					IntPtr handle = form.Handle;
+					try
+					{
+						MainDataset ds = new MainDataset();
+						DXStandartParametersCreator paramCreator = new DXStandartParametersCreator(ds);
+						string relative;
+						string host = GenuineUtility.Parse(string.Format("gtcp://{0}:{1}/{2}", "127.0.0.1", _server.Port, "dxchs"), out relative);
+						RemoteServices rs = RemoteServices.Instance;
+						ClientDataCache.CreateAndInit(new DataCache(new ServerTablesProxy(rs.ITransportContext.KnownHosts.Get(host), "dxchs",
+							rs.GenuineTcpChannel, paramCreator, Logger.Instance, rs.TDes.CreateEncryptor(), rs.TDes.CreateDecryptor(),
+							ResourceStrings.Instance.Localizer), ds, form, rs.ServerLoginResult.UserId));
+						test(ds);
+					}
+					catch (Exception ex)
+					{
+						failure = ex;
+					}
+				}
+			});
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.Start();
+			Assert.True(thread.Join(60000), "the test hangs");
+			if (failure != null)
+				throw new Exception(failure.Message, failure);
+		}
+
+		private static void SyncRefresh(StandartFilterInfo filter, params string[] tables)
+		{
+			TableRefresher refresher = new TableRefresher();
+			refresher.TablesForRefresh.AddRange(tables);
+			Assert.True(refresher.SyncRefresh(filter));
+		}
+
+		[Fact]
+		public void StartUpRefreshFillsWhatMainFormReads()
+		{
+			OnUiThread(ds =>
+			{
+				// RefreshNeededData's two batches.
+				SyncRefresh(null, ds.TickerTable.TableName, ds.PaperTable.TableName, ds.ClientToSectionsTable.TableName,
+					ds.SectionsTable.TableName, ds.GatewayTable.TableName, ds.ClientTable.TableName);
+				SyncRefresh(null, ds.UserTable.TableName, ds.UserGroupTable.TableName, ds.GroupToClientsTable.TableName);
+
+				Assert.Equal(6, ds.TickerTable.Count);
+				Assert.Equal(4, ds.ClientTable.Count);
+				Assert.Equal("CalraNor.GatewayModule", ds.GatewayTable[0].typeName);
+				MainDataset.UserTableRow user = ds.UserTable.FindByid(AdminId);
+				Assert.Equal("admin", user.login);
+				Assert.True(user.IspasswordNull());
+				Assert.True(ds.UserGroupTable.FindByid(user.groupId).IsparentGroupIdNull());
+				Assert.NotEqual(TimeSpan.MinValue, ClientDataCache.Instance.DataCache.ServTimeSpan);
+			});
+		}
+
+		[Fact]
+		public void ChangeIsSentAndComesBackWithTheNextRefresh()
+		{
+			OnUiThread(ds =>
+			{
+				SyncRefresh(null, ds.ClientTable.TableName);
+				ds.ClientTable.FindByid(Gamma).disabled = true;
+				ClientDataCache.Instance.DataCache.SendChanges();
+				Assert.True(_server.Data.ClientTable.FindByid(Gamma).disabled);
+
+				ds.ClientTable.Clear();
+				ds.ClientTable.AcceptChanges();
+				SyncRefresh(null, ds.ClientTable.TableName);
+				Assert.True(ds.ClientTable.FindByid(Gamma).disabled);
+				Assert.False(ds.ClientTable.FindByid(Alpha).disabled);
+			});
+		}
+
+		[Fact]
+		public void OrderIsAddedAndWithdrawn()
+		{
+			OnUiThread(ds =>
+			{
+				DataCache cache = ClientDataCache.Instance.DataCache;
+				StandartFilterInfo sber = new StandartFilterInfo(new Guid[] { Sber });
+				Guid orderId = Guid.NewGuid();
+				cache.AddOrder10(null, Sber, Alpha, AdminId, 11, false, 3, 2900m, new byte[] { 0 }, Guid.Empty, "", false, false,
+					Guid.Empty, Guid.Empty, orderId, "telegram", null, Guid.Empty);
+				Assert.NotNull(OrderDataCache.Instance.MyOrdersTable.FindByid(orderId));
+
+				SyncRefresh(sber, ds.OrderTable.TableName, ds.QuotationTable.TableName);
+				Assert.Equal(30m, ds.OrderTable.FindByid(orderId).startAmountInUnits);
+				Assert.Equal(2900m, ds.QuotationTable.FindBytickerId(Sber).bidPrice);
+
+				Assert.ThrowsAny<Exception>(() => cache.DelOrder(orderId, "telegram", null, Guid.Empty, 2));
+				cache.DelOrder(orderId, "telegram", null, Guid.Empty, 3);
+				SyncRefresh(sber, ds.OrderTable.TableName, ds.QuotationTable.TableName);
+				Assert.True(ds.OrderTable.FindByid(orderId).deleted);
+				Assert.Equal(2895m, ds.QuotationTable.FindBytickerId(Sber).bidPrice);
+			});
+		}
+
+		private class Chart : IArcTableWorker
+		{
+			public ArcTableWorker Worker;
+
+			public void ArcDataDownloaded(ArcTableWorker arcTableWorker)
+			{
+				Worker = arcTableWorker;
+			}
+		}
+
+		private static MainDataset.ArcCandelsTemplRow[] Rows(MainDataset.ArcCandelsTemplDataTable table)
+		{
+			return table.Cast<MainDataset.ArcCandelsTemplRow>().ToArray();
+		}
+
+		[Fact]
+		public void CandlesComeByInterval()
+		{
+			OnUiThread(ds =>
+			{
+				DataCache cache = ClientDataCache.Instance.DataCache;
+				MainDataset.ArcCandelsTemplDataTable days = cache.GetArcQuotationData(Sber, 0, AcrQuotationFactory.IntervalType.DAY1);
+				MainDataset.ArcCandelsTemplDataTable hours = cache.GetArcQuotationData(Sber, 0, AcrQuotationFactory.IntervalType.HOUR1);
+				Assert.Equal(3, days.Count);
+				Assert.True(hours.Count > days.Count);
+				Assert.Equal(Rows(days).Sum(d => d.volume), Rows(hours).Sum(h => h.volume));
+				Assert.Equal(days[0].openPrice, hours[0].openPrice);
+				Assert.Equal(days[2].closePrice, hours[hours.Count - 1].closePrice);
+				Assert.Equal(Rows(days).Max(d => d.highPrice), Rows(hours).Max(h => h.highPrice));
+				Assert.Equal(0, cache.GetArcQuotationData(Sber, days[2].intervalNumber + 1, AcrQuotationFactory.IntervalType.DAY1).Count);
+
+				// A chart's subscription: the same candles, handed over on the UI thread.
+				Chart chart = new Chart();
+				ArcDataCache.Instance.RegistryTicker(ArcDataCache.TableType.ArcQuotation, AcrQuotationFactory.IntervalType.DAY1, Sber, chart);
+				for (int i = 0; i < 100 && chart.Worker == null; i++)
+				{
+					Application.DoEvents();
+					Thread.Sleep(50);
+				}
+				Assert.Equal(3, chart.Worker.ArcCandlesTable.Count);
+			});
+		}
+	}
+}
