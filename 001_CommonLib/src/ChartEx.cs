@@ -643,6 +643,7 @@ namespace CommonLib
                 if (_arcTableWorker != null)
                 {
                     _arcTableWorker.ArcRowChanged -= new ArcTableWorker.ArcRowEventHandler(_arcTableWorker_ArcRowChanged);
+                    _arcTableWorker.ArcRowAdded -= new ArcTableWorker.ArcRowEventHandler(_arcTableWorker_ArcRowAdded);
                 }
 
                 _arcTableWorker = value;
@@ -651,6 +652,7 @@ namespace CommonLib
                 if (_arcTableWorker != null)
                 {
                     _arcTableWorker.ArcRowChanged += new ArcTableWorker.ArcRowEventHandler(_arcTableWorker_ArcRowChanged);
+                    _arcTableWorker.ArcRowAdded += new ArcTableWorker.ArcRowEventHandler(_arcTableWorker_ArcRowAdded);
                 }
             }
         }

@@ -593,6 +593,7 @@ namespace CommonLib
             if (bReturnFocus)
             {
                 _applyParams.Init(controlNavigation);
+                _bIsReturnFocus = true;
                 if (!_bIsTimerStarted)
                 {
                     _bIsTimerStarted = true;
@@ -962,7 +963,7 @@ namespace CommonLib
             _barZoomIn.Enabled = actionSupported._barZoomIn_Enabled;
             _barZoomOut.Enabled = actionSupported._barZoomOut_Enabled;
             _barM1.Enabled = actionSupported._barM1_Enabled;
-            _barM5.Enabled = actionSupported._barM15_Enabled;
+            _barM5.Enabled = actionSupported._barM5_Enabled;
             _barM15.Enabled = actionSupported._barM15_Enabled;
             _barM30.Enabled = actionSupported._barM30_Enabled;
             _barH1.Enabled = actionSupported._barH1_Enabled;

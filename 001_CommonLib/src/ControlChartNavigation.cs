@@ -82,7 +82,7 @@ namespace CommonLib
         {
             try
             {
-                _chartControl.AddHLineToMainArea(BSChartTypes.LabelPosition.Left, true);
+                _chartControl.AddHLineToMainArea(BSChartTypes.LabelPosition.LP_LEFT, true);
             }
             catch { }
         }
@@ -91,7 +91,7 @@ namespace CommonLib
         {
             try
             {
-                _chartControl.AddVLineToMainArea(BSChartTypes.LabelPosition.Left, true);
+                _chartControl.AddVLineToMainArea(BSChartTypes.LabelPosition.LP_LEFT, true);
             }
             catch { }
         }

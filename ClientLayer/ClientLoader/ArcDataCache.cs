@@ -20,8 +20,10 @@ namespace ClientLoader
 	{
 		public delegate void ArcRowEventHandler(MainDataset.ArcCandelsTemplRow row);
 
-		/// <summary>A candle was added or changed by new deals (UI thread).</summary>
+		/// <summary>A candle was changed by new deals (UI thread).</summary>
 		public event ArcRowEventHandler ArcRowChanged;
+		/// <summary>A candle was added by new deals (UI thread).</summary>
+		public event ArcRowEventHandler ArcRowAdded;
 
 		internal ArcTableWorker(Guid tickerId, AcrQuotationFactory.IntervalType intervalType)
 		{
@@ -37,9 +39,9 @@ namespace ClientLoader
 		/// <summary>Downloaded and handed to the listener (UI thread).</summary>
 		internal bool Loaded { get; set; }
 
-		internal void RaiseArcRowChanged(MainDataset.ArcCandelsTemplRow row)
+		internal void RaiseArcRow(MainDataset.ArcCandelsTemplRow row, bool added)
 		{
-			ArcRowEventHandler handler = ArcRowChanged;
+			ArcRowEventHandler handler = added ? ArcRowAdded : ArcRowChanged;
 			if (handler != null)
 				handler(row);
 		}
@@ -48,7 +50,7 @@ namespace ClientLoader
 	/// <summary>
 	/// Archive candles for the charts: RegistryTicker downloads a ticker's candles in the background and hands them
 	/// to the listener; when the ticker's deals change (DealTable refreshes), the candles from the last one on are
-	/// fetched again and the listener's worker raises ArcRowChanged for each new or changed one.
+	/// fetched again and the listener's worker raises ArcRowAdded for each new one and ArcRowChanged for each changed one.
 	/// </summary>
 	public class ArcDataCache
 	{
@@ -159,7 +161,8 @@ namespace ClientLoader
 						foreach (MainDataset.ArcCandelsTemplRow candle in page)
 						{
 							MainDataset.ArcCandelsTemplRow row = (MainDataset.ArcCandelsTemplRow)table.Rows.Find(candle.intervalNumber);
-							if (row == null)
+							bool added = row == null;
+							if (added)
 							{
 								row = table.NewArcCandelsTemplRow();
 								row.ItemArray = candle.ItemArray;
@@ -170,7 +173,7 @@ namespace ClientLoader
 							else
 								continue;
 							row.AcceptChanges();
-							worker.RaiseArcRowChanged(row);
+							worker.RaiseArcRow(row, added);
 						}
 					}
 				});
