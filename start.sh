@@ -3,6 +3,7 @@
 # it restarted, e.g. after a language switch) has exited. Build first: dotnet build MelraVan.sln
 cd "$(dirname "$0")"
 export TZDIR="$PWD/tz" MONO_IOMAP=all
+stubs/ADODB/db.sh start || echo "The database for the ODBC export is not running (see README)."
 mono bin/Server.exe & server=$!
 sleep 1
 mono bin/MelraVan.exe "$@"

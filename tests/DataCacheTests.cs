@@ -96,8 +96,8 @@ namespace Tests
 					ds.SectionsTable.TableName, ds.GatewayTable.TableName, ds.ClientTable.TableName);
 				SyncRefresh(null, ds.UserTable.TableName, ds.UserGroupTable.TableName, ds.GroupToClientsTable.TableName);
 
-				Assert.Equal(6, ds.TickerTable.Count);
-				Assert.Equal(4, ds.ClientTable.Count);
+				Assert.Equal(_server.Data.TickerTable.Count, ds.TickerTable.Count);
+				Assert.Equal(_server.Data.ClientTable.Count, ds.ClientTable.Count);
 				Assert.Equal("CalraNor.GatewayModule", ds.GatewayTable[0].typeName);
 				MainDataset.UserTableRow user = ds.UserTable.FindByid(AdminId);
 				Assert.Equal("admin", user.login);

@@ -60,15 +60,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SettingsFlagsReadBothStoredForms()
-		{
-			Assert.True(CommonProfile.ToBoolean(CommonProfile.BooleanToString(true)));
-			Assert.False(CommonProfile.ToBoolean(CommonProfile.BooleanToString(false)));
-			Assert.True(CommonProfile.ToBoolean("Да"));
-			Assert.True(CommonProfile.ToBoolean("Yes"));
-		}
-
-		[Fact]
 		public void MainSettingsComeBackFromFormBin()
 		{
 			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "form.bin");

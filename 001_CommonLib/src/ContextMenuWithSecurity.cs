@@ -50,6 +50,11 @@ namespace CommonLib
             return dNewMenuItem;
         }
 
+        public DevExpress.XtraBars.BarButtonItem AddMenuItem(string caption, DevExpress.XtraBars.ItemClickEventHandler onClick, ClientSecurity.AccessMode accessMode)
+        {
+            return AddMenuItem(caption, onClick, accessMode, ClientSecurity.AccessObject.Unknown);
+        }
+
         public DevExpress.XtraBars.BarButtonItem AddMenuItem(string caption, DevExpress.XtraBars.ItemClickEventHandler onClick, ClientSecurity.AccessMode accessMode, ClientSecurity.AccessObject accessObject)
         {
             if (_ctxtMenu.Manager == null)

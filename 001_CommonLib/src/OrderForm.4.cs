@@ -457,8 +457,6 @@ namespace CommonLib
             if (addrId != Guid.Empty)
                 ot = DigitalSignUtil.OrderType.AdrDealMessage;
             DateTime tserv = DateTime.Now - ClientDataCache.Instance.DataCache.ServTimeSpan;
-            // The telegram describes orderId and orderAmount from the arguments, but the delete
-            // call below uses the form's own _orderId and _delOrderAmount fields.
             string telegram = DigitalSignUtil.GetTelegramm(DigitalSignUtil.Action.Delete_Order,
                                                 ot,
                                                 orderId,
@@ -478,7 +476,7 @@ namespace CommonLib
             byte[] sign = null;
             if (GenerateSignIfNeeded(f, tickerId, clientId, telegram, _iBSHost.UserId, out sign, out certId) == true)
             {
-                ClientDataCache.Instance.DataCache.DelOrder(this._orderId, telegram, sign, certId, this._delOrderAmount);
+                ClientDataCache.Instance.DataCache.DelOrder(orderId, telegram, sign, certId, orderAmount);
             }
             else
             {
@@ -511,9 +509,8 @@ namespace CommonLib
                 Guid retVal = Guid.Empty;
                 
                 Guid sectionId = (System.Guid)this._sectionLookUpEdit.EditValue;
-                // Lookup uses the _sectionId field, not the picker value read on the line before;
-                // a missing section yields Guid.Empty.
-                SectionsTableRow row = ClientDataCache.Instance.DataSet.SectionsTable.FindByid(this._sectionId);
+                // A missing section yields Guid.Empty.
+                SectionsTableRow row = ClientDataCache.Instance.DataSet.SectionsTable.FindByid(sectionId);
                 if (row != null)
                     retVal = (Guid)row.gateId;
 

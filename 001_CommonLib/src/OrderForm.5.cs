@@ -112,8 +112,8 @@ namespace CommonLib
         }
 
         /// <summary>
-        /// Prepares a reply to a directed deal message. The form opens on the opposite side of the
-        /// message, since isSell is !adrDeal.isBid. The user may then delete the message, and the
+        /// Prepares a reply to a directed deal message. The form opens on the side of the message,
+        /// since isSell is !adrDeal.isBid. The user may then delete the message, and the
         /// delayed-order option is preset from the message time.
         /// </summary>
         public bool LoadData(AdrDealsMessagesTableRow adrDeal)
@@ -1124,9 +1124,10 @@ namespace CommonLib
                     {
                         if (_orderFormInstance != null )
                         {
-                            // The default user is applied only in Add mode, and only when the
-                            // default client for this gateway and the default user both exist in
-                            // the cache. The default client itself is not assigned here.
+                            // The default user and client are applied only in Add mode, and only
+                            // when the default client for this gateway and the default user both
+                            // exist in the cache; the client, if the section lists it, goes after
+                            // the user, whose change rebuilds the client list.
                             if (_orderFormInstance.GetDefaultClient(sr.gateId) != Guid.Empty)
                             {
                                 if (_orderFormInstance.DefaultUser != Guid.Empty    && FormMode.Add == _formMode)
@@ -1136,6 +1137,9 @@ namespace CommonLib
                                         if (ClientDataCache.Instance.DataSet.UserTable.FindByid(_orderFormInstance.DefaultUser) != null)
                                         {
                                             this._userLookUpEdit.EditValue = _orderFormInstance.DefaultUser;
+                                            foreach (ClientWrapper clientW in _clients)
+                                                if (clientW.id == _orderFormInstance.GetDefaultClient(sr.gateId))
+                                                    ConfigBrokerClient(clientW.id);
                                             _cbSetDefaultClient.Checked = true;
                                         }
                                     

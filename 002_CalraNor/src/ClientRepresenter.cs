@@ -32,8 +32,9 @@ namespace CalraNor
         private CustomAdminNodeType _customAdminNodeType;
 
         /// <summary>
-        /// The base worker gets the client table, its id column for both key arguments, the deleted
-        /// column and the name column as display text.
+        /// The base worker gets the client table, its id column, its gateway id column as the parent
+        /// key (new clients go under their gateway's node), the deleted column and the name column as
+        /// display text.
         /// </summary>
         public ClientNodeWorker(TreeNode parent,
             ContextMenuWithSecurity contextMenu,
@@ -42,7 +43,7 @@ namespace CalraNor
             : base(parent,
             ClientDataCache.Instance.DataSet.ClientTable,
             ClientDataCache.Instance.DataSet.ClientTable.idColumn.ColumnName,
-            ClientDataCache.Instance.DataSet.ClientTable.idColumn.ColumnName,
+            ClientDataCache.Instance.DataSet.ClientTable.gatewayIdColumn.ColumnName,
             ClientDataCache.Instance.DataSet.ClientTable.deletedColumn.ColumnName,
             new string[] { ClientDataCache.Instance.DataSet.ClientTable.nameColumn.ColumnName },
             "")

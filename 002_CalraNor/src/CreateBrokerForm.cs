@@ -56,6 +56,7 @@ namespace CalraNor
 			_bEditMode = false;
 			_bReadOnly = false;
 			_gatewayRow = gatewayRow;
+			LoadGateway();
 		}
 
 		protected override void Dispose( bool disposing )
@@ -433,6 +434,7 @@ namespace CalraNor
 			try
 			{
 				CheckData();
+				SaveData();
 
 				DialogResult = DialogResult.OK;
 			}
@@ -440,6 +442,50 @@ namespace CalraNor
 			{
 				ClientLogger.ShowError( this, ex);
 			}
+		}
+
+		/// <summary>Shows the trading system of the gateway the broker joins.</summary>
+		private void LoadGateway()
+		{
+			CylevoPublicCfgData publicData = new CylevoPublicCfgData();
+			publicData.Load(_gatewayRow.publicData);
+			_textTSCode.Text = publicData.TSCode;
+			_textTSName.Text = publicData.TSName;
+		}
+
+		/// <summary>
+		/// Adds the broker to the gateway's public data and sends it to the server; a code the
+		/// gateway already has is refused. A login's password is kept in its CommonHelper.Encode
+		/// form.
+		/// </summary>
+		private void SaveData()
+		{
+			CylevoPublicCfgData publicData = new CylevoPublicCfgData();
+			publicData.Load(_gatewayRow.publicData);
+			foreach (CylevoBrokerData existing in publicData.Brokers)
+			{
+				if (existing.Code == BSCode)
+				{
+					_textBrokerCode.Select();
+					throw new Exception(ResourceStrings.Instance.MSG_BROKER_CODE_EXISTS);
+				}
+			}
+			CylevoBrokerData broker = new CylevoBrokerData();
+			broker.Id = Guid.NewGuid();
+			broker.Name = BSName;
+			broker.Code = BSCode;
+			broker.IsWinLogon = IsWinLogon;
+			if (!IsWinLogon)
+			{
+				broker.Login = Login;
+				broker.Password = SpbBSKnownLayer.Framework.CommonHelper.Encode(Password);
+			}
+			broker.AutoAssignment = _checkAutoAssignment.Checked;
+			foreach (GroupItem item in _listBoxGroups.Items)
+				broker.Groups.Add(item.GroupId);
+			publicData.Brokers.Add(broker);
+			_gatewayRow.publicData = publicData.ToBytes();
+			ClientDataCache.Instance.DataCache.SendChanges();
 		}
 
 		/// <summary>

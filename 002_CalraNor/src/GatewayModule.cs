@@ -76,6 +76,7 @@ namespace CalraNor
             _gateContextMenu.AddMenuItem(ResourceStrings.Instance.CTXT_MENU_EDIT,       true,                 OnEditNode,                     CommonLib.ClientSecurity.AccessMode.Read,   CommonLib.ClientSecurity.AccessObject.AdviserSettings);
             _gateContextMenu.AddMenuItem(ResourceStrings.Instance.CTXT_MENU_DELETE,                           OnDeleteNode,                   CommonLib.ClientSecurity.AccessMode.Write,  CommonLib.ClientSecurity.AccessObject.AdviserSettings);
 			_gateContextMenu.AddMenuItem(ResourceStrings.Instance.CTXT_MENU_VIEW,                             OnViewNode,                     CommonLib.ClientSecurity.AccessMode.Read,   CommonLib.ClientSecurity.AccessObject.AdviserSettings);
+			_gateContextMenu.AddMenuItem(ResourceStrings.Instance.CTXT_MENU_ADD_BROKER, true,                 OnAddNewBS,                     CommonLib.ClientSecurity.AccessMode.Write,  CommonLib.ClientSecurity.AccessObject.Broker);
             _gateContextMenu.Popup += new EventHandler(_gateContextMenu_Popup);
 			// _clientContextMenu is never created here, so client tags built below carry a null
 			// context menu.
@@ -96,6 +97,24 @@ namespace CalraNor
 
 		protected void OnAddNewBS(object sender, DevExpress.XtraBars.ItemClickEventArgs args)
 		{
+			try
+			{
+				if (_treeView != null && _treeView.SelectedNode != null && _treeView.SelectedNode.Tag != null)
+				{
+					TreeNode nodeGateway = _treeView.SelectedNode;
+					MainDataset.GatewayTableRow rowGateway = (MainDataset.GatewayTableRow)((ExNodeTag)nodeGateway.Tag)._dr;
+					using (CreateBrokerForm form = new CreateBrokerForm(rowGateway))
+					{
+						// The form sends the broker to the server; the gateway's nodes show it.
+						if (form.ShowDialog(_parentWnd) == DialogResult.OK)
+							RefreshClients(nodeGateway, rowGateway);
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				ClientLogger.ShowError(_parentWnd, e);
+			}
         }
 
 		protected void OnAddNewClient(object sender, DevExpress.XtraBars.ItemClickEventArgs args)
@@ -444,9 +463,10 @@ namespace CalraNor
         }
     
 		/// <summary>
-		/// Rebuilds the client children of a gateway node. A user with no resolvable group gets an
-		/// empty node. A group without a parent group sees every client. Other groups see only
-		/// clients linked to their group in GroupToClientsTable.
+		/// Rebuilds the children of a gateway node: its trading system with the brokers, then the
+		/// clients. A user with no resolvable group sees no clients. A group without a parent group
+		/// sees every client. Other groups see only clients linked to their group in
+		/// GroupToClientsTable.
 		/// </summary>
 		private void RefreshClients(TreeNode nodeBS, MainDataset.GatewayTableRow gatewayRow)
 		{
@@ -454,6 +474,7 @@ namespace CalraNor
             CylevoExternalClientData tagCylevoExternalData = new CylevoExternalClientData ();
 
 			nodeBS.Nodes.Clear();
+			AddBrokerNodes(nodeBS, gatewayRow);
 
             int nImage;
             bool bAdmin = false;
@@ -519,6 +540,36 @@ namespace CalraNor
                 }
             }
         }
+
+		/// <summary>
+		/// Adds under the gateway node its trading system, from the gateway's public data, with a
+		/// node for each broker; a gateway without a trading system gets none. The nodes carry the
+		/// gateway row and have no menu; a broker node's id is the broker's, the trading system's
+		/// its code.
+		/// </summary>
+		private void AddBrokerNodes(TreeNode nodeGateway, MainDataset.GatewayTableRow gatewayRow)
+		{
+			CylevoPublicCfgData publicData = new CylevoPublicCfgData();
+			publicData.Load(gatewayRow.publicData);
+			if (publicData.TSCode.Length == 0)
+				return;
+			TreeNode nodeTS = AddNode(nodeGateway, publicData.TSCode + ": " + publicData.TSName, _customAdminNodeType.TS, gatewayRow, publicData.TSCode);
+			foreach (CylevoBrokerData broker in publicData.Brokers)
+				AddNode(nodeTS, broker.Code + ": " + broker.Name, _customAdminNodeType.BS, gatewayRow, broker.Id);
+		}
+
+		private static TreeNode AddNode(TreeNode parent, string text, int type, DataRow dr, object id)
+		{
+			ExNodeTag tag = new ExNodeTag();
+			tag._Type = type;
+			tag._dr = dr;
+			tag._rowUID = id;
+			TreeNode node = parent.Nodes.Add(text);
+			node.Tag = tag;
+			node.ImageIndex = type;
+			node.SelectedImageIndex = type;
+			return node;
+		}
 
         /// <summary>
         /// Returns without doing anything while a new-client update is running. This keeps the
@@ -792,12 +843,12 @@ namespace CalraNor
 
         public string GetDisplayClientCode(byte[] clientExternalData)
         {
-            return "";
+            return new CylevoExternalClientData(clientExternalData).Code;
         }
 
         public System.Guid GetBrokerIdOfClient(byte[] clientExternalData)
         {
-            return System.Guid.Empty;
+            return new CylevoExternalClientData(clientExternalData).BrokerId;
         }
 
         /// <summary>

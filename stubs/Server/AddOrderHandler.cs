@@ -2,10 +2,12 @@
 // are not matched.
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using DXChannels;
 using DXChannels.DXQueries;
+using DigitalSignService;
 using SpbBSKnownLayer;
 
 namespace Server
@@ -42,7 +44,9 @@ namespace Server
 				if (target == null || target.deleted)
 					throw new InvalidOperationException("Адресная заявка уже снята");
 			}
-			Orders.CheckSign(data, session, ticker, client, q.Sign, q.CertId);
+			Orders.CheckSign(data, session, ticker, client, q.Telegram, q.Sign, q.CertId, "Action=" + DigitalSignUtil.Action.New_Order,
+				"OrderId=" + q.OrderId, "Side=" + (q.IsSell ? DigitalSignUtil.Side.Ask : DigitalSignUtil.Side.Bid), "TickerId=" + ticker.id,
+				"ClientId=" + client.id, "Amount=" + q.Amount.ToString(CultureInfo.InvariantCulture), "Price=" + q.Price.ToString(CultureInfo.InvariantCulture));
 
 			MainDataset.OrderTableRow order = data.OrderTable.NewOrderTableRow();
 			order.id = q.OrderId;

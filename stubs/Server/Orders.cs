@@ -4,6 +4,9 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using DXChannels;
 using DXChannels.DXQueries;
 using SpbBSKnownLayer;
@@ -38,14 +41,32 @@ namespace Server
 			return client;
 		}
 
-		/// <summary>Where both the instrument and the account need it, a signature with a valid certificate of the user.</summary>
-		public static void CheckSign(MainDataset data, ClientSession session, MainDataset.TickerTableRow ticker, MainDataset.ClientTableRow client, byte[] sign, Guid certId)
+		/// <summary>
+		/// Where both the instrument and the account need it: a telegram naming the order (each of fields is one of
+		/// its lines, see DigitalSignUtil), signed (SHA-256, PKCS#1) with a valid certificate of the user, checked
+		/// with the public key of the certificate the server keeps.
+		/// </summary>
+		public static void CheckSign(MainDataset data, ClientSession session, MainDataset.TickerTableRow ticker, MainDataset.ClientTableRow client,
+			string telegram, byte[] sign, Guid certId, params string[] fields)
 		{
 			if (!ticker.needESign || !client.needESign)
 				return;
 			MainDataset.CertificateTableRow cert = data.CertificateTable.FindByid(certId);
 			if (sign == null || sign.Length == 0 || cert == null || cert.userId != session.UserId || cert.endDate < DateTime.Now)
 				throw new UnauthorizedAccessException("Заявка должна быть подписана действующим сертификатом пользователя");
+			if (cert.IscertDataNull())
+				throw new UnauthorizedAccessException("Сертификат " + cert.fileName + " не зарегистрирован на сервере");
+			X509Certificate2 x509 = new X509Certificate2(cert.certData);
+			RSA key = x509.GetRSAPublicKey();
+			if (key == null || !string.Equals(x509.Thumbprint, cert.thumbprint, StringComparison.OrdinalIgnoreCase)
+				|| !key.VerifyData(Encoding.UTF8.GetBytes(telegram ?? ""), sign, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1))
+				throw new UnauthorizedAccessException("Подпись заявки не подтверждается сертификатом " + cert.fileName);
+			string[] lines = (telegram ?? "").Split(new string[] { "\r\n" }, StringSplitOptions.None);
+			foreach (string field in fields)
+			{
+				if (Array.IndexOf(lines, field) < 0)
+					throw new UnauthorizedAccessException("Подписанная телеграмма не соответствует заявке (" + field + ")");
+			}
 		}
 
 		/// <summary>The best bid and ask of the ticker's active plain orders.</summary>

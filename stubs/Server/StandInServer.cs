@@ -9,6 +9,7 @@ using System.Security.Cryptography;
 using Belikov.GenuineChannels.GenuineTcp;
 using Belikov.GenuineChannels.Security.ZeroProofAuthorization;
 using Belikov.GenuineChannels.TransportContext;
+using CylevoData;
 using DXChannels;
 using DXChannels.DXQueries;
 using LanveViaCompressor;
@@ -69,7 +70,8 @@ namespace Server
 
 		/// <summary>
 		/// The data file's market days are moved, whole days at a time, so that its last deal falls on the latest day
-		/// before now: the trading tables' times (not the 2000-01-01 "no delay" mark) shift by the same days.
+		/// before now: the trading tables' times (not the 2000-01-01 "no delay" mark) and the sessions in the CalraNor
+		/// gateway's ticker data shift by the same days.
 		/// </summary>
 		private void MoveToToday()
 		{
@@ -93,6 +95,23 @@ namespace Server
 					}
 				}
 			}
+			foreach (MainDataset.TickerTableRow ticker in Data.TickerTable)
+			{
+				MainDataset.GatewayTableRow gateway = Data.GatewayTable.FindByid(ticker.gatewayId);
+				if (ticker.externalData == null || gateway == null || gateway.typeName != "CalraNor.GatewayModule")
+					continue;
+				CylevoTickerData session = new CylevoTickerData(ticker.externalData);
+				session.StartSession = ShiftDays(session.StartSession, days);
+				session.EndSession = ShiftDays(session.EndSession, days);
+				session.MainSessionEndTime = ShiftDays(session.MainSessionEndTime, days);
+				ticker.externalData = session.ToBytes();
+			}
+		}
+
+		/// <summary>The time days later; MinValue (not set) stays.</summary>
+		private static DateTime ShiftDays(DateTime time, int days)
+		{
+			return time == DateTime.MinValue ? time : time.AddDays(days);
 		}
 
 		public RSAParameters PublicKey

@@ -49,7 +49,7 @@ namespace CommonLib.Export
 
 			switch(exportUnit)
 			{
-				case SelectMetaStockProp.ExportUnit.Quotes:
+				case SelectMetaStockProp.ExportUnit.Quotations:
 					_cbInterval.Enabled = true;
 					_cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_MINUTE, IntervalType.MINUTE1));
 					_cbInterval.Properties.Items.Add(new MetastockIntervalItem(ResourceStrings.Instance.METASTOCK_INT_HOUR, IntervalType.HOUR1));

@@ -162,9 +162,11 @@ namespace CommonLib.Export {
 				strParams += "?";
 			}
 			// The column list and the placeholder count both come from the two maps, so they
-			// always agree in length. If either map is empty, the SQL gets an empty entry next to
-			// the comma.
-			cmd.CommandText = "INSERT INTO " + _exportParameters.DbTableName + " (" + GetPKColumnsForQuery(null, null) + "," + GetDBColumnsForQuery(null) + ")";
+			// always agree in length. A table without key columns lists only the value columns.
+			string strColumns = GetPKColumnsForQuery(null, null);
+			if(strColumns.Length > 0 && _exportParameters.DbFiledToViewField.Count > 0)
+				strColumns += ",";
+			cmd.CommandText = "INSERT INTO " + _exportParameters.DbTableName + " (" + strColumns + GetDBColumnsForQuery(null) + ")";
 			cmd.CommandText += " VALUES (" + strParams + ")";
 
 			// The INSERT lists key columns first, so the key values must be appended before the
@@ -190,6 +192,9 @@ namespace CommonLib.Export {
 		}
 
 		void DeleteDataRow(DataRow dr) {
+			// Without key columns the database row cannot be told apart, so it is left.
+			if(_exportParameters.DbFiledToPKField.Count == 0)
+				return;
 			object pk = dr[0, System.Data.DataRowVersion.Original];
 			CommandClass cmd = new CommandClass();
 			cmd.CommandText = "DELETE FROM " + _exportParameters.DbTableName + " WHERE " + GetPKColumnsForQuery("=?", " AND ");
@@ -220,6 +225,9 @@ namespace CommonLib.Export {
 		}
 
 		bool IsRowExistInDB(DataRow dr) {
+			// Without key columns no row can be found again, so each change is inserted.
+			if(_exportParameters.DbFiledToPKField.Count == 0)
+				return false;
 			CommandClass cmd = new CommandClass();
 			cmd.CommandText = "SELECT " + GetPKColumnsForQuery(null, null) + " FROM " + _exportParameters.DbTableName + " WHERE " + GetPKColumnsForQuery("=?", " AND ");
 			cmd.ActiveConnection = _adoConn;

@@ -145,14 +145,14 @@ namespace CommonLib.Export
                         {
                             GridColumn col = columns[colIx];
 
-                            object val = _gridView.GetRowCellValue(rIx, col);
                             object o;
                             if (col != null)
                             {
+                                object val = _gridView.GetRowCellValue(rIx, col);
                                 // Decimals are written in invariant format so Excel receives a dot
                                 // separator whatever the grid's display culture. Other types use
                                 // the grid's display text.
-                                if (val.GetType() == typeof(Decimal))
+                                if (val is Decimal)
                                 {
                                     o = ((Decimal)val).ToString(System.Globalization.NumberFormatInfo.InvariantInfo);
                                 }
@@ -185,6 +185,71 @@ namespace CommonLib.Export
                 // Remembered so the next refresh knows how many old rows to clear.
                 _nPrevRowCount = _gridView.RowCount;
             }
+        }
+
+        /// <summary>
+        /// Asks for the export settings, keeps them with the grid, then opens Excel: a new workbook (from the template
+        /// when one is chosen, its first sheet named as asked unless the template has that sheet) or the chosen open
+        /// workbook and sheet. Refreshes of the grid's table are followed from here on.
+        /// </summary>
+        public override bool PrepareToStart()
+        {
+            bool bResult = false;
+            SelectExcelProp form = new SelectExcelProp(_exportParameters);
+
+            if (form.ShowDialog() == DialogResult.OK)
+            {
+                _exportParameters = form.ExportParameters;
+                _gridView.SetExportParameters(_exportParameters);
+
+                _app = new Excel.Application();
+                try
+                {
+                    if (_exportParameters.NewExcel)
+                    {
+                        _workbook = _app.Workbooks.Add(_exportParameters.UseTemplateFile ? (object)_exportParameters.TemplateFile : Type.Missing);
+                        _worksheet = FindWorksheet(_exportParameters.WSName);
+                        if (_worksheet == null)
+                        {
+                            _worksheet = (Excel.Worksheet)_workbook.Worksheets[1];
+                            _worksheet.Name = _exportParameters.WSName;
+                        }
+                    }
+                    else
+                    {
+                        _workbook = _app.Workbooks.Open(_exportParameters.WBName);
+                        _worksheet = FindWorksheet(_exportParameters.WSName);
+                        if (_worksheet == null)
+                            throw new Exception(string.Format("В книге {0} нет листа {1}", _workbook.Name, _exportParameters.WSName));
+                    }
+                }
+                catch
+                {
+                    _app.Quit();
+                    _app = null;
+                    throw;
+                }
+
+                // StartRow and StartColumn are 1-based, the offsets are added to Excel's 1-based cells.
+                _nRowOffset = _exportParameters.StartRow - 1;
+                _nColumnOffset = _exportParameters.StartColumn - 1;
+                _nPrevRowCount = 0;
+                _errCount = 0;
+
+                ConnectEvents();
+                bResult = true;
+            }
+            return bResult;
+        }
+
+        private Excel.Worksheet FindWorksheet(string name)
+        {
+            foreach (Excel.Worksheet ws in _workbook.Worksheets)
+            {
+                if (ws.Name == name)
+                    return ws;
+            }
+            return null;
         }
 
         public override bool StartExport()

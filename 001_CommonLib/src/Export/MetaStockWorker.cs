@@ -548,8 +548,8 @@ namespace CommonLib.Export
 			{
 				binFormatter = new BinaryFormatter();
 
-				fs = File.Open(_paramFileName, FileMode.OpenOrCreate, FileAccess.Write);				
-				binFormatter.Serialize(fs, _exportParameters);												
+				fs = File.Open(_paramFileName, FileMode.Create, FileAccess.Write);				
+				binFormatter.Serialize(fs, param);												
 			} 
 			finally 
 			{

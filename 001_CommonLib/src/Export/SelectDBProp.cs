@@ -5,6 +5,7 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Grid;
 using ADODB;
 using System.Data;
+using System.Windows.Forms;
 
 using SpbBSKnownLayer.Resources;
 
@@ -230,6 +231,7 @@ namespace CommonLib.Export
 				if(!bFounded)
 				{
 					_dt.Rows.Add(new object[]{true, pk[i].Caption, pk[i].DataType.Name, null});
+					_viewCaptionToViewField[pk[i].Caption] = pk[i].ColumnName;
 				}
 			}
 			

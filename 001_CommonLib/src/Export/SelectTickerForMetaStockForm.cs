@@ -406,12 +406,10 @@ namespace CommonLib.Export
 
     private void SelectTickerForm_Load(object sender, System.EventArgs e)
     {
-      // With a single gateway its id is chosen and the editor locked.
-      if (ClientDataCache.Instance.DataSet.GatewayTable.Rows.Count == 1)
+      // With a single section offered it is chosen and the editor locked.
+      if (_dvSections.Count == 1)
       {
-        // This sets the section editor to the gateway id, which then filters tickers by section
-        // id.
-        _gateLookUpEdit.EditValue = ClientDataCache.Instance.DataSet.GatewayTable.Rows[0][ClientDataCache.Instance.DataSet.GatewayTable.idColumn.ColumnName];
+        _gateLookUpEdit.EditValue = _dvSections[0][ClientDataCache.Instance.DataSet.SectionsTable.idColumn.ColumnName];
         _gateLookUpEdit.Enabled = false;
       }
 

@@ -49,6 +49,7 @@ namespace SpbBSKnownLayer.Resources
 		public string CTXT_MENU_REFRESH_CLIENTS => T("Обновить счета", "Refresh accounts");
 		public string CTXT_MENU_START => T("Запустить шлюз", "Start gateway");
 		public string CTXT_MENU_STOP => T("Остановить шлюз", "Stop gateway");
+		public string CTXT_MENU_ADD_BROKER => T("Добавить брокера...", "Add broker...");
 		public string MSG_CTXT_COLUMNS => T("Столбцы", "Columns");
 		public string MSG_CTXT_RUNTIME_COLUMNS_CUST => T("Выбор столбцов...", "Column chooser...");
 		public string MSG_CTXT_COLUMN_FIXWIDTH => T("Столбцы по ширине окна", "Fit columns to window");
@@ -158,6 +159,7 @@ namespace SpbBSKnownLayer.Resources
 		public string MSG_TEXT_REFRESH_NODE => T("Обновление...", "Refreshing...");
 		public string MSG_ENTER_AUTH_METHOD => T("Задайте способ аутентификации: отметьте смену пароля при первом входе", "Set the authentication method: check the password change at first login");
 		public string MSG_ERROR_BROKER_CODE => T("Код брокера должен состоять из двух цифр", "The broker code must be two digits");
+		public string MSG_BROKER_CODE_EXISTS => T("Брокер с таким кодом уже есть", "A broker with this code exists");
 
 		// Chart interval suffixes of panel captions
 		public string MSG_INTERVAL_1M => T(" (1 минута)", " (1 minute)");

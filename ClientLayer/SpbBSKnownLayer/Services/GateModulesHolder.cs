@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Windows.Forms;
+using ClientLoader;
 
 namespace SpbBSKnownLayer.Services
 {
@@ -10,10 +13,14 @@ namespace SpbBSKnownLayer.Services
 	/// name such as "CalraNor.GatewayModule"). The module is created once per process with its
 	/// parameterless constructor and kept; callers cast it to CommonLib.IGateWorker. The type is looked
 	/// for in the loaded assemblies, then in the DLLs of the install folder (where gateway plug-ins lie).
+	/// The module gets the program's host through its InitComponents(IBSHost): the host is the main window, which
+	/// the data cache has as its sync control.
 	/// </summary>
 	public class GateModulesHolder
 	{
 		private static readonly Dictionary<string, object> _modules = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+		/// <summary>The host each module was initialised with.</summary>
+		private static readonly Dictionary<object, Control> _hosts = new Dictionary<object, Control>();
 
 		/// <summary>
 		/// The module for the type name, or null when no such type is found.
@@ -22,9 +29,9 @@ namespace SpbBSKnownLayer.Services
 		{
 			if (string.IsNullOrEmpty(typeName))
 				return null;
+			object module;
 			lock (_modules)
 			{
-				object module;
 				if (!_modules.TryGetValue(typeName, out module))
 				{
 					Type type = FindType(typeName);
@@ -33,7 +40,41 @@ namespace SpbBSKnownLayer.Services
 					module = Activator.CreateInstance(type);
 					_modules[typeName] = module;
 				}
-				return module;
+			}
+			InitComponents(module);
+			return module;
+		}
+
+		/// <summary>
+		/// Calls the module's InitComponents with the host on the host's thread, once per host (again after a new
+		/// main window); before the data cache exists, or when its sync control is no host, the module waits.
+		/// </summary>
+		private static void InitComponents(object module)
+		{
+			Control host = ClientDataCache.Instance == null ? null : ClientDataCache.Instance.DataCache.SyncControl;
+			MethodInfo init = module.GetType().GetMethod("InitComponents");
+			if (host == null || host.IsDisposed || init == null || init.GetParameters().Length != 1
+				|| !init.GetParameters()[0].ParameterType.IsInstanceOfType(host))
+				return;
+			lock (_modules)
+			{
+				Control done;
+				if (_hosts.TryGetValue(module, out done) && done == host)
+					return;
+				_hosts[module] = host;
+			}
+			try
+			{
+				if (host.InvokeRequired)
+					host.Invoke(new MethodInvoker(delegate { init.Invoke(module, new object[] { host }); }));
+				else
+					init.Invoke(module, new object[] { host });
+			}
+			catch (TargetInvocationException ex)
+			{
+				lock (_modules)
+					_hosts.Remove(module);
+				ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
 			}
 		}
 

@@ -15,8 +15,45 @@ namespace DevExpress.XtraEditors
 	public class XtraForm : Form
 	{
 		private readonly UserLookAndFeel _lookAndFeel = new UserLookAndFeel();
+		private bool _loaded;
 
 		public UserLookAndFeel LookAndFeel { get { return _lookAndFeel; } }
+
+		private bool _shown;
+		private bool? _showInTaskbar;
+
+		/// <summary>Mono raises Load again when a handle-recreating property is set during Load; the
+		/// form loads once, as on Windows.</summary>
+		protected override void OnLoad(EventArgs e)
+		{
+			if (_loaded)
+				return;
+			_loaded = true;
+			base.OnLoad(e);
+		}
+
+		/// <summary>Set before the form is first shown, the value waits for Shown: Mono's handle
+		/// recreation at that point leaves the old window on the screen.</summary>
+		public new bool ShowInTaskbar
+		{
+			get { return _showInTaskbar ?? base.ShowInTaskbar; }
+			set
+			{
+				if (IsHandleCreated && !_shown)
+					_showInTaskbar = value;
+				else
+					base.ShowInTaskbar = value;
+			}
+		}
+
+		protected override void OnShown(EventArgs e)
+		{
+			_shown = true;
+			if (_showInTaskbar.HasValue)
+				base.ShowInTaskbar = _showInTaskbar.Value;
+			_showInTaskbar = null;
+			base.OnShown(e);
+		}
 	}
 
 	/// <summary>Message box; returns the button the user pressed.</summary>
