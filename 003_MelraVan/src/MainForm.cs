@@ -356,6 +356,12 @@ namespace MelraVan
 			_canSaveWindowSize = false;
 			_formSettings = CommonLib.MainSettings.Instance;
 			_formSettings.ResetWS += new EventHandler(_formSettings_ResetWS);
+			if(ResourceStrings.Instance.Localizer.Language == SpbBSLocalizer.LANGUAGE.RUS)
+			{
+				DevExpress.XtraBars.Localization.BarLocalizer.Active = new CommonLib.Localization.RussianBarLocalizer(_barManager1);
+				DevExpress.XtraGrid.Localization.GridLocalizer.Active = new CommonLib.Localization.RussianGridLocalizer();
+				DevExpress.XtraEditors.Controls.Localizer.Active = new CommonLib.Localization.RussianEditorsLocalizer();
+			}
 			_barManager1.GetController().Changed += new EventHandler( BarStyle_Changed );
 
 			_currentControlWrapper = null;
