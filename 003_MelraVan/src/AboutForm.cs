@@ -120,6 +120,14 @@ namespace MelraVan
             }
             catch (Exception)
             {
+                // Mono on Linux hands no URL to the shell: the desktop's opener is asked directly.
+                try
+                {
+                    System.Diagnostics.Process.Start("xdg-open", e.Link.LinkData as string);
+                }
+                catch (Exception)
+                {
+                }
             }
         }
     }

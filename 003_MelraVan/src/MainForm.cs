@@ -390,12 +390,16 @@ namespace MelraVan
 			_errStatusDev.ImageIndex = (int)IconIndex.IEmptyStatusIconIndex;
 			_msgStatusDev.ImageIndex = (int)IconIndex.IEmptyStatusIconIndex;
 
+			this.UpdateUserSettings();
+
 			#region ver 2.1.19
 			LoadLastReadMsgTime();
 			#endregion 
 
 			ClientLogger.SetErrorProvider( this );
 			_workspaceManager.SetHost(this);
+			UserTickersHolder.Instance.Init(this);
+			UserTickersHolder.Instance.LoadTickers();
 
 			_logger = Logger.Instance;
 
@@ -441,8 +445,6 @@ namespace MelraVan
 			this.ShowInTaskbar = false;
 
 			MainSettings.Instance.DownloadHistoryChanged += new EventHandler(Instance_DownloadHistoryChanged);
-
-			this.UpdateUserSettings();
 
             // Started here, but its Tick handler and 2 s interval are attached in LoadData.
             _timerMsg.Start();
@@ -3372,7 +3374,15 @@ namespace MelraVan
 				System.Diagnostics.Process.Start("http://www.exchange.example/161");
 			}
 			catch(Exception)
-			{ }
+			{
+				// Mono on Linux hands no URL to the shell: the desktop's opener is asked directly.
+				try
+				{
+					System.Diagnostics.Process.Start("xdg-open", "http://www.exchange.example/161");
+				}
+				catch(Exception)
+				{ }
+			}
 		}
 
 		private void _barTechHelp_ItemClick(object sender, ItemClickEventArgs e)

@@ -35,6 +35,7 @@ namespace ClientLoader
 		private volatile bool _connectionLost;
 		private long _servTimeSpan = TimeSpan.MinValue.Ticks;
 		private int _failures;
+		private volatile Action _reloadDeals;
 
 		public event EventHandler TableRefreshed;
 		/// <summary>Sender: a SuccessTableRefreshedParam.</summary>
@@ -95,8 +96,13 @@ namespace ClientLoader
 			get { return _connectionLost; }
 			set
 			{
+				bool restored = _connectionLost && !value;
 				_connectionLost = value;
 				_failures = 0;
+				// The deals the reconnect emptied are asked for again once the connection is back.
+				Action reloadDeals = _reloadDeals;
+				if (restored && reloadDeals != null)
+					reloadDeals();
 			}
 		}
 
@@ -204,6 +210,7 @@ namespace ClientLoader
 		/// <summary>Loads the deals of the user's clients since dtStart (local time; MinValue: all), at most maxCount newest (-1: all).</summary>
 		public void DownloadUserDeals(DateTime dtStart, long maxCount)
 		{
+			_reloadDeals = () => DownloadUserDeals(dtStart, maxCount);
 			DateTime since = dtStart == DateTime.MinValue ? dtStart : dtStart + LocalTimeZoneDiff;
 			TableRequest request = new TableRequest(_ds.DealTable.TableName, _ds.DealTable, _proxy.ParametersCreator.CreateUserDeals(since, maxCount), null, null);
 			Refresh(new List<TableRequest> { request }, RaiseTableRefreshed, null);

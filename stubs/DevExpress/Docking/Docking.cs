@@ -105,6 +105,7 @@ namespace DevExpress.XtraBars.Docking
 		private DockVisibility _visibility = DockVisibility.Visible;
 		private FloatForm _floatForm;
 		private Splitter _splitter;
+		private Size _floatSize;
 		internal bool Tabbed;
 
 		internal DockPanel(DockManager manager, Guid id, bool isContainer)
@@ -165,7 +166,17 @@ namespace DevExpress.XtraBars.Docking
 
 		public Guid ID { get; internal set; }
 		public DockManager DockManager { get; internal set; }
-		public Size FloatSize { get; set; }
+		/// <summary>The client size of the panel's window when it floats; setting it resizes that window.</summary>
+		public Size FloatSize
+		{
+			get { return _floatSize; }
+			set
+			{
+				_floatSize = value;
+				if (_floatForm != null && _floatForm.ClientSize != value)
+					_floatForm.ClientSize = value;
+			}
+		}
 		public Point FloatLocation { get; set; }
 		/// <summary>The container panel holding this one, or null.</summary>
 		public DockPanel ParentPanel { get; internal set; }
@@ -539,6 +550,23 @@ namespace DevExpress.XtraBars.Docking
 			base.OnEnter(e);
 			if (DockManager != null && !IsContainer)
 				DockManager.ActivePanel = this;
+		}
+
+		protected override void OnHandleCreated(EventArgs e)
+		{
+			base.OnHandleCreated(e);
+			// Mono stacks the windows it (re)creates for a host's children in creation order: once shown, a panel
+			// filling the host goes back above the host's own controls it shares the area with.
+			if (_dock == DockingStyle.Fill && ParentPanel == null)
+				BeginInvoke(new MethodInvoker(delegate
+				{
+					Control host = Parent;
+					if (host != null && !IsDisposed && _dock == DockingStyle.Fill && ParentPanel == null && host.Controls.Count > 1)
+					{
+						host.Controls.SetChildIndex(this, 1);
+						host.Controls.SetChildIndex(this, 0);
+					}
+				}));
 		}
 
 		internal void ShowActive(bool active)

@@ -3,6 +3,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
@@ -50,7 +51,18 @@ namespace DevExpress.XtraEditors
 		{
 			_shown = true;
 			if (_showInTaskbar.HasValue)
-				base.ShowInTaskbar = _showInTaskbar.Value;
+			{
+				// An MDI container keeps its handle (Mono's recreation leaves its MDI area unpainted): the flag
+				// goes to the window style only.
+				FieldInfo flag = typeof(Form).GetField("show_in_taskbar", BindingFlags.NonPublic | BindingFlags.Instance);
+				if (IsMdiContainer && flag != null)
+				{
+					flag.SetValue(this, _showInTaskbar.Value);
+					UpdateStyles();
+				}
+				else
+					base.ShowInTaskbar = _showInTaskbar.Value;
+			}
 			_showInTaskbar = null;
 			base.OnShown(e);
 		}

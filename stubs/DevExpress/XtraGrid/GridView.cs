@@ -52,6 +52,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 			_optionsBehavior = new GridOptionsBehavior(changed);
 			_optionsCustomization = new GridOptionsCustomization(changed);
 			_optionsSelection = new GridOptionsSelection(changed);
+			// A new row font changes the row height, which the hosted grid takes on its next sync.
+			_appearance.Row.Changed += delegate { RequestSync(); };
 			VertScrollTipFieldName = string.Empty;
 		}
 

@@ -122,7 +122,8 @@ namespace DevExpress.XtraTab
 
 		public XtraTabPage SelectedTabPage
 		{
-			get { return SelectedTab as XtraTabPage; }
+			// Read by index: while the pages are being cleared Mono's SelectedTab indexes past the end.
+			get { return SelectedIndex >= 0 && SelectedIndex < base.TabPages.Count ? base.TabPages[SelectedIndex] as XtraTabPage : null; }
 			set
 			{
 				// A page not added yet is selected when it is added.
