@@ -1,29 +1,19 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Threading;
-using System.Windows.Forms;
 using System.Xml;
-using Belikov.GenuineChannels;
 using BSChartControl;
 using BSChartTypes;
 using ClientLoader;
-using DXChannels.DXQueries;
-using DXChannels.Proxies;
-using MelraVan;
 using SpbBSKnownLayer;
 using SpbBSKnownLayer.Framework;
-using SpbBSKnownLayer.Resources;
 using Xunit;
 
 namespace Tests
 {
 	/// <summary>The chart: its settings and zoom limits, and the candles of new deals on the server reaching it.</summary>
 	[Collection("RemoteServices")]
-	public class ChartTests
+	public class ChartTests : ServerTest
 	{
-		private static readonly Guid Sber = new Guid("7d6e0a06-0000-4000-8000-000000000001");
-
 		private static XmlElement Save(BSChart chart)
 		{
 			XmlElement node = new XmlDocument().CreateElement("Chart");
@@ -59,103 +49,48 @@ namespace Tests
 			}
 		}
 
-		private class Listener : IArcTableWorker
-		{
-			public ArcTableWorker Worker;
-
-			public void ArcDataDownloaded(ArcTableWorker arcTableWorker)
-			{
-				Worker = arcTableWorker;
-			}
-		}
-
-		private static void Pump(Func<bool> done)
-		{
-			for (int i = 0; i < 200 && !done(); i++)
-			{
-				Application.DoEvents();
-				Thread.Sleep(50);
-			}
-		}
-
 		/// <summary>A deal in a new hour adds a candle (ArcRowAdded), a deal in the same hour changes it (ArcRowChanged).</summary>
 		[Fact]
 		public void DealsOnTheServerReachAnOpenChart()
 		{
-			string dataFile = Path.GetTempFileName();
-			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerData.xml"), dataFile, true);
-			Server.StandInServer server = new Server.StandInServer(dataFile);
-			server.Start(0);
-			Exception failure = null;
-			try
+			OnUiThread((host, ds) =>
 			{
-				RemoteServices rs = RemoteServices.Instance;
-				rs.Login("127.0.0.1", "test", server.Port.ToString(), "admin", "admin", true, null);
-				Thread thread = new Thread(delegate()
+				try
 				{
-					using (Form form = new Form())
-					{
-						IntPtr handle = form.Handle;
-						try
-						{
-							MainDataset ds = new MainDataset();
-							string relative;
-							string host = GenuineUtility.Parse(string.Format("gtcp://127.0.0.1:{0}/dxchs", server.Port), out relative);
-							ClientDataCache.CreateAndInit(new DataCache(new ServerTablesProxy(rs.ITransportContext.KnownHosts.Get(host), "dxchs",
-								rs.GenuineTcpChannel, new DXStandartParametersCreator(ds), Logger.Instance, rs.TDes.CreateEncryptor(),
-								rs.TDes.CreateDecryptor(), ResourceStrings.Instance.Localizer), ds, form, rs.ServerLoginResult.UserId));
+					Listener chart = new Listener();
+					ArcDataCache.Instance.RegistryTicker(ArcDataCache.TableType.ArcQuotation, AcrQuotationFactory.IntervalType.HOUR1, Sber, chart);
+					Pump(() => chart.Worker != null);
+					ArcTableWorker worker = chart.Worker;
+					int count = worker.ArcCandlesTable.Count;
+					List<MainDataset.ArcCandelsTemplRow> added = new List<MainDataset.ArcCandelsTemplRow>();
+					List<MainDataset.ArcCandelsTemplRow> changed = new List<MainDataset.ArcCandelsTemplRow>();
+					worker.ArcRowAdded += r => added.Add(r);
+					worker.ArcRowChanged += r => changed.Add(r);
+					// As ChartEx.OnVolumeAdded: the ticker's deals are polled.
+					ClientDataCache.Instance.DataCache.AutoRefreshTables.AddTableWithTickerIds(ds.DealTable.TableName, new Guid[] { Sber });
 
-							Listener chart = new Listener();
-							ArcDataCache.Instance.RegistryTicker(ArcDataCache.TableType.ArcQuotation, AcrQuotationFactory.IntervalType.HOUR1, Sber, chart);
-							Pump(() => chart.Worker != null);
-							ArcTableWorker worker = chart.Worker;
-							int count = worker.ArcCandlesTable.Count;
-							List<MainDataset.ArcCandelsTemplRow> added = new List<MainDataset.ArcCandelsTemplRow>();
-							List<MainDataset.ArcCandelsTemplRow> changed = new List<MainDataset.ArcCandelsTemplRow>();
-							worker.ArcRowAdded += r => added.Add(r);
-							worker.ArcRowChanged += r => changed.Add(r);
-							// As ChartEx.OnVolumeAdded: the ticker's deals are polled.
-							ClientDataCache.Instance.DataCache.AutoRefreshTables.AddTableWithTickerIds(ds.DealTable.TableName, new Guid[] { Sber });
+					DateTime next = DateTime.Now.AddHours(1);
+					lock (_server.Data)
+						_server.Data.DealTable.AddDealTableRow(Guid.NewGuid(), Sber, Guid.Empty, Guid.Empty, next, 2950m, 4, 295m, 40m, 11800m);
+					Pump(() => added.Count > 0);
+					Assert.Equal(count + 1, worker.ArcCandlesTable.Count);
+					Assert.Equal(AcrQuotationFactory.DateToInterval(next, AcrQuotationFactory.IntervalType.HOUR1), added[0].intervalNumber);
+					Assert.Empty(changed);
 
-							DateTime next = DateTime.Now.AddHours(1);
-							lock (server.Data)
-								server.Data.DealTable.AddDealTableRow(Guid.NewGuid(), Sber, Guid.Empty, Guid.Empty, next, 2950m, 4, 295m, 40m, 11800m);
-							Pump(() => added.Count > 0);
-							Assert.Equal(count + 1, worker.ArcCandlesTable.Count);
-							Assert.Equal(AcrQuotationFactory.DateToInterval(next, AcrQuotationFactory.IntervalType.HOUR1), added[0].intervalNumber);
-							Assert.Empty(changed);
-
-							lock (server.Data)
-								server.Data.DealTable.AddDealTableRow(Guid.NewGuid(), Sber, Guid.Empty, Guid.Empty, next.AddSeconds(1), 2990m, 1, 299m, 10m, 2990m);
-							Pump(() => changed.Count > 0);
-							Assert.Single(added);
-							Assert.Equal(count + 1, worker.ArcCandlesTable.Count);
-							Assert.Equal(2950m, changed[0].openPrice);
-							Assert.Equal(2990m, changed[0].closePrice);
-							Assert.Equal(5, changed[0].volume);
-						}
-						catch (Exception ex)
-						{
-							failure = ex;
-						}
-						finally
-						{
-							ClientDataCache.Instance.DataCache.AutoRefreshTables.Stop();
-						}
-					}
-				});
-				thread.SetApartmentState(ApartmentState.STA);
-				thread.Start();
-				Assert.True(thread.Join(60000), "the test hangs");
-			}
-			finally
-			{
-				RemoteServices.Instance.Reset();
-				server.Stop();
-				File.Delete(dataFile);
-			}
-			if (failure != null)
-				throw new Exception(failure.Message, failure);
+					lock (_server.Data)
+						_server.Data.DealTable.AddDealTableRow(Guid.NewGuid(), Sber, Guid.Empty, Guid.Empty, next.AddSeconds(1), 2990m, 1, 299m, 10m, 2990m);
+					Pump(() => changed.Count > 0);
+					Assert.Single(added);
+					Assert.Equal(count + 1, worker.ArcCandlesTable.Count);
+					Assert.Equal(2950m, changed[0].openPrice);
+					Assert.Equal(2990m, changed[0].closePrice);
+					Assert.Equal(5, changed[0].volume);
+				}
+				finally
+				{
+					ClientDataCache.Instance.DataCache.AutoRefreshTables.Stop();
+				}
+			});
 		}
 	}
 }

@@ -1,17 +1,8 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Threading;
-using System.Windows.Forms;
-using Belikov.GenuineChannels;
 using ClientLoader;
-using CommonLib;
-using DXChannels.DXQueries;
-using DXChannels.Proxies;
-using MelraVan;
 using SpbBSKnownLayer;
 using SpbBSKnownLayer.Framework;
-using SpbBSKnownLayer.Resources;
 using Xunit;
 
 namespace Tests
@@ -21,75 +12,14 @@ namespace Tests
 	/// MainForm.LoadData does, each test on a UI thread of its own whose form is the cache's sync control.
 	/// </summary>
 	[Collection("RemoteServices")]
-	public class DataCacheTests : IDisposable
+	public class DataCacheTests : ServerTest
 	{
-		private static readonly Guid AdminId = new Guid("7d6e0a03-0000-4000-8000-000000000001");
-		private static readonly Guid Sber = new Guid("7d6e0a06-0000-4000-8000-000000000001");
-		private static readonly Guid Alpha = new Guid("7d6e0a07-0000-4000-8000-000000000001");
 		private static readonly Guid Gamma = new Guid("7d6e0a07-0000-4000-8000-000000000004");
-		private readonly string _dataFile = Path.GetTempFileName();
-		private readonly Server.StandInServer _server;
-
-		public DataCacheTests()
-		{
-			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerData.xml"), _dataFile, true);
-			_server = new Server.StandInServer(_dataFile);
-			_server.Start(0);
-			RemoteServices.Instance.Login("127.0.0.1", "test", _server.Port.ToString(), "admin", "admin", true, null);
-		}
-
-		public void Dispose()
-		{
-			RemoteServices.Instance.Reset();
-			_server.Stop();
-			File.Delete(_dataFile);
-		}
-
-		/// <summary>Runs the test on a UI thread with ClientDataCache made as MainForm.LoadData makes it.</summary>
-		private void OnUiThread(Action<MainDataset> test)
-		{
-			Exception failure = null;
-			Thread thread = new Thread(delegate()
-			{
-				using (Form form = new Form())
-				{
-					IntPtr handle = form.Handle;
-					try
-					{
-						MainDataset ds = new MainDataset();
-						DXStandartParametersCreator paramCreator = new DXStandartParametersCreator(ds);
-						string relative;
-						string host = GenuineUtility.Parse(string.Format("gtcp://{0}:{1}/{2}", "127.0.0.1", _server.Port, "dxchs"), out relative);
-						RemoteServices rs = RemoteServices.Instance;
-						ClientDataCache.CreateAndInit(new DataCache(new ServerTablesProxy(rs.ITransportContext.KnownHosts.Get(host), "dxchs",
-							rs.GenuineTcpChannel, paramCreator, Logger.Instance, rs.TDes.CreateEncryptor(), rs.TDes.CreateDecryptor(),
-							ResourceStrings.Instance.Localizer), ds, form, rs.ServerLoginResult.UserId));
-						test(ds);
-					}
-					catch (Exception ex)
-					{
-						failure = ex;
-					}
-				}
-			});
-			thread.SetApartmentState(ApartmentState.STA);
-			thread.Start();
-			Assert.True(thread.Join(60000), "the test hangs");
-			if (failure != null)
-				throw new Exception(failure.Message, failure);
-		}
-
-		private static void SyncRefresh(StandartFilterInfo filter, params string[] tables)
-		{
-			TableRefresher refresher = new TableRefresher();
-			refresher.TablesForRefresh.AddRange(tables);
-			Assert.True(refresher.SyncRefresh(filter));
-		}
 
 		[Fact]
 		public void StartUpRefreshFillsWhatMainFormReads()
 		{
-			OnUiThread(ds =>
+			OnUiThread((host, ds) =>
 			{
 				// RefreshNeededData's two batches.
 				SyncRefresh(null, ds.TickerTable.TableName, ds.PaperTable.TableName, ds.ClientToSectionsTable.TableName,
@@ -110,7 +40,7 @@ namespace Tests
 		[Fact]
 		public void ChangeIsSentAndComesBackWithTheNextRefresh()
 		{
-			OnUiThread(ds =>
+			OnUiThread((host, ds) =>
 			{
 				SyncRefresh(null, ds.ClientTable.TableName);
 				ds.ClientTable.FindByid(Gamma).disabled = true;
@@ -128,7 +58,7 @@ namespace Tests
 		[Fact]
 		public void OrderIsAddedAndWithdrawn()
 		{
-			OnUiThread(ds =>
+			OnUiThread((host, ds) =>
 			{
 				DataCache cache = ClientDataCache.Instance.DataCache;
 				StandartFilterInfo sber = new StandartFilterInfo(new Guid[] { Sber });
@@ -149,16 +79,6 @@ namespace Tests
 			});
 		}
 
-		private class Chart : IArcTableWorker
-		{
-			public ArcTableWorker Worker;
-
-			public void ArcDataDownloaded(ArcTableWorker arcTableWorker)
-			{
-				Worker = arcTableWorker;
-			}
-		}
-
 		private static MainDataset.ArcCandelsTemplRow[] Rows(MainDataset.ArcCandelsTemplDataTable table)
 		{
 			return table.Cast<MainDataset.ArcCandelsTemplRow>().ToArray();
@@ -167,7 +87,7 @@ namespace Tests
 		[Fact]
 		public void CandlesComeByInterval()
 		{
-			OnUiThread(ds =>
+			OnUiThread((host, ds) =>
 			{
 				DataCache cache = ClientDataCache.Instance.DataCache;
 				MainDataset.ArcCandelsTemplDataTable days = cache.GetArcQuotationData(Sber, 0, AcrQuotationFactory.IntervalType.DAY1);
@@ -181,13 +101,9 @@ namespace Tests
 				Assert.Equal(0, cache.GetArcQuotationData(Sber, days[2].intervalNumber + 1, AcrQuotationFactory.IntervalType.DAY1).Count);
 
 				// A chart's subscription: the same candles, handed over on the UI thread.
-				Chart chart = new Chart();
+				Listener chart = new Listener();
 				ArcDataCache.Instance.RegistryTicker(ArcDataCache.TableType.ArcQuotation, AcrQuotationFactory.IntervalType.DAY1, Sber, chart);
-				for (int i = 0; i < 100 && chart.Worker == null; i++)
-				{
-					Application.DoEvents();
-					Thread.Sleep(50);
-				}
+				Pump(() => chart.Worker != null);
 				Assert.Equal(3, chart.Worker.ArcCandlesTable.Count);
 			});
 		}

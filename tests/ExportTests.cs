@@ -6,23 +6,16 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
-using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using Belikov.GenuineChannels;
 using ClientLoader;
 using CommonLib;
 using CommonLib.Export;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
-using DXChannels.DXQueries;
-using DXChannels.Proxies;
 using MelraVan;
 using SpbBSKnownLayer;
 using SpbBSKnownLayer.Framework;
-using SpbBSKnownLayer.Resources;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -34,73 +27,15 @@ namespace Tests
 	/// stubs/ADODB/db.sh.
 	/// </summary>
 	[Collection("RemoteServices")]
-	public class ExportTests : IDisposable
+	public class ExportTests : ServerTest
 	{
 		private const string Odbc = "Driver={PostgreSQL Unicode};Server=127.0.0.1;Port=5433;Database=tradex;Uid=tradex;Pwd=tradex";
-		private static readonly Guid Sber = new Guid("7d6e0a06-0000-4000-8000-000000000001");
 		private static readonly Guid Gazprom = new Guid("7d6e0a06-0000-4000-8000-000000000002");
-		private readonly string _dataFile = Path.GetTempFileName();
-		private readonly Server.StandInServer _server;
 		private readonly ITestOutputHelper _output;
 
 		public ExportTests(ITestOutputHelper output)
 		{
 			_output = output;
-			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerData.xml"), _dataFile, true);
-			_server = new Server.StandInServer(_dataFile);
-			_server.Start(0);
-			RemoteServices.Instance.Login("127.0.0.1", "test", _server.Port.ToString(), "admin", "admin", true, null);
-		}
-
-		public void Dispose()
-		{
-			RemoteServices.Instance.Reset();
-			_server.Stop();
-			File.Delete(_dataFile);
-		}
-
-		private void OnUiThread(Action<MainDataset, Form> test)
-		{
-			Exception failure = null;
-			Thread thread = new Thread(delegate()
-			{
-				using (Form form = new Form())
-				{
-					form.Show();
-					try
-					{
-						MainDataset ds = new MainDataset();
-						string relative;
-						string host = GenuineUtility.Parse(string.Format("gtcp://{0}:{1}/{2}", "127.0.0.1", _server.Port, "dxchs"), out relative);
-						RemoteServices rs = RemoteServices.Instance;
-						ClientDataCache.CreateAndInit(new DataCache(new ServerTablesProxy(rs.ITransportContext.KnownHosts.Get(host), "dxchs",
-							rs.GenuineTcpChannel, new DXStandartParametersCreator(ds), Logger.Instance, rs.TDes.CreateEncryptor(),
-							rs.TDes.CreateDecryptor(), ResourceStrings.Instance.Localizer), ds, form, rs.ServerLoginResult.UserId));
-						test(ds, form);
-					}
-					catch (Exception ex)
-					{
-						failure = ex;
-					}
-				}
-			});
-			thread.SetApartmentState(ApartmentState.STA);
-			thread.Start();
-			Assert.True(thread.Join(120000), "the test hangs");
-			if (failure != null)
-				throw new Exception(failure.Message, failure);
-		}
-
-		private static void SyncRefresh(params string[] tables)
-		{
-			TableRefresher refresher = new TableRefresher();
-			refresher.TablesForRefresh.AddRange(tables);
-			Assert.True(refresher.SyncRefresh(null));
-		}
-
-		private static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 		}
 
 		/// <summary>The next dialog of type T that shows is prepared and answered with its OK button.</summary>
@@ -176,9 +111,9 @@ namespace Tests
 		[Fact]
 		public void GridGoesToExcelAndFollowsRefreshes()
 		{
-			OnUiThread((ds, form) =>
+			OnUiThread((form, ds) =>
 			{
-				SyncRefresh(ds.TickerTable.TableName);
+				SyncRefresh(null, ds.TickerTable.TableName);
 				GridViewEx view = Grid(form, ds.TickerTable);
 				string[] before = Workbooks();
 				Answer<SelectExcelProp>();
@@ -195,7 +130,7 @@ namespace Tests
 					// A change on the server reaches the file with the next refresh of the grid's table.
 					lock (_server.Data)
 						_server.Data.TickerTable.FindByid(Sber).lotSize = 100;
-					SyncRefresh(ds.TickerTable.TableName);
+					SyncRefresh(null, ds.TickerTable.TableName);
 					Assert.Equal("100", ReadSheet(file, 1)["C" + sber]);
 					view.EndExport(ExportWorker.ExportMode.Excel);
 				}
@@ -203,7 +138,7 @@ namespace Tests
 				{
 					File.Delete(file);
 				}
-			});
+			}, null, true);
 		}
 
 		[Fact]
@@ -225,9 +160,9 @@ namespace Tests
 				new OdbcCommand("INSERT INTO export_tickers (id, name) VALUES ('" + Guid.NewGuid() + "', 'cleared')", db).ExecuteNonQuery();
 
 				List<string> names = null;
-				OnUiThread((ds, form) =>
+				OnUiThread((form, ds) =>
 				{
-					SyncRefresh(ds.TickerTable.TableName);
+					SyncRefresh(null, ds.TickerTable.TableName);
 					GridViewEx view = Grid(form, ds.TickerTable);
 					DBExportParameters parameters = new DBExportParameters();
 					parameters.ExportType = ExportWorker.ExportMode.DB;
@@ -246,7 +181,7 @@ namespace Tests
 					ds.TickerTable.FindByid(Sber).name = "Сбербанк ао (изм.)";
 					view.EndExport(ExportWorker.ExportMode.DB);
 					names = ds.TickerTable.Cast<MainDataset.TickerTableRow>().Select(t => t.name).OrderBy(n => n).ToList();
-				});
+				}, null, true);
 
 				List<object[]> rows = new List<object[]>();
 				using (OdbcDataReader reader = new OdbcCommand("SELECT name, precis, lot_size, need_esign, id FROM export_tickers ORDER BY name", db).ExecuteReader())
@@ -260,25 +195,6 @@ namespace Tests
 			}
 		}
 
-		/// <summary>The host MetaStockWorker asks for its main window.</summary>
-		private class Host : RealProxy
-		{
-			private readonly Form _form;
-
-			public Host(Form form) : base(typeof(IBSHost))
-			{
-				_form = form;
-			}
-
-			public override IMessage Invoke(IMessage msg)
-			{
-				IMethodCallMessage call = (IMethodCallMessage)msg;
-				if (call.MethodName != "GetMainWnd")
-					return new ReturnMessage(new NotSupportedException(call.MethodName), call);
-				return new ReturnMessage(_form, null, 0, call.LogicalCallContext, call);
-			}
-		}
-
 		[Fact]
 		public void MetaStockFilesHoldTheServersCandles()
 		{
@@ -287,10 +203,9 @@ namespace Tests
 			Directory.CreateDirectory(dir);
 			try
 			{
-				OnUiThread((ds, form) =>
+				OnUiThread((form, ds) =>
 				{
-					SyncRefresh(ds.TickerTable.TableName);
-					IBSHost host = (IBSHost)new Host(form).GetTransparentProxy();
+					SyncRefresh(null, ds.TickerTable.TableName);
 					AcrQuotationFactory.IntervalType day = AcrQuotationFactory.IntervalType.DAY1;
 
 					// Two securities made as the program makes them, each with its data file.
@@ -309,8 +224,8 @@ namespace Tests
 					parameters.MetaStockDirectory = dir;
 					parameters._dtTickerForQuot.Rows.Add(Sber, files[0].SecName, files[0].FileName, (int)day);
 					parameters._dtTickerForQuot.Rows.Add(Gazprom, files[1].SecName, files[1].FileName, (int)day);
-					new MetaStockWorker(null, paramFile, host).SaveExportParameters(parameters);
-					MetaStockWorker worker = new MetaStockWorker(null, paramFile, host);
+					new MetaStockWorker(null, paramFile, form).SaveExportParameters(parameters);
+					MetaStockWorker worker = new MetaStockWorker(null, paramFile, form);
 					Answer<SelectMetaStockProp>();
 					Assert.True(worker.PrepareToStart());
 					Assert.True(worker.StartExport());
@@ -327,7 +242,7 @@ namespace Tests
 							(decimal)(float)c.openPrice, (decimal)(float)c.highPrice, (decimal)(float)c.lowPrice, (decimal)(float)c.closePrice, c.volume);
 						Assert.Equal(server.Cast<MainDataset.ArcCandelsTemplRow>().Select(candle), written.Cast<MainDataset.ArcCandelsTemplRow>().Select(candle));
 					}
-				});
+				}, null, true);
 			}
 			finally
 			{
@@ -358,9 +273,9 @@ namespace Tests
 					}
 				}
 			}
-			OnUiThread((ds, form) =>
+			OnUiThread((form, ds) =>
 			{
-				SyncRefresh(ds.ClientTable.TableName, ds.TickerTable.TableName, ds.DealTable.TableName, ds.AdrDealsMessagesTable.TableName,
+				SyncRefresh(null, ds.ClientTable.TableName, ds.TickerTable.TableName, ds.DealTable.TableName, ds.AdrDealsMessagesTable.TableName,
 					OrderDataCache.Instance.MyOrdersTable.TableName, OrderDataCache.Instance.MyAddrOrdersTable.TableName);
 				string[] before = Workbooks();
 				new TalnezaReportWorker().GenerateReport();
@@ -397,7 +312,7 @@ namespace Tests
 				{
 					File.Delete(file);
 				}
-			});
+			}, null, true);
 		}
 	}
 }

@@ -2,20 +2,13 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
-using System.Xml;
-using Belikov.GenuineChannels;
 using CalraNor;
 using ClientLoader;
 using CommonLib;
 using CylevoData;
 using DevExpress.XtraBars;
-using DXChannels.DXQueries;
-using DXChannels.Proxies;
 using KamiData;
-using MelraVan;
 using SpbBSKnownLayer;
 using SpbBSKnownLayer.Framework;
 using SpbBSKnownLayer.Resources;
@@ -29,99 +22,18 @@ namespace Tests
 	/// main window of its own (the cache's sync control and the modules' host) on a UI thread for each test.
 	/// </summary>
 	[Collection("RemoteServices")]
-	public class GatewayTests : IDisposable
+	public class GatewayTests : ServerTest
 	{
 		private static readonly Guid Gateway = new Guid("7d6e0a04-0000-4000-8000-000000000001");
 		private static readonly Guid Brent = new Guid("7d6e0a06-0000-4000-8000-000000000005");
 		private static readonly Guid Beta = new Guid("7d6e0a07-0000-4000-8000-000000000003");
-		private static readonly Guid Alpha = new Guid("7d6e0a07-0000-4000-8000-000000000001");
 		private static readonly Guid Admins = new Guid("7d6e0a02-0000-4000-8000-000000000001");
 		private static readonly Guid Traders = new Guid("7d6e0a02-0000-4000-8000-000000000002");
 		private static readonly Guid TraderPermissions = new Guid("7d6e0a01-0000-4000-8000-000000000002");
 		private static readonly Guid AlphaBroker = new Guid("7d6e0a0d-0000-4000-8000-000000000001");
-		private readonly string _dataFile = Path.GetTempFileName();
-		private readonly Server.StandInServer _server;
-
-		public GatewayTests()
-		{
-			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerData.xml"), _dataFile, true);
-			_server = new Server.StandInServer(_dataFile);
-			_server.Start(0);
-			RemoteServices.Instance.Login("127.0.0.1", "test", _server.Port.ToString(), "admin", "admin", true, null);
-		}
-
-		public void Dispose()
-		{
-			RemoteServices.Instance.Reset();
-			_server.Stop();
-			File.Delete(_dataFile);
-		}
-
-		/// <summary>The main window as modules see it.</summary>
-		private class Host : Form, IBSHost
-		{
-			private readonly BarManager _barManager = new BarManager();
-
-			public UserControlWrapper CurrentControlWrapper { get; set; }
-			public ControlNavigation CurrentControlNavigation { get; set; }
-			public ControlChartNavigation CurrentChartNavigation { get; set; }
-			public ActionSupported CurrentActionSupported { get; set; }
-			public BarManager BarManager { get { return _barManager; } }
-			public Guid UserId { get { return ClientDataCache.Instance.DataCache.UserId; } }
-			public void DeleteCurrentControlNavigation() { CurrentControlNavigation = null; }
-			public void DeleteCurrentChartNavigation() { CurrentChartNavigation = null; }
-			public string GetPathToUserSetting(string strFile) { return Path.Combine(Path.GetTempPath(), strFile); }
-			public IBSPanel CreateDockPanelOnActiveWS(string strPanelName, int nOptimalWidth, int nOptimalHeight) { throw new NotSupportedException(); }
-			public bool IsDockPanelExistOnActiveWS(IBSPanel dockPanel) { return false; }
-			public Form GetMainWnd() { return this; }
-			public void SetTemplateData(Guid wsId, string strTypeName, XmlElement xmlData) { }
-			public XmlElement GetTemplateData(Guid wsId, string strTypeName) { return null; }
-			public void SelectNextWS() { }
-			public string GetVersion() { return ""; }
-			public void UpdateLastMsgCount() { }
-			public void SetMsgHelper(IMsgHelper iMsgHelper) { }
-		}
-
-		/// <summary>Runs the test on a UI thread with ClientDataCache made as MainForm.LoadData makes it and its tables loaded.</summary>
-		private void OnUiThread(Action<Host, MainDataset> test)
-		{
-			Exception failure = null;
-			Thread thread = new Thread(delegate()
-			{
-				using (Host host = new Host())
-				{
-					IntPtr handle = host.Handle;
-					try
-					{
-						MainDataset ds = new MainDataset();
-						string relative;
-						string uri = GenuineUtility.Parse(string.Format("gtcp://{0}:{1}/{2}", "127.0.0.1", _server.Port, "dxchs"), out relative);
-						RemoteServices rs = RemoteServices.Instance;
-						ClientDataCache.CreateAndInit(new DataCache(new ServerTablesProxy(rs.ITransportContext.KnownHosts.Get(uri), "dxchs",
-							rs.GenuineTcpChannel, new DXStandartParametersCreator(ds), Logger.Instance, rs.TDes.CreateEncryptor(), rs.TDes.CreateDecryptor(),
-							ResourceStrings.Instance.Localizer), ds, host, rs.ServerLoginResult.UserId));
-						TableRefresher refresher = new TableRefresher();
-						refresher.TablesForRefresh.AddRange(new string[] { ds.GatewayTable.TableName, ds.TickerTable.TableName, ds.SectionsTable.TableName,
-							ds.ClientTable.TableName, ds.ClientToSectionsTable.TableName, ds.GroupToClientsTable.TableName, ds.UserTable.TableName,
-							ds.UserGroupTable.TableName, ds.PermissionsTable.TableName });
-						Assert.True(refresher.SyncRefresh(null));
-						test(host, ds);
-					}
-					catch (Exception ex)
-					{
-						failure = ex;
-					}
-				}
-			});
-			thread.SetApartmentState(ApartmentState.STA);
-			thread.Start();
-			Assert.True(thread.Join(60000), "the test hangs");
-			if (failure != null)
-				throw new Exception(failure.Message, failure);
-		}
 
 		/// <summary>An admin tree on the host: the host's 10 icons, then the module's from seed 10; the gateway node filled by the module.</summary>
-		private static TreeNode GatewayNode(Host host, IGateWorker module, MainDataset.GatewayTableRow gateway)
+		private static TreeNode GatewayNode(TestHost host, IGateWorker module, MainDataset.GatewayTableRow gateway)
 		{
 			TreeView tree = new TreeView();
 			tree.ImageList = new ImageList();
@@ -137,16 +49,10 @@ namespace Tests
 			return node;
 		}
 
-		/// <summary>A click on the item of the node's menu (the stand-in's click is internal, as a user reaches it).</summary>
+		/// <summary>A click on the item of the node's menu.</summary>
 		private static void Click(TreeNode node, string caption)
 		{
-			BarItemLink link = ((ExNodeTag)node.Tag)._contextMenu.BarItemLinks.Cast<BarItemLink>().Single(l => l.Caption == caption);
-			typeof(BarItem).GetMethod("PerformClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(link.Item, new object[] { link });
-		}
-
-		private static Control Find(Form form, string name)
-		{
-			return form.Controls.Find(name, true).Single();
+			Click(((ExNodeTag)node.Tag)._contextMenu.BarItemLinks.Cast<BarItemLink>().Single(l => l.Caption == caption));
 		}
 
 		[Fact]
@@ -206,11 +112,7 @@ namespace Tests
 				// rebuilt when the check is done. Refreshing reads the accounts again.
 				Guid gamma = new Guid("7d6e0a07-0000-4000-8000-000000000004");
 				Click(node, ResourceStrings.Instance.CTXT_MENU_CHECK_NEW_CLIENTS);
-				for (int i = 0; i < 200 && node.Nodes.Count == 1; i++)
-				{
-					Application.DoEvents();
-					Thread.Sleep(50);
-				}
+				Pump(() => node.Nodes.Count != 1);
 				Assert.NotNull(ds.GroupToClientsTable.FindByclientIdgroupId(gamma, Admins));
 				Assert.Equal(clients.Length + 1, node.Nodes.Count);
 				Click(node, ResourceStrings.Instance.CTXT_MENU_REFRESH_CLIENTS);
@@ -227,7 +129,7 @@ namespace Tests
 				DateTime start, end, mainEnd;
 				module.GetSessionTime(Brent, out start, out end, out mainEnd);
 				Assert.True(start < mainEnd && mainEnd < end);
-			});
+			}, AdminTables);
 		}
 
 		[Fact]
@@ -290,7 +192,7 @@ namespace Tests
 				Assert.False(_server.Data.GroupToClientsTable.FindByclientIdgroupId(Beta, Traders).deleted);
 				Assert.True(_server.Data.GroupToClientsTable.FindByclientIdgroupId(Beta, Admins).deleted);
 				Assert.False(_server.Data.GroupToClientsTable.FindByclientIdgroupId(Alpha, Admins).deleted);
-			});
+			}, AdminTables);
 		}
 
 		[Fact]
@@ -310,7 +212,7 @@ namespace Tests
 					Assert.Equal("Фиксированное", ((ComboBox)Find(form, "_cbCommType")).Text);
 					Assert.NotEqual("", Find(form, "_startDate").Text);
 				}
-			});
+			}, AdminTables);
 		}
 
 		[Fact]
@@ -332,7 +234,7 @@ namespace Tests
 				admin.AddClientToGroup(Gateway, group, AlphaBroker, "01-1000");
 				Assert.NotNull(_server.Data.GroupToClientsTable.FindByclientIdgroupId(Alpha, new Guid(group)));
 				Assert.ThrowsAny<Exception>(() => admin.AddClientToGroup(Gateway, group, AlphaBroker, "02-1037"));
-			});
+			}, AdminTables);
 		}
 	}
 }

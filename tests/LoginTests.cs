@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Security.Cryptography;
 using DXChannels;
 using DXChannels.DXQueries;
 using LanveViaCompressor;
@@ -12,29 +11,10 @@ namespace Tests
 {
 	/// <summary>Logging in through RemoteServices, as LoginForm and FirstLoginForm do, against the in-process stand-in server.</summary>
 	[Collection("RemoteServices")]
-	public class LoginTests : IDisposable
+	public class LoginTests : ServerTest
 	{
-		private static readonly Guid AdminId = new Guid("7d6e0a03-0000-4000-8000-000000000001");
-		private readonly string _dataFile = Path.GetTempFileName();
-		private readonly Server.StandInServer _server;
-
-		public LoginTests()
+		public LoginTests() : base(login: false)
 		{
-			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerData.xml"), _dataFile, true);
-			_server = new Server.StandInServer(_dataFile);
-			_server.Start(0);
-		}
-
-		public void Dispose()
-		{
-			RemoteServices.Instance.Reset();
-			_server.Stop();
-			File.Delete(_dataFile);
-		}
-
-		private void Login(string login, string password)
-		{
-			RemoteServices.Instance.Login("127.0.0.1", "test", _server.Port.ToString(), login, password, true, null);
 		}
 
 		/// <summary>Sends a query encrypted with the session key, as FirstLoginForm does; returns the raw reply.</summary>

@@ -23,23 +23,18 @@ namespace Tests
 	/// stand-in server; its dialogs are answered as a user would.
 	/// </summary>
 	[Collection("RemoteServices")]
-	public class MainJobsTests : IDisposable
+	public class MainJobsTests : ServerTest
 	{
 		/// <summary>Logged in as "localhost": the user folder admin_localhost is the tests' own.</summary>
 		private const string Host = "localhost";
-		private readonly string _dataFile = Path.GetTempFileName();
 		private readonly string _userDir;
 		private readonly string _settingsServer = ClientBaseSettings.Instance.Server;
 		private readonly int _settingsPort = ClientBaseSettings.Instance.Port;
-		private Server.StandInServer _server;
 		/// <summary>The error dialogs shown (a failure reports them).</summary>
 		private readonly StringBuilder _shown = new StringBuilder();
 
-		public MainJobsTests()
+		public MainJobsTests() : base(Host, false)
 		{
-			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerData.xml"), _dataFile, true);
-			_server = new Server.StandInServer(_dataFile);
-			_server.Start(0);
 			_userDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), MainForm.TRADEX_SETTING_FOLDER, "admin_" + Host);
 			if (Directory.Exists(_userDir))
 				Directory.Delete(_userDir, true);
@@ -48,19 +43,10 @@ namespace Tests
 			Login();
 		}
 
-		private void Login()
-		{
-			if (RemoteServices.Instance.GenuineTcpChannel != null)
-				RemoteServices.Instance.Reset();
-			RemoteServices.Instance.Login(Host, "test", _server.Port.ToString(), "admin", "admin", true, null);
-		}
-
-		public void Dispose()
+		public override void Dispose()
 		{
 			ClientLogger.SetErrorProvider(null);
-			RemoteServices.Instance.Reset();
-			_server.Stop();
-			File.Delete(_dataFile);
+			base.Dispose();
 			ClientBaseSettings.Instance.Server = _settingsServer;
 			ClientBaseSettings.Instance.Port = _settingsPort;
 			if (Directory.Exists(_userDir))
@@ -74,8 +60,7 @@ namespace Tests
 		/// </summary>
 		private void OnUiThread(Func<Form, DialogResult> answer, params Action<MainForm>[] sessions)
 		{
-			Exception failure = null;
-			Thread thread = new Thread(delegate()
+			Sta(delegate()
 			{
 				System.Windows.Forms.Timer answering = new System.Windows.Forms.Timer();
 				answering.Interval = 50;
@@ -109,17 +94,11 @@ namespace Tests
 						typeof(GenuineGlobalEventProvider).GetField("GenuineChannelsGlobalEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 					}
 				}
-				catch (Exception ex)
+				finally
 				{
-					failure = ex;
+					answering.Dispose();
 				}
-				answering.Dispose();
-			});
-			thread.SetApartmentState(ApartmentState.STA);
-			thread.Start();
-			Assert.True(thread.Join(180000), "the test hangs");
-			if (failure != null)
-				throw new Exception(failure.Message, failure);
+			}, 180000);
 		}
 
 		private void Pump(Func<bool> done, int seconds = 30, string what = "timed out")
@@ -131,11 +110,6 @@ namespace Tests
 				Thread.Sleep(20);
 			}
 			Assert.True(done(), what + ": " + _shown);
-		}
-
-		private static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 		}
 
 		private static object Call(object owner, string name, params object[] args)
@@ -341,7 +315,7 @@ namespace Tests
 			try
 			{
 				bool upgraded = false;
-				Thread thread = new Thread(delegate()
+				Sta(delegate()
 				{
 					System.Windows.Forms.Timer answering = new System.Windows.Forms.Timer();
 					answering.Interval = 50;
@@ -354,10 +328,7 @@ namespace Tests
 					object[] args = { false };
 					upgraded = (bool)typeof(MainForm).GetMethod("UpgradeIfNeeded", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
 					answering.Dispose();
-				});
-				thread.SetApartmentState(ApartmentState.STA);
-				thread.Start();
-				Assert.True(thread.Join(60000), "the upgrade hangs");
+				}, 60000, "the upgrade hangs");
 				Assert.True(upgraded);
 				Assert.Equal(package, File.ReadAllBytes(Path.Combine(update, "MelraVan.exe")));
 

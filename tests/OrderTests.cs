@@ -4,17 +4,9 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using System.Threading;
-using System.Windows.Forms;
-using Belikov.GenuineChannels;
 using ClientLoader;
-using CommonLib;
 using DigitalSignService;
-using DXChannels.DXQueries;
-using DXChannels.Proxies;
-using MelraVan;
 using SpbBSKnownLayer;
-using SpbBSKnownLayer.Resources;
 using Xunit;
 
 namespace Tests
@@ -24,69 +16,18 @@ namespace Tests
 	/// logged in as admin; each test on a UI thread of its own whose form is the cache's sync control and main window.
 	/// </summary>
 	[Collection("RemoteServices")]
-	public partial class OrderTests : IDisposable
+	public partial class OrderTests : ServerTest
 	{
-		private static readonly Guid AdminId = new Guid("7d6e0a03-0000-4000-8000-000000000001");
 		private static readonly Guid Wheat = new Guid("7d6e0a06-0000-4000-8000-000000000006");
 		private static readonly Guid Petrov = new Guid("7d6e0a07-0000-4000-8000-000000000002");
 		private static readonly Guid PetrovCert = new Guid("7d6e0a0c-0000-4000-8000-000000000003");
-		private readonly string _dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-		private readonly Server.StandInServer _server;
 
-		public OrderTests()
+		/// <summary>The tables the tests load first.</summary>
+		private static string[] Tables(MainDataset ds)
 		{
-			Directory.CreateDirectory(_dir);
-			string data = Path.Combine(_dir, "ServerData.xml");
-			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerData.xml"), data);
-			_server = new Server.StandInServer(data);
-			_server.Start(0);
-			RemoteServices.Instance.Login("127.0.0.1", "test", _server.Port.ToString(), "admin", "admin", true, null);
-		}
-
-		public void Dispose()
-		{
-			RemoteServices.Instance.Reset();
-			_server.Stop();
-			Directory.Delete(_dir, true);
-		}
-
-		/// <summary>Runs the test on a UI thread with ClientDataCache made as MainForm.LoadData makes it and its tables loaded.</summary>
-		private void OnUiThread(Action<Form, MainDataset> test)
-		{
-			Exception failure = null;
-			Thread thread = new Thread(delegate()
-			{
-				using (Form form = new Form())
-				{
-					IntPtr handle = form.Handle;
-					try
-					{
-						MainDataset ds = new MainDataset();
-						string relative;
-						string host = GenuineUtility.Parse(string.Format("gtcp://{0}:{1}/{2}", "127.0.0.1", _server.Port, "dxchs"), out relative);
-						RemoteServices rs = RemoteServices.Instance;
-						ClientDataCache.CreateAndInit(new DataCache(new ServerTablesProxy(rs.ITransportContext.KnownHosts.Get(host), "dxchs",
-							rs.GenuineTcpChannel, new DXStandartParametersCreator(ds), Logger.Instance, rs.TDes.CreateEncryptor(),
-							rs.TDes.CreateDecryptor(), ResourceStrings.Instance.Localizer), ds, form, rs.ServerLoginResult.UserId));
-						TableRefresher refresher = new TableRefresher();
-						refresher.TablesForRefresh.AddRange(new string[] { ds.TickerTable.TableName, ds.SectionsTable.TableName,
-							ds.ClientToSectionsTable.TableName, ds.GatewayTable.TableName, ds.ClientTable.TableName, ds.UserTable.TableName,
-							ds.UserGroupTable.TableName, ds.GroupToClientsTable.TableName, ds.CertificateTable.TableName,
-							ds.AdrDealsMessagesTable.TableName });
-						Assert.True(refresher.SyncRefresh(null));
-						test(form, ds);
-					}
-					catch (Exception ex)
-					{
-						failure = ex;
-					}
-				}
-			});
-			thread.SetApartmentState(ApartmentState.STA);
-			thread.Start();
-			Assert.True(thread.Join(120000), "the test hangs");
-			if (failure != null)
-				throw new Exception(failure.Message, failure);
+			return new string[] { ds.TickerTable.TableName, ds.SectionsTable.TableName, ds.ClientToSectionsTable.TableName,
+				ds.GatewayTable.TableName, ds.ClientTable.TableName, ds.UserTable.TableName, ds.UserGroupTable.TableName,
+				ds.GroupToClientsTable.TableName, ds.CertificateTable.TableName, ds.AdrDealsMessagesTable.TableName };
 		}
 
 		/// <summary>
@@ -138,7 +79,7 @@ namespace Tests
 						DigitalSignUtil.Side.Bid, Wheat, "Пшеница 3 класса", Petrov, "ИП Петров А.В.", Guid.Empty, "", 2, 16000m, DateTime.Now);
 					cache.DelOrder(orderId, withdrawal, facade.SignMessage(withdrawal, cert.thumbprint).Item1, cert.id, 2);
 					Assert.True(_server.Data.OrderTable.FindByid(orderId).deleted);
-				});
+				}, Tables);
 			}
 			finally
 			{
