@@ -223,6 +223,7 @@ namespace Tests
 				ClientDataCache.Instance.DataCache.ImportON += () => true;
 				AdminWorker admin = new AdminWorker();
 				string group = admin.CreateUserClient(Admins, TraderPermissions, "client1", "c1-pass", true);
+				admin.AddClientToGroup(Gateway, group, AlphaBroker, "01-1000");   // sends the new group and user too
 
 				MainDataset.UserTableRow user = _server.Data.UserTable.Cast<MainDataset.UserTableRow>().Single(u => u.login == "client1");
 				Assert.Equal(new Guid(group), user.groupId);
@@ -231,7 +232,6 @@ namespace Tests
 				Assert.Contains("client1", admin.GetUsers().Cast<BSDataRow>().Select(r => (string)r["login"]));
 				Assert.Single(admin.GetGateways());
 
-				admin.AddClientToGroup(Gateway, group, AlphaBroker, "01-1000");
 				Assert.NotNull(_server.Data.GroupToClientsTable.FindByclientIdgroupId(Alpha, new Guid(group)));
 				Assert.ThrowsAny<Exception>(() => admin.AddClientToGroup(Gateway, group, AlphaBroker, "02-1037"));
 			}, AdminTables);

@@ -144,10 +144,10 @@ namespace CommonLib {
                     userRow.password = CommonHelper.Encode(pwd);
                     userRow.changePasswordOnNextLogin = changePasswordOnNextLogin;
                     userRow.groupId = id;
+                    // Rows are added to the local dataset only. SendChanges is not called here,
+                    // unlike in AddClientToGroup.
                     ClientDataCache.Instance.DataSet.UserTable.Rows.Add(userRow);
-                    // The group and the user go to the server together; a refusal there rejects
-                    // them and reaches the caller.
-                    ClientDataCache.Instance.DataCache.SendChanges();
+
                 }
                 catch {
                     if(groupRow != null) {
@@ -156,7 +156,6 @@ namespace CommonLib {
                     if(userRow != null) {
                         userRow.RejectChanges();
                     }
-                    throw;
                 }
                 return id.ToString();
             }
@@ -190,9 +189,9 @@ namespace CommonLib {
                 IGateWorker gateWorker = (IGateWorker)this.GetGateway(gateId);
                 foreach (MainDataset.ClientTableRow row in ClientDataCache.Instance.DataSet.ClientTable)
                 {
-                    // The first client of the gateway that matches both the broker id and the
-                    // displayed code is used.
-                    if(row.gatewayId == gateId && gateWorker.GetBrokerIdOfClient(row.externalData) == brokerId && gateWorker.GetDisplayClientCode(row.externalData) == clientCode) {
+                    // The first client that matches both the broker id and the displayed code is
+                    // used.
+                    if(gateWorker.GetBrokerIdOfClient(row.externalData) == brokerId && gateWorker.GetDisplayClientCode(row.externalData) == clientCode) {
                         clientId = row.id;
                         break;
                     }

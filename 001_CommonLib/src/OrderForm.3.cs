@@ -661,7 +661,6 @@ namespace CommonLib
                 returnState.TxtColEnabled = _txtCol.Enabled;
                 returnState.BtnBuySellEnabled = _btnBuySell.Enabled;
                 returnState.CbOrderTypeEnabled = _cbOrderType.Enabled;
-                returnState.ClientBrokerLookUpEnabled = _clientBrokerLookUp.Enabled;
                 returnState.BtnCancelEnabled = _btnCancel.Enabled;
                 returnState.BtnOKEnabled = _btnOK.Enabled;
                 returnState.CbSetDefaultClient = _cbSetDefaultClient.Enabled;
@@ -694,7 +693,6 @@ namespace CommonLib
                 _txtCol.Enabled = fState.TxtColEnabled;
                 _btnBuySell.Enabled = fState.BtnBuySellEnabled;
                 _cbOrderType.Enabled = fState.CbOrderTypeEnabled;
-                _clientBrokerLookUp.Enabled = fState.ClientBrokerLookUpEnabled;
                 _btnCancel.Enabled = fState.BtnCancelEnabled;
                 _btnOK.Enabled = fState.BtnOKEnabled;
                 _cbSetDefaultClient.Enabled = fState.CbSetDefaultClient;

@@ -112,8 +112,8 @@ namespace CommonLib
         }
 
         /// <summary>
-        /// Prepares a reply to a directed deal message. The form opens on the side of the message,
-        /// since isSell is !adrDeal.isBid. The user may then delete the message, and the
+        /// Prepares a reply to a directed deal message. The form opens on the opposite side of the
+        /// message, since isSell is !adrDeal.isBid. The user may then delete the message, and the
         /// delayed-order option is preset from the message time.
         /// </summary>
         public bool LoadData(AdrDealsMessagesTableRow adrDeal)

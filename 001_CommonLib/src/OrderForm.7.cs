@@ -209,7 +209,6 @@ namespace CommonLib
       public bool TxtColEnabled;
       public bool BtnBuySellEnabled;
       public bool CbOrderTypeEnabled;
-      public bool ClientBrokerLookUpEnabled;
       public bool BtnCancelEnabled;
       public bool BtnOKEnabled;
       public bool CbSetDefaultClient;

@@ -452,16 +452,16 @@ namespace MelraVan
 
                 app.Visible = true;
             }
-            catch
+            finally
             {
-                // Only a report that failed is closed; a shown one stays open for the user.
+                // Runs whether or not building the sheet threw, so the Excel process is always
+                // told to quit.
                 if (app != null)
                 {
                     app.Quit();
                     app = null;
                     GC.Collect();
                 }
-                throw;
             }
         }
     }

@@ -192,9 +192,6 @@ namespace CommonLib.Export {
 		}
 
 		void DeleteDataRow(DataRow dr) {
-			// Without key columns the database row cannot be told apart, so it is left.
-			if(_exportParameters.DbFiledToPKField.Count == 0)
-				return;
 			object pk = dr[0, System.Data.DataRowVersion.Original];
 			CommandClass cmd = new CommandClass();
 			cmd.CommandText = "DELETE FROM " + _exportParameters.DbTableName + " WHERE " + GetPKColumnsForQuery("=?", " AND ");
@@ -225,9 +222,6 @@ namespace CommonLib.Export {
 		}
 
 		bool IsRowExistInDB(DataRow dr) {
-			// Without key columns no row can be found again, so each change is inserted.
-			if(_exportParameters.DbFiledToPKField.Count == 0)
-				return false;
 			CommandClass cmd = new CommandClass();
 			cmd.CommandText = "SELECT " + GetPKColumnsForQuery(null, null) + " FROM " + _exportParameters.DbTableName + " WHERE " + GetPKColumnsForQuery("=?", " AND ");
 			cmd.ActiveConnection = _adoConn;

@@ -220,7 +220,7 @@ namespace CommonLib.Export
                         _workbook = _app.Workbooks.Open(_exportParameters.WBName);
                         _worksheet = FindWorksheet(_exportParameters.WSName);
                         if (_worksheet == null)
-                            throw new Exception(string.Format("В книге {0} нет листа {1}", _workbook.Name, _exportParameters.WSName));
+                            throw new Exception(SpbBSKnownLayer.Resources.ResourceStrings.Instance.MSG_UNKNOWN_EXCEL_WS);
                     }
                 }
                 catch
