@@ -426,8 +426,8 @@ namespace CalraNor
 		#endregion
 
 		/// <summary>
-		/// Closes the dialog with OK only when CheckData passes. A failed check shows the error and
-		/// leaves the dialog open with the offending field focused.
+		/// Saves the broker (SaveData) and closes the dialog with OK only when CheckData passes. A failed
+		/// check or save shows the error and leaves the dialog open with the offending field focused.
 		/// </summary>
 		private void _btnOK_Click(object sender, System.EventArgs e)
 		{

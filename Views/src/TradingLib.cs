@@ -152,9 +152,11 @@ namespace Views
 				view.Columns.Add(column);
 				column.Visible = true;
 			}
-			// No view edits its rows.
+			// No view edits its rows; the quotations view shows the ticker's contract. The row menu of the views with
+			// row actions does what the navigation toolbar does.
 			view.barEdit_Enable = false;
-			view.barView_Enable = false;
+			view.barView_Enable = unitWorker is ContractUnitWorker;
+			view.EnableContextMenu = unitWorker != null;
 			owner.Controls.Add(grid);
 			grid.Init(table, iBSHost, owner, bLoadRefresh);
 			// A refresh shows the rows of AllFilter: the grid's own filter of rows not deleted.
