@@ -1593,6 +1593,12 @@ namespace MelraVan
 			}
 			IsMdiContainer = CommonLib.MainSettings.Instance.UseOldStyle;
 			_workspaceManager.IsOldMode = CommonLib.MainSettings.Instance.UseOldStyle;
+			// For a non-Russian localizer the shipped layout's English copy is read, from the "en"
+			// folder beside the English satellite assemblies.
+			if( ResourceStrings.Instance.Localizer.Language != SpbBSLocalizer.LANGUAGE.RUS )
+			{
+				strFormSettingsFile = Path.Combine("en", strFormSettingsFile);
+			}
 			// A bare file name resolves against the current directory, which Main set to the
 			// install folder. DEFAULT_DOCS_SETTINGS therefore reads the shipped layout, not the
 			// user's copy of the same name.
