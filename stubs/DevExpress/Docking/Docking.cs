@@ -257,7 +257,11 @@ namespace DevExpress.XtraBars.Docking
 		public void MakeFloat()
 		{
 			if (_dock == DockingStyle.Float && ParentPanel == null && _floatForm != null)
+			{
+				// Already floating: its window comes to the front.
+				_floatForm.BringToFront();
 				return;
+			}
 			Point screen = IsHandleCreated && base.Visible ? PointToScreen(Point.Empty) : FloatLocation;
 			Detach();
 			FloatLocation = screen;
@@ -310,8 +314,21 @@ namespace DevExpress.XtraBars.Docking
 		private void ShowFloatForm()
 		{
 			if (_floatForm.Owner == null && DockManager != null && DockManager.Form != null)
+			{
 				_floatForm.Owner = DockManager.Form.FindForm();
+				// Mono stacks a window shown later above the ones before it: a panel restored while its owner
+				// loads comes back to the front once the owner is up.
+				if (_floatForm.Owner != null)
+					_floatForm.Owner.Shown += OnOwnerShown;
+			}
 			_floatForm.Show();
+		}
+
+		private void OnOwnerShown(object sender, EventArgs e)
+		{
+			((Form)sender).Shown -= OnOwnerShown;
+			if (_floatForm != null && _floatForm.Visible)
+				_floatForm.BringToFront();
 		}
 
 		private void Float()
@@ -416,6 +433,8 @@ namespace DevExpress.XtraBars.Docking
 				FloatSize = _floatForm.ClientSize;
 				FloatForm f = _floatForm;
 				_floatForm = null;
+				if (f.Owner != null)
+					f.Owner.Shown -= OnOwnerShown;
 				f.Hide();
 				f.Dispose();
 			}
@@ -584,7 +603,10 @@ namespace DevExpress.XtraBars.Docking
 				p.ParentPanel.ActiveChild = p;
 			DockPanel root = RootPanel;
 			if (root._floatForm != null && root._floatForm.Visible)
+			{
+				root._floatForm.BringToFront();
 				root._floatForm.Activate();
+			}
 		}
 
 		private void ShowCaptionMenu(Control at, Point pt)

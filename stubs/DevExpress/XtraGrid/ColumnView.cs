@@ -58,7 +58,8 @@ namespace DevExpress.XtraGrid.Views.Base
 	/// <summary>
 	/// Rows and columns of a view. Row handle N is the Nth row of the view after the list
 	/// source's own filter (a DataView's RowFilter), the CustomRowFilter handlers and the view's
-	/// sorting; GridControl.InvalidRowHandle stands for no row.
+	/// sorting; GridControl.InvalidRowHandle stands for no row. Grouped by a column, the rows are
+	/// ordered by its value first and group row -N (N from 1) heads the Nth run of one value.
 	/// </summary>
 	public abstract class ColumnView : BaseView
 	{
@@ -70,6 +71,9 @@ namespace DevExpress.XtraGrid.Views.Base
 		private int _focused = GridControl.InvalidRowHandle;
 		private object _focusedKey;
 		private bool _rebuilding;
+		private GridColumn _groupColumn;
+		private readonly List<int> _visible = new List<int>();
+		private readonly List<int> _groupStarts = new List<int>();
 
 		public event CustomColumnDataEventHandler CustomUnboundColumnData;
 		public event RowFilterEventHandler CustomRowFilter;
@@ -150,6 +154,18 @@ namespace DevExpress.XtraGrid.Views.Base
 			RequestSync();
 		}
 
+		/// <summary>The column the rows are grouped by, or null.</summary>
+		internal GridColumn GroupColumn
+		{
+			get { return _groupColumn; }
+			set
+			{
+				_groupColumn = value;
+				_rowsDirty = true;
+				OnColumnsChanged();
+			}
+		}
+
 		/// <summary>Re-reads the list source, for sources that do not report their changes.</summary>
 		internal void RefreshData()
 		{
@@ -167,8 +183,21 @@ namespace DevExpress.XtraGrid.Views.Base
 			_rowsDirty = false;
 			RowFilterEventHandler filter = CustomRowFilter;
 			_dataController.Rebuild(filter == null ? (Predicate<int>)null : IsRowVisible,
-				_sortInfo.Count == 0 ? (Comparison<int>)null : CompareRows);
+				_sortInfo.Count == 0 && _groupColumn == null ? (Comparison<int>)null : CompareRows);
 			int count = _dataController.RowCount;
+			// The visible rows: a group row before each run of one value of the group column, then its data rows.
+			_visible.Clear();
+			_groupStarts.Clear();
+			for (int i = 0; i < count && _groupColumn != null; i++)
+			{
+				if (i == 0 || DevExpress.Data.Filtering.ValueComparer.Compare(GetListValue(_dataController.GetListSourceRowIndex(i), _groupColumn),
+					GetListValue(_dataController.GetListSourceRowIndex(i - 1), _groupColumn)) != 0)
+				{
+					_groupStarts.Add(i);
+					_visible.Add(-_groupStarts.Count);
+				}
+				_visible.Add(i);
+			}
 			int handle = KeepFocusedRow ? _dataController.FindRowHandle(_focusedKey) : GridControl.InvalidRowHandle;
 			if (handle == GridControl.InvalidRowHandle && count > 0)
 			{
@@ -201,6 +230,11 @@ namespace DevExpress.XtraGrid.Views.Base
 
 		private int CompareRows(int a, int b)
 		{
+			int g = _groupColumn != null ? DevExpress.Data.Filtering.ValueComparer.Compare(GetListValue(a, _groupColumn), GetListValue(b, _groupColumn)) : 0;
+			if (g != 0)
+			{
+				return g;
+			}
 			foreach (GridColumnSortInfo info in _sortInfo)
 			{
 				int r = DevExpress.Data.Filtering.ValueComparer.Compare(GetListValue(a, info.Column), GetListValue(b, info.Column));
@@ -329,15 +363,38 @@ namespace DevExpress.XtraGrid.Views.Base
 			return _dataController.GetListSourceRowIndex(rowHandle);
 		}
 
+		/// <summary>The number of visible rows, group rows included.</summary>
+		internal int VisibleRowCount
+		{
+			get { EnsureRows(); return _groupColumn != null ? _visible.Count : _dataController.RowCount; }
+		}
+
+		/// <summary>The data rows under a group row: their count (0 for no group row) and the first one's handle.</summary>
+		internal int GetGroupRows(int rowHandle, out int first)
+		{
+			EnsureRows();
+			int g = rowHandle < 0 && rowHandle != GridControl.InvalidRowHandle ? -rowHandle - 1 : int.MaxValue;
+			first = g < _groupStarts.Count ? _groupStarts[g] : GridControl.InvalidRowHandle;
+			return g >= _groupStarts.Count ? 0 : (g + 1 < _groupStarts.Count ? _groupStarts[g + 1] : _dataController.RowCount) - first;
+		}
+
 		public int GetVisibleRowHandle(int rowVisibleIndex)
 		{
 			EnsureRows();
+			if (_groupColumn != null)
+			{
+				return rowVisibleIndex >= 0 && rowVisibleIndex < _visible.Count ? _visible[rowVisibleIndex] : GridControl.InvalidRowHandle;
+			}
 			return rowVisibleIndex >= 0 && rowVisibleIndex < _dataController.RowCount ? rowVisibleIndex : GridControl.InvalidRowHandle;
 		}
 
 		public int GetVisibleIndex(int rowHandle)
 		{
 			EnsureRows();
+			if (_groupColumn != null)
+			{
+				return _visible.IndexOf(rowHandle);
+			}
 			return rowHandle >= 0 && rowHandle < _dataController.RowCount ? rowHandle : -1;
 		}
 

@@ -8,6 +8,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Localization;
 using DevExpress.XtraGrid.Views;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
@@ -21,6 +22,7 @@ namespace DevExpress.XtraGrid
 
 		private readonly GridHost _host;
 		private readonly FooterPanel _footer;
+		private readonly GroupPanel _groupPanel;
 		private readonly List<BaseView> _viewCollection = new List<BaseView>();
 		private readonly List<RepositoryItem> _repositoryItems = new List<RepositoryItem>();
 		private readonly GridControlNavigator _embeddedNavigator = new GridControlNavigator();
@@ -37,6 +39,10 @@ namespace DevExpress.XtraGrid
 			_footer.Visible = false;
 			Controls.Add(_host);
 			Controls.Add(_footer);
+			_groupPanel = new GroupPanel(this);
+			_groupPanel.Dock = DockStyle.Top;
+			_groupPanel.Visible = false;
+			Controls.Add(_groupPanel);
 			Size = new Size(400, 200);
 		}
 
@@ -170,8 +176,19 @@ namespace DevExpress.XtraGrid
 			_footer.Invalidate();
 		}
 
+		internal Rectangle GroupPanelBounds
+		{
+			get { return _groupPanel.Visible ? _groupPanel.Bounds : Rectangle.Empty; }
+		}
+
+		internal void UpdateGroupPanel(bool show)
+		{
+			_groupPanel.Visible = show;
+			_groupPanel.Invalidate();
+		}
+
 		// The inner grid covers this control, so its input, focus and painting are raised as this
-		// control's own events (with the same coordinates, as it sits at 0,0).
+		// control's own events (mouse points in this control's client area).
 		internal void RaiseMouseDown(MouseEventArgs e) { OnMouseDown(e); }
 		internal void RaiseMouseUp(MouseEventArgs e) { OnMouseUp(e); }
 		internal void RaiseClick(EventArgs e) { OnClick(e); }
@@ -246,6 +263,70 @@ namespace DevExpress.XtraGrid
 		}
 	}
 
+	/// <summary>The group panel above the column headers: the localizer's hint, or the box of the column the rows are grouped by; that box dragged off the panel ungroups them.</summary>
+	internal class GroupPanel : Control
+	{
+		private readonly GridControl _owner;
+		private bool _dragging;
+
+		internal GroupPanel(GridControl owner)
+		{
+			_owner = owner;
+			DoubleBuffered = true;
+			BackColor = SystemColors.Control;
+			Height = 32;
+		}
+
+		private GridView View
+		{
+			get { return _owner.MainView as GridView; }
+		}
+
+		private Rectangle ColumnBox
+		{
+			get
+			{
+				GridView view = View;
+				return view == null || view.GroupColumn == null ? Rectangle.Empty :
+					new Rectangle(8, 6, TextRenderer.MeasureText(view.GroupColumn.HeaderText, Font).Width + 16, Height - 12);
+			}
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			Rectangle box = ColumnBox;
+			if (box.IsEmpty)
+			{
+				TextRenderer.DrawText(e.Graphics, GridLocalizer.Active.GetLocalizedString(GridStringId.GroupPanelText), Font,
+					new Rectangle(8, 0, Width - 8, Height), SystemColors.GrayText, TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix);
+			}
+			else
+			{
+				ControlPaint.DrawButton(e.Graphics, box, ButtonState.Normal);
+				TextRenderer.DrawText(e.Graphics, View.GroupColumn.HeaderText, Font, box, SystemColors.ControlText,
+					TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix);
+			}
+			e.Graphics.DrawLine(SystemPens.ControlDark, 0, Height - 1, Width, Height - 1);
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			base.OnMouseDown(e);
+			_dragging = e.Button == MouseButtons.Left && ColumnBox.Contains(e.Location);
+		}
+
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			base.OnMouseUp(e);
+			if (_dragging && !ClientRectangle.Contains(e.Location) && View != null)
+			{
+				View.GroupColumn = null;
+			}
+			_dragging = false;
+		}
+	}
+
 	/// <summary>The settings of the record navigator a grid can show under its rows (this stand-in does not show it).</summary>
 	public class GridControlNavigator
 	{
@@ -272,6 +353,7 @@ namespace DevExpress.XtraGrid.Views
 		private readonly GridControl _owner;
 		private bool _orderPending;
 		private ComboBox _combo;
+		private GridColumn _dragColumn;
 
 		internal GridHost(GridControl owner)
 		{
@@ -304,7 +386,7 @@ namespace DevExpress.XtraGrid.Views
 			base.OnCellValueNeeded(e);
 			GridView view = View;
 			GridColumn column = ColumnAt(e.ColumnIndex);
-			if (view != null && column != null && e.RowIndex < view.RowCount)
+			if (view != null && column != null && e.RowIndex < view.VisibleRowCount)
 			{
 				e.Value = view.GetHostCellValue(e.RowIndex, column, Columns[e.ColumnIndex] is DataGridViewCheckBoxColumn);
 			}
@@ -358,7 +440,7 @@ namespace DevExpress.XtraGrid.Views
 			GridColumn column = ColumnAt(col);
 			if (view != null && view.CanEdit(column))
 			{
-				object value = view.GetRowCellValue(row, column);
+				object value = view.GetHostCellValue(row, column, true);
 				view.PushHostCellValue(row, column, !(value is bool && (bool)value));
 				InvalidateCell(col, row);
 			}
@@ -432,6 +514,9 @@ namespace DevExpress.XtraGrid.Views
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
 			base.OnMouseDown(e);
+			HitTestInfo hit = HitTest(e.X, e.Y);
+			_dragColumn = e.Button == MouseButtons.Left && hit.Type == DataGridViewHitTestType.ColumnHeader ? ColumnAt(hit.ColumnIndex) : null;
+			e = new MouseEventArgs(e.Button, e.Clicks, e.X + Left, e.Y + Top, e.Delta);
 			_owner.RaiseMouseDown(e);
 			GridView view = View;
 			if (view != null)
@@ -443,12 +528,19 @@ namespace DevExpress.XtraGrid.Views
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			base.OnMouseUp(e);
+			e = new MouseEventArgs(e.Button, e.Clicks, e.X + Left, e.Y + Top, e.Delta);
 			_owner.RaiseMouseUp(e);
 			GridView view = View;
 			if (view != null && e.Button == MouseButtons.Right)
 			{
 				view.ShowMenu(view.CalcHitInfo(e.Location));
 			}
+			// A column header dropped on the group panel groups the rows by that column.
+			if (view != null && _dragColumn != null && _owner.GroupPanelBounds.Contains(e.Location))
+			{
+				view.GroupColumn = _dragColumn;
+			}
+			_dragColumn = null;
 		}
 
 		protected override void OnClick(EventArgs e)

@@ -92,15 +92,19 @@ namespace DevExpress.XtraGrid.Views.Grid
 			get { return _optionsBehavior.KeepFocusedRowOnUpdate; }
 		}
 
-		// This view never groups, so it has no group rows.
+		// The rows are grouped by the column dropped on the group panel.
 		public bool IsGroupRow(int rowHandle)
 		{
-			return false;
+			int first;
+			return GetGroupRows(rowHandle, out first) > 0;
 		}
 
+		/// <summary>A group row's text: the group column's caption, the value and the number of rows.</summary>
 		public string GetGroupRowDisplayText(int rowHandle)
 		{
-			return string.Empty;
+			int first;
+			int count = GetGroupRows(rowHandle, out first);
+			return count > 0 ? string.Format("{0}: {1} ({2})", GroupColumn.HeaderText, GetRowCellDisplayText(first, GroupColumn), count) : string.Empty;
 		}
 
 		// Single-row selection (DevExpress's default, MultiSelect off): the focused row is the
@@ -187,7 +191,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 					BuildColumns(host);
 				}
 				int height = Math.Max((_appearance.Row.Font ?? host.Font).Height + 6, 18);
-				int count = host.Columns.Count == 0 ? 0 : RowCount;
+				int count = host.Columns.Count == 0 ? 0 : VisibleRowCount;
 				if (host.RowTemplate.Height != height)
 				{
 					host.RowCount = 0;
@@ -211,6 +215,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 			}
 			host.Invalidate();
 			GridControl.UpdateFooter(_optionsView.ShowFooter, host.RowTemplate.Height);
+			GridControl.UpdateGroupPanel(_optionsView.ShowGroupPanel);
 		}
 
 		private void BuildColumns(GridHost host)
@@ -243,7 +248,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 		private void SyncCurrentCell(GridHost host)
 		{
-			int focused = FocusedRowHandle;
+			int focused = GetVisibleIndex(FocusedRowHandle);
 			try
 			{
 				if (focused >= 0 && focused < host.RowCount && host.Columns.Count > 0)
@@ -272,7 +277,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 			{
 				return;
 			}
-			if (host.RowCount == RowCount && !Rebuilding)
+			if (host.RowCount == VisibleRowCount && !Rebuilding)
 			{
 				_syncing = true;
 				try
@@ -293,7 +298,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 		/// <summary>The user moved the inner grid's current row; moves the grid makes on its own (when it gets a handle or rows) are undone.</summary>
 		internal void OnHostCurrentCellChanged(GridHost host)
 		{
-			if (_syncing || (host.CurrentCell != null && host.CurrentCell.RowIndex == FocusedRowHandle))
+			if (_syncing || (host.CurrentCell != null && GetVisibleRowHandle(host.CurrentCell.RowIndex) == FocusedRowHandle))
 			{
 				return;
 			}
@@ -306,10 +311,18 @@ namespace DevExpress.XtraGrid.Views.Grid
 			}
 			else
 			{
+				int row = host.CurrentCell.RowIndex;
+				int handle = GetVisibleRowHandle(row);
+				if (handle < 0)
+				{
+					// A group row takes no focus: it goes on to the data row next to it in the direction of the move.
+					handle = GetVisibleRowHandle(row > 0 && row < GetVisibleIndex(FocusedRowHandle) ? row - 1 : row + 1);
+					RequestSync();
+				}
 				_syncing = true;
 				try
 				{
-					SetFocused(host.CurrentCell.RowIndex);
+					SetFocused(handle);
 				}
 				finally
 				{
@@ -320,7 +333,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 		internal object GetHostCellValue(int row, GridColumn column, bool check)
 		{
-			object value = GetRowCellValue(row, column);
+			object value = GetRowCellValue(GetVisibleRowHandle(row), column);
 			return check ? (object)(value is bool && (bool)value) : GetDisplayText(column, value);
 		}
 
@@ -344,7 +357,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 			{
 				return;
 			}
-			SetRowCellValue(row, column, value);
+			SetRowCellValue(GetVisibleRowHandle(row), column, value);
 		}
 
 		/// <summary>Whether editing of a cell may begin; a combo box column gets its own drop-down editor.</summary>
@@ -359,13 +372,14 @@ namespace DevExpress.XtraGrid.Views.Grid
 			{
 				return true;
 			}
-			host.ShowComboEditor(row, column, combo, GetRowCellValue(row, column));
+			host.ShowComboEditor(row, column, combo, GetRowCellValue(GetVisibleRowHandle(row), column));
 			return false;
 		}
 
 		/// <summary>Paints a data cell with the row appearance, the format conditions and the RowCellStyle handlers' settings, or lets CustomDrawRowIndicator draw an indicator cell.</summary>
 		internal void PaintHostCell(GridHost host, DataGridViewCellPaintingEventArgs e)
 		{
+			int handle = GetVisibleRowHandle(e.RowIndex);
 			if (e.RowIndex < 0)
 			{
 				return;
@@ -375,10 +389,24 @@ namespace DevExpress.XtraGrid.Views.Grid
 				RowIndicatorCustomDrawEventHandler draw = CustomDrawRowIndicator;
 				if (draw != null)
 				{
-					RowIndicatorCustomDrawEventArgs args = new RowIndicatorCustomDrawEventArgs(e.RowIndex, e);
+					RowIndicatorCustomDrawEventArgs args = new RowIndicatorCustomDrawEventArgs(handle, e);
 					draw(this, args);
 					e.Handled = args.Handled;
 				}
+				return;
+			}
+			if (IsGroupRow(handle))
+			{
+				// The group row's text runs across its cells from the first one.
+				e.Graphics.FillRectangle(SystemBrushes.Control, e.CellBounds);
+				e.Graphics.DrawLine(SystemPens.ControlDark, e.CellBounds.Left, e.CellBounds.Bottom - 1, e.CellBounds.Right, e.CellBounds.Bottom - 1);
+				Region clip = e.Graphics.Clip;
+				e.Graphics.SetClip(e.CellBounds, CombineMode.Intersect);
+				int x = (host.RowHeadersVisible ? host.RowHeadersWidth : 0) - host.HorizontalScrollingOffset + 4;
+				TextRenderer.DrawText(e.Graphics, GetGroupRowDisplayText(handle), host.Font,
+					new Rectangle(x, e.CellBounds.Top, host.ClientSize.Width, e.CellBounds.Height), SystemColors.ControlText, TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix);
+				e.Graphics.Clip = clip;
+				e.Handled = true;
 				return;
 			}
 			GridColumn column = (GridColumn)host.Columns[e.ColumnIndex].Tag;
@@ -387,7 +415,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 			foreach (StyleFormatCondition condition in FormatConditions)
 			{
 				if (condition.Column != null && (condition.ApplyToRow || condition.Column == column) &&
-					condition.Matches(GetRowCellValue(e.RowIndex, condition.Column)))
+					condition.Matches(GetRowCellValue(handle, condition.Column)))
 				{
 					CopyAppearance(condition.Appearance, app);
 				}
@@ -395,7 +423,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 			RowCellStyleEventHandler style = RowCellStyle;
 			if (style != null)
 			{
-				style(this, new RowCellStyleEventArgs(e.RowIndex, column, app));
+				style(this, new RowCellStyleEventArgs(handle, column, app));
 			}
 			DataGridViewCellStyle cs = e.CellStyle;
 			if (!app.BackColor.IsEmpty)
@@ -553,12 +581,12 @@ namespace DevExpress.XtraGrid.Views.Grid
 			{
 				case DataGridViewHitTestType.Cell:
 					hi.HitTest = GridHitTest.RowCell;
-					hi.RowHandle = info.RowIndex;
+					hi.RowHandle = GetVisibleRowHandle(info.RowIndex);
 					hi.Column = (GridColumn)host.Columns[info.ColumnIndex].Tag;
 					break;
 				case DataGridViewHitTestType.RowHeader:
 					hi.HitTest = GridHitTest.RowIndicator;
-					hi.RowHandle = info.RowIndex;
+					hi.RowHandle = GetVisibleRowHandle(info.RowIndex);
 					break;
 				case DataGridViewHitTestType.ColumnHeader:
 					hi.HitTest = GridHitTest.Column;
@@ -881,8 +909,14 @@ namespace DevExpress.XtraGrid.Views.Grid
 			ShowGroupPanel = true;
 		}
 
-		// The view draws no group panel; the flag is kept for the callers and the layout.
-		public bool ShowGroupPanel { get; set; }
+		private bool _showGroupPanel;
+
+		/// <summary>Shows the group panel above the column headers; a header dropped on it groups the rows.</summary>
+		public bool ShowGroupPanel
+		{
+			get { return _showGroupPanel; }
+			set { _showGroupPanel = value; _changed(this, EventArgs.Empty); }
+		}
 		public bool ShowFilterPanel { get; set; }
 
 		public bool ShowFooter

@@ -99,7 +99,7 @@ namespace DevExpress.XtraGrid.Menu
 		}
 	}
 
-	/// <summary>The column header menu: sorting, the column chooser and best fit. Each item's Tag is its GridStringId.</summary>
+	/// <summary>The column header menu: sorting, grouping, the column chooser and best fit. Each item's Tag is its GridStringId.</summary>
 	public class GridViewColumnMenu : GridViewMenu
 	{
 		public GridViewColumnMenu(GridView view)
@@ -117,6 +117,8 @@ namespace DevExpress.XtraGrid.Menu
 			Image[] images = GridMenuImages.Column.Images;
 			Items.Add(CreateMenuItem(Text(GridStringId.MenuColumnSortAscending), images[0], GridStringId.MenuColumnSortAscending, false));
 			Items.Add(CreateMenuItem(Text(GridStringId.MenuColumnSortDescending), images[1], GridStringId.MenuColumnSortDescending, false));
+			// No action of its own: the view's handlers for it show the group panel, where a dropped header groups the rows.
+			Items.Add(CreateMenuItem(Text(GridStringId.MenuColumnGroup), null, GridStringId.MenuColumnGroup, true));
 			Items.Add(CreateMenuItem(Text(GridStringId.MenuColumnColumnCustomization), images[3], GridStringId.MenuColumnColumnCustomization, true));
 			Items.Add(CreateMenuItem(Text(GridStringId.MenuColumnBestFit), images[2], GridStringId.MenuColumnBestFit, true));
 			Items.Add(CreateMenuItem(Text(GridStringId.MenuColumnBestFitAllColumns), null, GridStringId.MenuColumnBestFitAllColumns, false));
@@ -283,6 +285,8 @@ namespace DevExpress.XtraGrid.Localization
 				case GridStringId.MenuColumnColumnCustomization: return "Column Chooser";
 				case GridStringId.MenuColumnBestFit: return "Best Fit";
 				case GridStringId.MenuColumnBestFitAllColumns: return "Best Fit (all columns)";
+				case GridStringId.MenuColumnGroup: return "Group By This Column";
+				case GridStringId.GroupPanelText: return "Drag a column header here to group by that column";
 				case GridStringId.MenuFooterSum: return "Sum";
 				case GridStringId.MenuFooterMin: return "Min";
 				case GridStringId.MenuFooterMax: return "Max";
