@@ -1,5 +1,5 @@
-// Stand-in server: a new order, checked against the server's tables; the ticker's quotation follows. Orders
-// are not matched.
+// Stand-in server: a new order, checked against the server's tables and matched with the standing orders (see
+// Orders.Match); the ticker's quotation follows.
 using System;
 using System.Data;
 using System.Globalization;
@@ -66,8 +66,9 @@ namespace Server
 			order.externalData = q.GateData;
 			order.deleted = false;
 			data.OrderTable.AddOrderTableRow(order);
-			Orders.UpdateQuotation(data, ticker.id);
+			Orders.Match(data, ticker, order);
 			data.AcceptChanges();
+			session.Server.Save();
 			Orders.Write(result, order, scope);
 		}
 	}

@@ -28,6 +28,7 @@ namespace Server
 			order.deleted = true;
 			Orders.UpdateQuotation(data, order.tickerId);
 			data.AcceptChanges();
+			session.Server.Save();
 			Orders.Write(result, order, scope);
 		}
 	}

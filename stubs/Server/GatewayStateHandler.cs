@@ -17,6 +17,7 @@ namespace Server
 				throw new ArgumentException("Не найден шлюз");
 			gateway.paused = query.Action == DXGatewayState.GatewayAction.Pause;
 			gateway.AcceptChanges();
+			session.Server.Save();
 		}
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in server: the checks orders share (instrument, section, gateway, account, signature) and the ticker's
-// quotation (best bid and ask of the active plain orders).
+// Stand-in server: the checks orders share (instrument, section, gateway, account, signature), the matching of a
+// new order into deals and the ticker's quotation (best bid and ask of the active plain orders, last deal).
 using System;
 using System.Data;
 using System.IO;
@@ -66,6 +66,49 @@ namespace Server
 			{
 				if (Array.IndexOf(lines, field) < 0)
 					throw new UnauthorizedAccessException("Подписанная телеграмма не соответствует заявке (" + field + ")");
+			}
+		}
+
+		/// <summary>
+		/// A new plain order against the ticker's standing opposite plain orders, best price first, then the oldest: while
+		/// it reaches one (a buy at or above its price, a sell at or below), a deal at the standing order's price for the
+		/// smaller rest; both rests go down, an order with nothing left is closed. Then the quotation is recomputed and
+		/// its last price and time are those of the last deal.
+		/// </summary>
+		public static void Match(MainDataset data, MainDataset.TickerTableRow ticker, MainDataset.OrderTableRow order)
+		{
+			var standing = data.OrderTable.Cast<MainDataset.OrderTableRow>().Where(o => o.tickerId == ticker.id && o.isSell != order.isSell
+				&& !o.deleted && o.amount > 0 && o.IstargetClientIdNull() && order.IstargetClientIdNull() && o != order)
+				.OrderBy(o => order.isSell ? -o.price : o.price).ThenBy(o => o.orderTime).ToList();
+			MainDataset.DealTableRow deal = null;
+			foreach (MainDataset.OrderTableRow other in standing)
+			{
+				if (order.amount == 0 || (order.isSell ? other.price < order.price : other.price > order.price))
+					break;
+				deal = data.DealTable.NewDealTableRow();
+				deal.id = Guid.NewGuid();
+				deal.tickerId = ticker.id;
+				deal["buyerClientId"] = (order.isSell ? other : order)["clientId"];
+				deal["sellerClientId"] = (order.isSell ? order : other)["clientId"];
+				deal.orderTime = DateTime.Now;
+				deal.price = other.price;
+				deal.amount = Math.Min(order.amount, other.amount);
+				deal.unitPrice = other.price / ticker.lotSize;
+				deal.amountInUnits = deal.amount * ticker.lotSize;
+				deal.turnover = deal.price * deal.amount;
+				data.DealTable.AddDealTableRow(deal);
+				foreach (MainDataset.OrderTableRow side in new[] { order, other })
+				{
+					side.amount -= deal.amount;
+					side.deleted = side.amount == 0;
+				}
+			}
+			UpdateQuotation(data, ticker.id);
+			if (deal != null)
+			{
+				MainDataset.QuotationTableRow quote = data.QuotationTable.FindBytickerId(ticker.id);
+				quote.lastPrice = deal.price;
+				quote.quotTime = deal.orderTime;
 			}
 		}
 

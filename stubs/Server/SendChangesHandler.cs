@@ -41,6 +41,7 @@ namespace Server
 				data.RejectChanges();
 				throw;
 			}
+			session.Server.Save();
 		}
 
 		/// <summary>Updates the row with the values' key or adds it; an empty password leaves the stored one.</summary>

@@ -61,7 +61,7 @@ namespace Server
 			_tcp.Stop();
 		}
 
-		/// <summary>Writes the tables back to the data file.</summary>
+		/// <summary>Writes the tables back to the data file (after every change the server accepts).</summary>
 		public void Save()
 		{
 			lock (Data)

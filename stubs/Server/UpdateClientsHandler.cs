@@ -29,6 +29,7 @@ namespace Server
 					data.GroupToClientsTable.AddGroupToClientsTableRow(client.id, group.id, -1, false);
 			}
 			data.AcceptChanges();
+			session.Server.Save();
 			result.Write(newClients.Count);
 		}
 	}
