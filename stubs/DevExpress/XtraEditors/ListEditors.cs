@@ -122,10 +122,17 @@ namespace DevExpress.XtraEditors
 				_fillPending = true;
 				BeginInvoke(new MethodInvoker(delegate
 				{
-					_fillPending = false;
-					Fill();
+					if (_fillPending)
+						Fill();
 				}));
 			};
+		}
+
+		/// <summary>On the UI thread a pending refill is done first: the caller reads or sets the rows just changed.</summary>
+		private void FillIfPending()
+		{
+			if (_fillPending && !InvokeRequired)
+				Fill();
 		}
 
 		public RepositoryItemLookUpEdit Properties { get { return _properties; } }
@@ -141,6 +148,7 @@ namespace DevExpress.XtraEditors
 					value = null;
 				bool changed = !Equals(_editValue, value);
 				_editValue = value;
+				FillIfPending();
 				SelectByValue();
 				if (changed)
 					RaiseEditValueChanged();
@@ -150,13 +158,14 @@ namespace DevExpress.XtraEditors
 		/// <summary>Index of the chosen row in the data source; setting it chooses that row.</summary>
 		public int ItemIndex
 		{
-			get { return SelectedIndex; }
-			set { SelectedIndex = value < Items.Count ? value : -1; }
+			get { FillIfPending(); return SelectedIndex; }
+			set { FillIfPending(); SelectedIndex = value < Items.Count ? value : -1; }
 		}
 
 		/// <summary>The data source row of the chosen value (a DataRowView for views and tables).</summary>
 		public object GetSelectedDataRow()
 		{
+			FillIfPending();
 			return SelectedIndex >= 0 ? ((Row)Items[SelectedIndex]).Data : null;
 		}
 
@@ -204,6 +213,7 @@ namespace DevExpress.XtraEditors
 
 		private void Fill()
 		{
+			_fillPending = false;
 			_properties.ApplyTo(this);
 			_filling = true;
 			try
