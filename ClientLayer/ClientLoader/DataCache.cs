@@ -31,6 +31,8 @@ namespace ClientLoader
 		private readonly Guid _userId;
 		private readonly BlockingCollection<Action> _jobs = new BlockingCollection<Action>();
 		private readonly HashSet<DataTable> _filled = new HashSet<DataTable>();
+		/// <summary>The tables refreshed with success since login or the last reconnect (UI thread).</summary>
+		private readonly HashSet<string> _refreshed = new HashSet<string>();
 		private volatile ServerTablesProxy _proxy;
 		private volatile bool _connectionLost;
 		private long _servTimeSpan = TimeSpan.MinValue.Ticks;
@@ -229,8 +231,15 @@ namespace ClientLoader
 				handler(new SuccessTableRefreshedParam(new Dictionary<string, Guid[]> { { tableName, new Guid[0] } }), EventArgs.Empty);
 		}
 
+		/// <summary>Whether the table was refreshed since login or the last reconnect: a grid opened later waits for no refresh.</summary>
+		public bool IsTableRefreshed(string tableName)
+		{
+			return _refreshed.Contains(tableName);
+		}
+
 		public void FireReconnectEvent()
 		{
+			_refreshed.Clear();
 			EventHandler handler = Reconnect;
 			if (handler != null)
 				handler(this, EventArgs.Empty);
@@ -318,6 +327,7 @@ namespace ClientLoader
 								Dictionary<string, Guid[]> tables = new Dictionary<string, Guid[]>();
 								foreach (TableRequest request in requests)
 									tables[request.Name] = request.Ids ?? new Guid[0];
+								_refreshed.UnionWith(tables.Keys);
 								EventHandler handler = SuccessTableRefreshed;
 								if (handler != null)
 									handler(new SuccessTableRefreshedParam(tables), EventArgs.Empty);

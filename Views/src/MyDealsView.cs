@@ -17,7 +17,7 @@ namespace Views
 
 		public MyDealsView(IBSHost iBSHost)
 		{
-			TradingLib.AddGrid(this, iBSHost, ClientDataCache.Instance.DataSet.DealTable, false, null,
+			GridViewEx view = TradingLib.AddGrid(this, iBSHost, ClientDataCache.Instance.DataSet.DealTable, false, null,
 				"orderTime", TradingLib.T("Время", "Time"),
 				"tickerId", TradingLib.T("Инструмент", "Instrument"),
 				"buyerClientId", TradingLib.T("Покупатель", "Buyer"),
@@ -25,6 +25,8 @@ namespace Views
 				"price", TradingLib.T("Цена", "Price"),
 				"amount", TradingLib.T("Количество", "Amount"),
 				"turnover", TradingLib.T("Объем", "Turnover"));
+			// Deals downloaded before the view opened (at login, on a reconnect) raise no refresh for its grid.
+			((GridControlEx)view.GridControl).IsLoadingData = !ClientDataCache.Instance.DataCache.IsTableRefreshed(ClientDataCache.Instance.DataSet.DealTable.TableName);
 			// The deal table also takes other deals of charted tickers, so refresh asks for the user's deals only.
 			Tag = TradingLib.Wrapper(null, this);
 		}
