@@ -513,6 +513,12 @@ namespace DevExpress.XtraGrid.Views
 
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
+			// A click focuses the grid before it moves the row, also when no window holds the focus
+			// (a dialog closed with no window manager): a row move without the focus is undone.
+			if (!ContainsFocus)
+			{
+				Focus();
+			}
 			base.OnMouseDown(e);
 			HitTestInfo hit = HitTest(e.X, e.Y);
 			_dragColumn = e.Button == MouseButtons.Left && hit.Type == DataGridViewHitTestType.ColumnHeader ? ColumnAt(hit.ColumnIndex) : null;
