@@ -126,7 +126,7 @@ namespace ClientLoader
 		}
 	}
 
-	/// <summary>Polls OrderDataCache's MyOrdersTable and MyAddrOrdersTable once EnableRefreshOwnOrders is set.</summary>
+	/// <summary>Polls OrderDataCache's MyOrdersTable and MyAddrOrdersTable, and the user's deals as last downloaded, once EnableRefreshOwnOrders is set.</summary>
 	public class AutoRefreshOwnOrdersWorker : AutoRefreshWorker
 	{
 		public const int PERIOD_MS = 2000;
@@ -149,6 +149,9 @@ namespace ClientLoader
 			{
 				requests.Add(Cache.CreateRequest(Cache.Orders.MyOrdersTable.TableName, null));
 				requests.Add(Cache.CreateRequest(Cache.Orders.MyAddrOrdersTable.TableName, null));
+				TableRequest deals = Cache.CreateUserDealsRequest();
+				if (deals != null)
+					requests.Add(deals);
 			}
 			return requests;
 		}

@@ -38,6 +38,7 @@ namespace ClientLoader
 		private long _servTimeSpan = TimeSpan.MinValue.Ticks;
 		private int _failures;
 		private volatile Action _reloadDeals;
+		private volatile Func<TableRequest> _userDealsRequest;
 
 		public event EventHandler TableRefreshed;
 		/// <summary>Sender: a SuccessTableRefreshedParam.</summary>
@@ -214,8 +215,15 @@ namespace ClientLoader
 		{
 			_reloadDeals = () => DownloadUserDeals(dtStart, maxCount);
 			DateTime since = dtStart == DateTime.MinValue ? dtStart : dtStart + LocalTimeZoneDiff;
-			TableRequest request = new TableRequest(_ds.DealTable.TableName, _ds.DealTable, _proxy.ParametersCreator.CreateUserDeals(since, maxCount), null, null);
-			Refresh(new List<TableRequest> { request }, RaiseTableRefreshed, null);
+			_userDealsRequest = () => new TableRequest(_ds.DealTable.TableName, _ds.DealTable, _proxy.ParametersCreator.CreateUserDeals(since, maxCount), null, null);
+			Refresh(new List<TableRequest> { _userDealsRequest() }, RaiseTableRefreshed, null);
+		}
+
+		/// <summary>The last DownloadUserDeals asked again (null before the first one): new deals of the user's clients.</summary>
+		internal TableRequest CreateUserDealsRequest()
+		{
+			Func<TableRequest> request = _userDealsRequest;
+			return request == null ? null : request();
 		}
 
 		public void FireTableRefreshedEvent(string tableName)

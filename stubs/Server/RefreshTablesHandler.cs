@@ -16,7 +16,8 @@ namespace Server
 		{
 			UserScope scope = new UserScope(session);
 			List<DXRows> answers = query.Tables.Select(p => Select(session.Server.Data, p, scope)).ToList();
-			result.Write(DateTime.Now.ToBinary());
+			// The server's wall clock as it is (the exchange's time), not turned into the client's zone.
+			result.Write(DateTime.SpecifyKind(DateTime.Now, DateTimeKind.Unspecified).ToBinary());
 			foreach (DXRows rows in answers)
 				rows.Write(result);
 		}
