@@ -5,79 +5,50 @@ using System.Data.Odbc;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using ClientLoader;
 using CommonLib;
 using CommonLib.Export;
+using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
-using DevExpress.XtraGrid.Columns;
 using MelraVan;
 using SpbBSKnownLayer;
 using SpbBSKnownLayer.Framework;
+using Views;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests
 {
 	/// <summary>
-	/// The four exports as the program starts them, against the in-process stand-in server, each on a UI thread whose
-	/// form is the cache's sync control; their dialogs are answered with OK. The database export needs the database of
-	/// stubs/ADODB/db.sh.
+	/// The four exports as the main window starts them: a view's grid to Excel and to a database table from the grid
+	/// toolbar, MetaStock files from its button, the Talneza report. The database export needs the database of
+	/// stubs/ADODB/db.sh (CI starts it).
 	/// </summary>
-	[Collection("RemoteServices")]
 	public class ExportTests : ServerTest
 	{
 		private const string Odbc = "Driver={PostgreSQL Unicode};Server=127.0.0.1;Port=5433;Database=tradex;Uid=tradex;Pwd=tradex";
 		private static readonly Guid Gazprom = new Guid("7d6e0a06-0000-4000-8000-000000000002");
-		private readonly ITestOutputHelper _output;
 
-		public ExportTests(ITestOutputHelper output)
+		/// <summary>The quotations view with the grid toolbar following it; the server's bid of Sber then changes.</summary>
+		private GridViewEx Quotations(MainForm form)
 		{
-			_output = output;
-		}
-
-		/// <summary>The next dialog of type T that shows is prepared and answered with its OK button.</summary>
-		private static void Answer<T>(Action<T> prepare = null) where T : Form
-		{
-			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-			timer.Interval = 50;
-			timer.Tick += delegate
+			GridViewEx grid = FocusTicker(form, Sber);
+			lock (_server.Data)
 			{
-				T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-				if (dialog == null)
-					return;
-				timer.Dispose();
-				if (prepare != null)
-					prepare(dialog);
-				dialog.BeginInvoke(new Action(() => typeof(T).GetMethod("_btnOK_Click", BindingFlags.NonPublic | BindingFlags.Instance)
-					.Invoke(dialog, new object[] { dialog, EventArgs.Empty })));
-			};
-			timer.Start();
-		}
-
-		/// <summary>A grid of the table's name, precision, lot and e-sign columns on the form, as a view's designer makes one.</summary>
-		private static GridViewEx Grid(Form form, DataTable table)
-		{
-			GridControlEx grid = new GridControlEx();
-			GridViewEx view = new GridViewEx();
-			grid.MainView = view;
-			string[] fields = { "name", "precis", "lotSize", "needESign" };
-			string[] captions = { "Инструмент", "Знаков", "Лот", "ЭП" };
-			for (int i = 0; i < fields.Length; i++)
-			{
-				GridColumn column = new GridColumn();
-				column.FieldName = fields[i];
-				column.Caption = captions[i];
-				column.Visible = true;
-				column.VisibleIndex = i;
-				view.Columns.Add(column);
+				_server.Data.QuotationTable.FindBytickerId(Sber).bidPrice = 2911m;
+				_server.Data.QuotationTable.FindBytickerId(Sber).quotTime = DateTime.Now;
 			}
-			grid.SetDataSource(table);
-			grid.Dock = DockStyle.Fill;
-			form.Controls.Add(grid);
-			return view;
+			return grid;
+		}
+
+		private static DialogResult Ok(Form dialog)
+		{
+			if (!(dialog is SelectExcelProp || dialog is SelectDBProp))
+				return Usual(dialog);
+			dialog.GetType().GetMethod("_btnOK_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.Invoke(dialog, new object[] { dialog, EventArgs.Empty });
+			return dialog.DialogResult;
 		}
 
 		private static string[] Workbooks()
@@ -108,90 +79,60 @@ namespace Tests
 			return decimal.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
+		/// <summary>The quotations go to a workbook that follows the view's refreshes.</summary>
 		[Fact]
-		public void GridGoesToExcelAndFollowsRefreshes()
+		public void ViewGoesToExcelAndFollowsRefreshes()
 		{
-			OnUiThread((form, ds) =>
+			string file = null;
+			Session(form =>
 			{
-				SyncRefresh(null, ds.TickerTable.TableName);
-				GridViewEx view = Grid(form, ds.TickerTable);
 				string[] before = Workbooks();
-				Answer<SelectExcelProp>();
-				Assert.True(view.StartExport(ExportWorker.ExportMode.Excel));
-				string file = Workbooks().Except(before).Single();
-				try
-				{
-					Dictionary<string, string> cells = ReadSheet(file, 1);
-					Assert.Equal(new[] { "Инструмент", "Знаков", "Лот", "ЭП" }, new[] { cells["A1"], cells["B1"], cells["C1"], cells["D1"] });
-					Assert.Equal(ds.TickerTable.Cast<MainDataset.TickerTableRow>().Select(t => t.name).OrderBy(n => n), Enumerable.Range(2, ds.TickerTable.Count).Select(r => cells["A" + r]).OrderBy(n => n));
-					int sber = Enumerable.Range(2, ds.TickerTable.Count).Single(r => cells["A" + r] == "Сбербанк ао");
-					Assert.Equal(new[] { "1", "10" }, new[] { cells["B" + sber], cells["C" + sber] });
-
-					// A change on the server reaches the file with the next refresh of the grid's table.
-					lock (_server.Data)
-						_server.Data.TickerTable.FindByid(Sber).lotSize = 100;
-					SyncRefresh(null, ds.TickerTable.TableName);
-					Assert.Equal("100", ReadSheet(file, 1)["C" + sber]);
-					view.EndExport(ExportWorker.ExportMode.Excel);
-				}
-				finally
-				{
-					File.Delete(file);
-				}
-			}, null, true);
+				GridViewEx grid = Quotations(form);
+				BarItem excel = Field<BarItem>(Field<GridNavigation>(form, "_gridNavigation"), "_barExcel");
+				Click(excel);
+				file = Workbooks().Except(before).Single();
+				Dictionary<string, string> cells = ReadSheet(file, 1);
+				Assert.Equal(new[] { "Инструмент", "Покупка", "Продажа", "Последняя", "Время" }, new[] { "A1", "B1", "C1", "D1", "E1" }.Select(a => cells[a]));
+				Assert.True(cells.ContainsKey("A" + (grid.RowCount + 1)));
+				int sber = Enumerable.Range(2, grid.RowCount).Single(r => cells["A" + r] == "Сбербанк ао" || cells["A" + r] == Sber.ToString());
+				Pump(() => { try { return Number(ReadSheet(file, 1)["B" + sber]) == 2911m; } catch (IOException) { return false; } });
+				Click(excel);
+			}, Ok);
+			File.Delete(file);
 		}
 
+		/// <summary>The quotations go to a database table (its former rows cleared), which follows the view's refreshes.</summary>
 		[Fact]
-		public void GridGoesToADatabaseTableAndFollowsEdits()
+		public void ViewGoesToADatabaseTableAndFollowsRefreshes()
 		{
 			using (OdbcConnection db = new OdbcConnection(Odbc))
 			{
-				try
+				db.Open();
+				new OdbcCommand("DROP TABLE IF EXISTS export_quotes", db).ExecuteNonQuery();
+				new OdbcCommand("CREATE TABLE export_quotes (ticker_id uuid PRIMARY KEY, bid numeric(18,4), ask numeric(18,4))", db).ExecuteNonQuery();
+				OdbcCommand insert = new OdbcCommand("INSERT INTO export_quotes (ticker_id, bid) VALUES (?, ?)", db);
+				insert.Parameters.AddWithValue("ticker_id", Guid.NewGuid().ToString());
+				insert.Parameters.AddWithValue("bid", 1m);
+				insert.ExecuteNonQuery();
+				OdbcCommand select = new OdbcCommand("SELECT bid FROM export_quotes WHERE ticker_id = ?", db);
+				select.Parameters.AddWithValue("ticker_id", Sber.ToString());
+				Session(form =>
 				{
-					db.Open();
-				}
-				catch (Exception ex)
-				{
-					_output.WriteLine("Skipped: the export database is not running (stubs/ADODB/db.sh start): " + ex.Message);
-					return;
-				}
-				new OdbcCommand("DROP TABLE IF EXISTS export_tickers", db).ExecuteNonQuery();
-				new OdbcCommand("CREATE TABLE export_tickers (id uuid PRIMARY KEY, name varchar(100), precis integer, lot_size numeric(18,4), need_esign boolean)", db).ExecuteNonQuery();
-				new OdbcCommand("INSERT INTO export_tickers (id, name) VALUES ('" + Guid.NewGuid() + "', 'cleared')", db).ExecuteNonQuery();
-
-				List<string> names = null;
-				OnUiThread((form, ds) =>
-				{
-					SyncRefresh(null, ds.TickerTable.TableName);
-					GridViewEx view = Grid(form, ds.TickerTable);
+					GridViewEx grid = Quotations(form);
 					DBExportParameters parameters = new DBExportParameters();
 					parameters.ExportType = ExportWorker.ExportMode.DB;
 					parameters.ConnectionString = Odbc;
-					parameters.DbTableName = "export_tickers";
-					parameters.DbFiledToPKField["id"] = "id";
-					parameters.DbFiledToViewField["name"] = "name";
-					parameters.DbFiledToViewField["precis"] = "precis";
-					parameters.DbFiledToViewField["lot_size"] = "lotSize";
-					parameters.DbFiledToViewField["need_esign"] = "needESign";
-					view.SetExportParameters(parameters);
-					Answer<SelectDBProp>();
-					Assert.True(view.StartExport(ExportWorker.ExportMode.DB));
-
-					// An edited row of the grid is updated in the table.
-					ds.TickerTable.FindByid(Sber).name = "Сбербанк ао (изм.)";
-					view.EndExport(ExportWorker.ExportMode.DB);
-					names = ds.TickerTable.Cast<MainDataset.TickerTableRow>().Select(t => t.name).OrderBy(n => n).ToList();
-				}, null, true);
-
-				List<object[]> rows = new List<object[]>();
-				using (OdbcDataReader reader = new OdbcCommand("SELECT name, precis, lot_size, need_esign, id FROM export_tickers ORDER BY name", db).ExecuteReader())
-				{
-					while (reader.Read())
-						rows.Add(new object[] { reader.GetString(0), reader.GetInt32(1), reader.GetDecimal(2), reader.GetValue(3).ToString(), reader.GetValue(4).ToString() });
-				}
-				Assert.Equal(names, rows.Select(r => (string)r[0]).OrderBy(n => n));
-				object[] sber = rows.Single(r => (string)r[0] == "Сбербанк ао (изм.)");
-				Assert.Equal(new object[] { 1, 10m, Sber.ToString() }, new object[] { sber[1], sber[2], sber[4] });
+					parameters.DbTableName = "export_quotes";
+					parameters.DbFiledToPKField["ticker_id"] = "tickerId";
+					parameters.DbFiledToViewField["bid"] = "bidPrice";
+					parameters.DbFiledToViewField["ask"] = "askPrice";
+					grid.SetExportParameters(parameters);
+					BarItem odbc = Field<BarItem>(Field<GridNavigation>(form, "_gridNavigation"), "_barODBC");
+					Click(odbc);
+					Pump(() => select.ExecuteScalar() as decimal? == 2911m);
+					Click(odbc);
+					Assert.Equal(grid.RowCount, Convert.ToInt32(new OdbcCommand("SELECT count(*) FROM export_quotes", db).ExecuteScalar()));
+				}, Ok);
 			}
 		}
 
@@ -199,37 +140,37 @@ namespace Tests
 		public void MetaStockFilesHoldTheServersCandles()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-			string paramFile = Path.GetTempFileName();
 			Directory.CreateDirectory(dir);
+			string secName = null;
 			try
 			{
-				OnUiThread((form, ds) =>
+				Session(form =>
 				{
-					SyncRefresh(null, ds.TickerTable.TableName);
+					string paramFile = form.GetPathToUserSetting("ms.xml");
 					AcrQuotationFactory.IntervalType day = AcrQuotationFactory.IntervalType.DAY1;
 
 					// Two securities made as the program makes them, each with its data file.
 					MetaStockHelper helper = new MetaStockHelper(dir);
 					foreach (string name in new[] { "SBER", "GAZP" })
 					{
-						Answer<CreateMetaStockSecForm>(f => Field<TextEdit>(f, "_teName").Text = name);
+						secName = name;
 						new CreateMetaStockSecForm(dir, SelectMetaStockProp.ExportUnit.Quotations, day).ShowDialog(form);
 					}
 					MetaStockDatFile[] files = helper.GetAllDatFiles();
 					Assert.Equal(new[] { "SBER", "GAZP" }, files.Select(f => f.SecName));
 					Assert.All(files, f => Assert.Equal(day, f.IntervalType));
 
-					// The saved choice the toolbar button's worker loads, then starts with.
+					// The saved choice the toolbar button's worker loads, then starts with; pressed again, it ends.
 					MetaStockExportParameters parameters = new MetaStockExportParameters();
 					parameters.MetaStockDirectory = dir;
 					parameters._dtTickerForQuot.Rows.Add(Sber, files[0].SecName, files[0].FileName, (int)day);
 					parameters._dtTickerForQuot.Rows.Add(Gazprom, files[1].SecName, files[1].FileName, (int)day);
 					new MetaStockWorker(null, paramFile, form).SaveExportParameters(parameters);
-					MetaStockWorker worker = new MetaStockWorker(null, paramFile, form);
-					Answer<SelectMetaStockProp>();
-					Assert.True(worker.PrepareToStart());
-					Assert.True(worker.StartExport());
-					worker.EndExport();
+					BarItem button = Field<GridNavigation>(form, "_gridNavigation")._barMetaStock;
+					Click(button);
+					Assert.NotNull(Field<MetaStockWorker>(form, "_metaStockExportWorker"));
+					Click(button);
+					Assert.Null(Field<MetaStockWorker>(form, "_metaStockExportWorker"));
 
 					Guid[] tickers = { Sber, Gazprom };
 					for (int i = 0; i < 2; i++)
@@ -242,12 +183,18 @@ namespace Tests
 							(decimal)(float)c.openPrice, (decimal)(float)c.highPrice, (decimal)(float)c.lowPrice, (decimal)(float)c.closePrice, c.volume);
 						Assert.Equal(server.Cast<MainDataset.ArcCandelsTemplRow>().Select(candle), written.Cast<MainDataset.ArcCandelsTemplRow>().Select(candle));
 					}
-				}, null, true);
+				}, d =>
+				{
+					if (d is CreateMetaStockSecForm)
+						Field<TextEdit>(d, "_teName").Text = secName;
+					if (d is CreateMetaStockSecForm || d is SelectMetaStockProp)
+						Call(d, "_btnOK_Click", d, EventArgs.Empty);
+					return d is CreateMetaStockSecForm || d is SelectMetaStockProp ? d.DialogResult : Usual(d);
+				});
 			}
 			finally
 			{
 				Directory.Delete(dir, true);
-				File.Delete(paramFile);
 			}
 		}
 
@@ -273,12 +220,12 @@ namespace Tests
 					}
 				}
 			}
-			OnUiThread((form, ds) =>
+			Session(form =>
 			{
-				SyncRefresh(null, ds.ClientTable.TableName, ds.TickerTable.TableName, ds.DealTable.TableName, ds.AdrDealsMessagesTable.TableName,
-					OrderDataCache.Instance.MyOrdersTable.TableName, OrderDataCache.Instance.MyAddrOrdersTable.TableName);
+				MainDataset ds = ClientDataCache.Instance.DataSet;
+				Pump(() => ds.DealTable.Count > 0 && ds.AdrDealsMessagesTable.Count > 0 && OrderDataCache.Instance.MyAddrOrdersTable.Count > 0);
 				string[] before = Workbooks();
-				new TalnezaReportWorker().GenerateReport();
+				Call(form, "_barBtnTalnezaReport_ItemClick", null, null);
 				string file = Workbooks().Except(before).Single();
 				try
 				{
@@ -312,7 +259,7 @@ namespace Tests
 				{
 					File.Delete(file);
 				}
-			}, null, true);
+			});
 		}
 	}
 }

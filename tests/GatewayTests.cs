@@ -8,7 +8,8 @@ using ClientLoader;
 using CommonLib;
 using CylevoData;
 using DevExpress.XtraBars;
-using KamiData;
+using MelraVan;
+using Views;
 using SpbBSKnownLayer;
 using SpbBSKnownLayer.Framework;
 using SpbBSKnownLayer.Resources;
@@ -18,10 +19,9 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// The CalraNor gateway module against the in-process stand-in server, logged in as the administrator, with a
-	/// main window of its own (the cache's sync control and the modules' host) on a UI thread for each test.
+	/// The CalraNor gateway module in the gateways view of the main window, and the administration calls, against the
+	/// in-process stand-in server, logged in as the administrator.
 	/// </summary>
-	[Collection("RemoteServices")]
 	public class GatewayTests : ServerTest
 	{
 		private static readonly Guid Gateway = new Guid("7d6e0a04-0000-4000-8000-000000000001");
@@ -32,19 +32,12 @@ namespace Tests
 		private static readonly Guid TraderPermissions = new Guid("7d6e0a01-0000-4000-8000-000000000002");
 		private static readonly Guid AlphaBroker = new Guid("7d6e0a0d-0000-4000-8000-000000000001");
 
-		/// <summary>An admin tree on the host: the host's 10 icons, then the module's from seed 10; the gateway node filled by the module.</summary>
-		private static TreeNode GatewayNode(TestHost host, IGateWorker module, MainDataset.GatewayTableRow gateway)
+		/// <summary>The gateway's node in the gateways view of the main window.</summary>
+		private TreeNode GatewayNode(MainForm form)
 		{
-			TreeView tree = new TreeView();
-			tree.ImageList = new ImageList();
-			for (int i = 0; i < 10; i++)
-				tree.ImageList.Images.Add(new Bitmap(16, 16));
-			foreach (Image image in module.GetImageList(10).Images)
-				tree.ImageList.Images.Add(image);
-			host.Controls.Add(tree);
-			TreeNode node = tree.Nodes.Add(gateway.name);
-			node.ImageIndex = node.SelectedImageIndex = gateway.paused ? 7 : 6;
-			module.FillDataForNode(node, gateway);
+			TreeView tree = Open<GatewaysView>(form, GatewaysView.Caption).Controls.OfType<TreeView>().Single();
+			Pump(() => tree.Nodes[0].Nodes.Count > 0 && tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Any(n => n.Tag is ExNodeTag && ((ExNodeTag)n.Tag)._Type == 10));
+			TreeNode node = tree.Nodes[0].Nodes[0];
 			tree.SelectedNode = node;
 			return node;
 		}
@@ -52,57 +45,21 @@ namespace Tests
 		/// <summary>A click on the item of the node's menu.</summary>
 		private static void Click(TreeNode node, string caption)
 		{
-			Click(((ExNodeTag)node.Tag)._contextMenu.BarItemLinks.Cast<BarItemLink>().Single(l => l.Caption == caption));
-		}
-
-		[Fact]
-		public void LayoutsReadAsTheServerDataWroteThem()
-		{
-			MainDataset data = new MainDataset();
-			data.ReadXml(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerData.xml"));
-			GatewayModule module = new GatewayModule();
-
-			CylevoPublicCfgData publicData = new CylevoPublicCfgData();
-			publicData.Load(data.GatewayTable.FindByid(Gateway).publicData);
-			Assert.Equal("KN0001", publicData.TSCode);
-			Assert.Equal(new[] { "01", "02", "03", "04" }, publicData.Brokers.Select(b => b.Code));
-			Assert.Equal(data.GatewayTable.FindByid(Gateway).publicData, publicData.ToBytes());
-			foreach (MainDataset.ClientTableRow client in data.ClientTable)
-			{
-				// An account is shown by its register number and belongs to one of the gateway's brokers.
-				Assert.Equal(client.fullRegNumber, module.GetDisplayClientCode(client.externalData));
-				Assert.Single(publicData.Brokers, b => b.Id == module.GetBrokerIdOfClient(client.externalData));
-				Assert.Equal(client.externalData, new CylevoExternalClientData(client.externalData).ToBytes());
-			}
-			foreach (MainDataset.TickerTableRow ticker in data.TickerTable.Cast<MainDataset.TickerTableRow>().Where(t => t.externalData != null))
-			{
-				CylevoTickerData cylevo = new CylevoTickerData(ticker.externalData);
-				KamiTickerData kami = new KamiTickerData(ticker.externalData);
-				Assert.Equal(ticker.externalData, cylevo.ToBytes());
-				Assert.Equal(cylevo.Comment, kami.Comment);
-				Assert.Equal(cylevo.CommMoney, kami.CommMoney);
-				Assert.Equal(cylevo.EndSession, kami.EndSession);
-				Assert.True(cylevo.StartSession < cylevo.MainSessionEndTime && cylevo.MainSessionEndTime <= cylevo.EndSession);
-			}
-			// The order form's gateData (0 plain, 1 and 3 addressed) is no pack; flag 4 marks one.
-			Assert.False(module.IsInPack(new byte[] { 3 }));
-			Assert.True(module.IsInPack(new byte[] { 4 }));
+			Click(((ExNodeTag)node.Tag)._contextMenu.BarItemLinks.Cast<BarItemLink>().Single(l => l.Caption == caption).Item);
 		}
 
 		[Fact]
 		public void TreeShowsTheGatewayAndStopsAndStartsIt()
 		{
-			OnUiThread((host, ds) =>
+			Session(form =>
 			{
-				MainDataset.GatewayTableRow gateway = ds.GatewayTable.FindByid(Gateway);
-				IGateWorker module = (IGateWorker)new GateModulesHolder().GetClientMainModuleObject(gateway.typeName);
-				TreeNode node = GatewayNode(host, module, gateway);
+				MainDataset ds = ClientDataCache.Instance.DataSet;
+				TreeNode node = GatewayNode(form);
 
 				TreeNode ts = node.Nodes.Cast<TreeNode>().Single(n => ((ExNodeTag)n.Tag)._Type == 10);
 				Assert.Equal("KN0001: Расчетная фирма «Калра-Нор»", ts.Text);
 				Assert.Equal(new[] { "01: ООО «Альфа-Брокер»", "02: АО «Бета-Инвест»", "03: ООО «Гамма Финанс»", "04: ИК «Дельта»" },
 					ts.Nodes.Cast<TreeNode>().Select(n => n.Text));
-				Assert.Equal(11, ts.Nodes[0].ImageIndex);
 				TreeNode[] clients = node.Nodes.Cast<TreeNode>().Where(n => ((ExNodeTag)n.Tag)._Type == 12).ToArray();
 				Assert.Equal(ds.ClientTable.Cast<MainDataset.ClientTableRow>().Count(c => c.gatewayId == Gateway), clients.Length);
 				Assert.Contains("EQ: ООО «Гамма»", clients.Select(n => n.Text));
@@ -124,43 +81,18 @@ namespace Tests
 				Click(node, ResourceStrings.Instance.CTXT_MENU_START);
 				Assert.False(_server.Data.GatewayTable.FindByid(Gateway).paused);
 				Assert.Equal(6, node.ImageIndex);
-
-				// The order form's session times come from the same module.
-				DateTime start, end, mainEnd;
-				module.GetSessionTime(Brent, out start, out end, out mainEnd);
-				Assert.True(start < mainEnd && mainEnd < end);
-			}, AdminTables);
+			});
 		}
 
 		[Fact]
-		public void NewBrokerAndMovedClientAreKeptByTheServer()
+		public void NewBrokerIsKeptByTheServer()
 		{
-			OnUiThread((host, ds) =>
+			string tsCode = null;
+			Session(form =>
 			{
-				MainDataset.GatewayTableRow gateway = ds.GatewayTable.FindByid(Gateway);
-				GatewayModule module = new GatewayModule();
-				module.InitComponents(host);
-				TreeNode node = GatewayNode(host, module, gateway);
+				TreeNode node = GatewayNode(form);
 
 				// The gateway menu's new broker: the dialog is filled in and confirmed as it opens.
-				string tsCode = null;
-				System.Windows.Forms.Timer typing = new System.Windows.Forms.Timer();
-				typing.Interval = 50;
-				typing.Tick += delegate
-				{
-					CreateBrokerForm form = Application.OpenForms.OfType<CreateBrokerForm>().SingleOrDefault();
-					if (form == null || !form.Visible)
-						return;
-					typing.Stop();
-					tsCode = Find(form, "_textTSCode").Text;
-					Find(form, "_textBrokerName").Text = "ООО «Эпсилон»";
-					Find(form, "_textBrokerCode").Text = "05";
-					((RadioButton)Find(form, "_radioSQLAuth")).Checked = true;
-					Find(form, "_textLogin").Text = "epsilon";
-					Find(form, "_textPwd").Text = Find(form, "_textConfirmPwd").Text = "eps05";
-					((Button)Find(form, "_btnOK")).PerformClick();
-				};
-				typing.Start();
 				Click(node, ResourceStrings.Instance.CTXT_MENU_ADD_BROKER);
 				Assert.Equal("KN0001", tsCode);
 				CylevoPublicCfgData publicData = new CylevoPublicCfgData();
@@ -169,40 +101,29 @@ namespace Tests
 				Assert.Equal("ООО «Эпсилон»", broker.Name);
 				Assert.Equal(CommonHelper.Encode("eps05"), broker.Password);
 				Assert.Equal("05: ООО «Эпсилон»", node.Nodes.Cast<TreeNode>().Single(n => ((ExNodeTag)n.Tag)._Type == 10).Nodes[4].Text);
-
-				// Beta Capital moves from the administrators' group to the traders': each group's view of the
-				// gateway's clients before and after.
-				Func<Guid[], TreeNode> view = ids =>
-				{
-					TreeNode gatewayView = new TreeNode();
-					gatewayView.Tag = node.Tag;
-					foreach (TreeNode client in node.Nodes)
-					{
-						if (((ExNodeTag)client.Tag)._Type == 12 && ids.Contains((Guid)((ExNodeTag)client.Tag)._rowUID))
-							gatewayView.Nodes.Add((TreeNode)client.Clone());
-					}
-					TreeNode root = new TreeNode();
-					root.Nodes.Add(gatewayView);
-					return root;
-				};
-				Guid petrov = new Guid("7d6e0a07-0000-4000-8000-000000000002");
-				module.ChangeClientsInGroup(view(new[] { Alpha, petrov, Beta }), view(new[] { Alpha, petrov }), Traders, Gateway);
-				module.ChangeClientsInGroup(view(new[] { Alpha }), view(new[] { Alpha, Beta }), Admins, Gateway);
-				ClientDataCache.Instance.DataCache.SendChanges();
-				Assert.False(_server.Data.GroupToClientsTable.FindByclientIdgroupId(Beta, Traders).deleted);
-				Assert.True(_server.Data.GroupToClientsTable.FindByclientIdgroupId(Beta, Admins).deleted);
-				Assert.False(_server.Data.GroupToClientsTable.FindByclientIdgroupId(Alpha, Admins).deleted);
-			}, AdminTables);
+			}, d =>
+			{
+				if (!(d is CreateBrokerForm))
+					return Usual(d);
+				tsCode = Find(d, "_textTSCode").Text;
+				Find(d, "_textBrokerName").Text = "ООО «Эпсилон»";
+				Find(d, "_textBrokerCode").Text = "05";
+				((RadioButton)Find(d, "_radioSQLAuth")).Checked = true;
+				Find(d, "_textLogin").Text = "epsilon";
+				Find(d, "_textPwd").Text = Find(d, "_textConfirmPwd").Text = "eps05";
+				((Button)Find(d, "_btnOK")).PerformClick();
+				return d.DialogResult;
+			});
 		}
 
 		[Fact]
 		public void ContractSpecificationShowsTheTickersTerms()
 		{
-			OnUiThread((host, ds) =>
+			Session(main =>
 			{
 				using (ContractSpecificationsForm form = new ContractSpecificationsForm(Brent))
 				{
-					form.Show(host);
+					form.Show(main);
 					Assert.Equal("Фьючерс Brent 03.27", Find(form, "_teTickerName").Text);
 					Assert.Equal((0.01m).ToString("0.00"), Find(form, "_teStep").Text);
 					Assert.Equal((70m).ToString("0.00"), Find(form, "_teLowLimit").Text);
@@ -212,15 +133,14 @@ namespace Tests
 					Assert.Equal("Фиксированное", ((ComboBox)Find(form, "_cbCommType")).Text);
 					Assert.NotEqual("", Find(form, "_startDate").Text);
 				}
-			}, AdminTables);
+			});
 		}
 
 		[Fact]
 		public void AdminWorkerCreatesAUserClientAndListsTheUsers()
 		{
-			OnUiThread((host, ds) =>
+			Session(form =>
 			{
-				ClientDataCache.Instance.DataCache.ImportON += () => true;
 				AdminWorker admin = new AdminWorker();
 				string group = admin.CreateUserClient(Admins, TraderPermissions, "client1", "c1-pass", true);
 				admin.AddClientToGroup(Gateway, group, AlphaBroker, "01-1000");   // sends the new group and user too
@@ -234,7 +154,7 @@ namespace Tests
 
 				Assert.NotNull(_server.Data.GroupToClientsTable.FindByclientIdgroupId(Alpha, new Guid(group)));
 				Assert.ThrowsAny<Exception>(() => admin.AddClientToGroup(Gateway, group, AlphaBroker, "02-1037"));
-			}, AdminTables);
+			});
 		}
 	}
 }

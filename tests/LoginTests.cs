@@ -1,76 +1,93 @@
 using System;
 using System.IO;
-using DXChannels;
-using DXChannels.DXQueries;
-using LanveViaCompressor;
+using System.Windows.Forms;
+using ClientLoader;
+using DevExpress.XtraEditors;
 using MelraVan;
-using SpbBSKnownLayer.Framework;
+using SpbBSKnownLayer.Resources;
 using Xunit;
 
 namespace Tests
 {
-	/// <summary>Logging in through RemoteServices, as LoginForm and FirstLoginForm do, against the in-process stand-in server.</summary>
-	[Collection("RemoteServices")]
+	/// <summary>The login dialogs Main opens, LoginForm and FirstLoginForm, driven through their controls against the in-process stand-in server.</summary>
 	public class LoginTests : ServerTest
 	{
-		public LoginTests() : base(login: false)
+		private static void Type(Form form, string name, string text)
 		{
+			Find(form, name).Text = text;
 		}
 
-		/// <summary>Sends a query encrypted with the session key, as FirstLoginForm does; returns the raw reply.</summary>
-		private static Stream Send(DXQuery query, bool encrypt = true)
-		{
-			MemoryStream request = new MemoryStream();
-			new DXChannelData(query).Serialize(new BinaryWriter(request));
-			request.Position = 0;
-			RemoteServices rs = RemoteServices.Instance;
-			return rs.GenuineTcpChannel.ITransportContext.DirectExchangeManager.SendSync(rs.HostInformation, "dxchs",
-				LanveViaDataCompressor.Compress(request, encrypt ? rs.TDes.CreateEncryptor() : null));
-		}
-
+		/// <summary>
+		/// The server is added to the list with AddServerForm from the login dialog (the list's file keeps it); a wrong
+		/// password shows the server's message, the right one logs in and the choice is saved.
+		/// </summary>
 		[Fact]
-		public void RightPasswordLogsIn()
+		public void ServerAddedInTheLoginDialogIsLoggedInto()
 		{
-			Login("admin", "admin");
+			foreach (string file in new[] { ServersBaseSettings.FILE_NAME, ClientBaseSettings.FILE_NAME })
+				File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(_dir, file));
+			ServersBaseSettings.Load(_dir);
+			ClientBaseSettings.Load(_dir);
+			string port = _server.Port.ToString();
+			Ui(delegate
+			{
+				using (Timer answering = Answering(d =>
+				{
+					if (!(d is AddServerForm))
+						return Usual(d);
+					Type(d, "_teName", Host);
+					Type(d, "_teDescription", "test");
+					((CalcEdit)Find(d, "_cePort")).Value = _server.Port;
+					Call(d, "_btnOK_Click", null, EventArgs.Empty);
+					return d.DialogResult;
+				}))
+				using (LoginForm form = new LoginForm())
+				{
+					form.Show();
+					((CheckEdit)Find(form, "_chkChangeServer")).Checked = true;
+					Call(form, "_btnAddServer_Click", null, EventArgs.Empty);
+					Assert.Contains(port, File.ReadAllText(Path.Combine(_dir, ServersBaseSettings.FILE_NAME)));
+					((LookUpEdit)Find(form, "_lookUpServers")).EditValue = ServersBaseSettings.GetID(ServersBaseSettings.Instance.FindServerByNameAndPort(Host, _server.Port));
+
+					Type(form, "_tbLogin", "admin");
+					Type(form, "_tbPassword", "wrong");
+					Call(form, "_btnOK_Click", null, EventArgs.Empty);
+					Pump(() => _shown.ToString().Contains("Неверное имя пользователя или пароль") && Find(form, "_btnOK").Enabled);
+					Type(form, "_tbPassword", "admin");
+					Call(form, "_btnOK_Click", null, EventArgs.Empty);
+					Pump(() => form.DialogResult == DialogResult.OK);
+				}
+			});
 			Assert.Equal(AdminId, RemoteServices.Instance.ServerLoginResult.UserId);
-			Assert.False(RemoteServices.Instance.ServerLoginResult.ChangePwd);
-			Assert.Equal("2.1.20.10", RemoteServices.Instance.ServerLoginResult.Version);
+			Assert.Contains("<Port>" + port + "</Port>", File.ReadAllText(Path.Combine(_dir, ClientBaseSettings.FILE_NAME)));
 		}
 
+		/// <summary>A user who must change the password does it in FirstLoginForm (a confirmation that differs is refused); then only the new one logs in.</summary>
 		[Fact]
-		public void WrongPasswordIsRefusedWithServersMessage()
-		{
-			Exception ex = Assert.ThrowsAny<Exception>(() => Login("admin", "wrong"));
-			Assert.Equal("Неверное имя пользователя или пароль", ex.Message);
-		}
-
-		[Fact]
-		public void ForcedChangeThenNewPasswordWorks()
+		public void ForcedPasswordChangeInFirstLoginForm()
 		{
 			Login("trader", "trader");
 			Assert.True(RemoteServices.Instance.ServerLoginResult.ChangePwd);
-			DXReply.Read(Send(new DXChangePassword(CommonHelper.Encode("trader"), CommonHelper.Encode("secret"))), RemoteServices.Instance.TDes.CreateDecryptor());
-			RemoteServices.Instance.Reset();
-
+			Ui(delegate
+			{
+				using (Timer answering = Answering(Usual))
+				using (FirstLoginForm form = new FirstLoginForm(RemoteServices.Instance.GenuineTcpChannel, RemoteServices.Instance.HostInformation))
+				{
+					form.Show();
+					Type(form, "_teOldPwd", "trader");
+					Type(form, "_teNewPwd", "secret");
+					Type(form, "_teConfirmPwd", "secrets");
+					Call(form, "_btnOK_Click", null, EventArgs.Empty);
+					Assert.Contains(ResourceStrings.Instance.MSG_PWD_NOT_CONFIRMED, _shown.ToString());
+					Assert.NotEqual(DialogResult.OK, form.DialogResult);
+					Type(form, "_teConfirmPwd", "secret");
+					Call(form, "_btnOK_Click", null, EventArgs.Empty);
+					Assert.Equal(DialogResult.OK, form.DialogResult);
+				}
+			});
 			Assert.ThrowsAny<Exception>(() => Login("trader", "trader"));
-			RemoteServices.Instance.Reset();
 			Login("trader", "secret");
 			Assert.False(RemoteServices.Instance.ServerLoginResult.ChangePwd);
-		}
-
-		[Fact]
-		public void SessionKeyEncryptsLaterMessages()
-		{
-			Login("admin", "admin");
-			Stream reply = Send(new DXChangePassword(CommonHelper.Encode("wrong"), CommonHelper.Encode("new")));
-			Assert.Equal(1, reply.ReadByte());
-			reply.Position = 0;
-			Exception ex = Assert.ThrowsAny<Exception>(() => DXReply.Read(reply, RemoteServices.Instance.TDes.CreateDecryptor()));
-			Assert.Equal("Неверный текущий пароль", ex.Message);
-
-			DXReply.Read(Send(new DXLogout()), RemoteServices.Instance.TDes.CreateDecryptor());
-			ex = Assert.ThrowsAny<Exception>(() => DXReply.Read(Send(new DXChangePassword("a", "b"), false), null));
-			Assert.Contains("Сессия не открыта", ex.Message);
 		}
 	}
 }

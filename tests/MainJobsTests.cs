@@ -11,6 +11,7 @@ using Belikov.GenuineChannels.TransportContext;
 using ClientLoader;
 using CommonLib;
 using DevExpress.XtraBars;
+using DevExpress.XtraEditors;
 using MelraVan;
 using SpbBSKnownLayer;
 using SpbBSKnownLayer.Resources;
@@ -22,107 +23,14 @@ namespace Tests
 	/// The main window's own jobs, run through MainForm as Main opens it after a login against the in-process
 	/// stand-in server; its dialogs are answered as a user would.
 	/// </summary>
-	[Collection("RemoteServices")]
 	public class MainJobsTests : ServerTest
 	{
-		/// <summary>Logged in as "localhost": the user folder admin_localhost is the tests' own.</summary>
-		private const string Host = "localhost";
-		private readonly string _userDir;
-		private readonly string _settingsServer = ClientBaseSettings.Instance.Server;
-		private readonly int _settingsPort = ClientBaseSettings.Instance.Port;
-		/// <summary>The error dialogs shown (a failure reports them).</summary>
-		private readonly StringBuilder _shown = new StringBuilder();
-
-		public MainJobsTests() : base(Host, false)
-		{
-			_userDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), MainForm.TRADEX_SETTING_FOLDER, "admin_" + Host);
-			if (Directory.Exists(_userDir))
-				Directory.Delete(_userDir, true);
-			ClientBaseSettings.Instance.Server = Host;
-			ClientBaseSettings.Instance.Port = _server.Port;
-			Login();
-		}
-
-		public override void Dispose()
-		{
-			ClientLogger.SetErrorProvider(null);
-			base.Dispose();
-			ClientBaseSettings.Instance.Server = _settingsServer;
-			ClientBaseSettings.Instance.Port = _settingsPort;
-			if (Directory.Exists(_userDir))
-				Directory.Delete(_userDir, true);
-		}
-
-		/// <summary>
-		/// On a UI thread, each session opens the main window as Main does (a session after the first logs in
-		/// again, as the next start does), runs, and closes it with File → Exit (which logs out). Every modal
-		/// dialog that shows gets answer's reply.
-		/// </summary>
-		private void OnUiThread(Func<Form, DialogResult> answer, params Action<MainForm>[] sessions)
-		{
-			Sta(delegate()
-			{
-				System.Windows.Forms.Timer answering = new System.Windows.Forms.Timer();
-				answering.Interval = 50;
-				answering.Tick += delegate
-				{
-					foreach (Form dialog in Application.OpenForms.Cast<Form>().ToArray())
-					{
-						if (dialog.Modal && dialog.Visible)
-						{
-							if (dialog is ErrorForm)
-								_shown.AppendLine(dialog.Controls.Cast<Control>().Aggregate("", (t, c) => t + c.Text + " | "));
-							dialog.DialogResult = answer(dialog);
-						}
-					}
-				};
-				answering.Start();
-				try
-				{
-					foreach (Action<MainForm> session in sessions)
-					{
-						if (session != sessions[0])
-							Login();
-						MainForm form = new MainForm();
-						form.Show();
-						Pump(() => !Field<bool>(form, "_errorLoadApp") || form.IsDisposed);
-						Assert.False(form.IsDisposed, "the main window does not load: " + _shown);
-						session(form);
-						Call(form, "_barBtnExit_ItemClick", null, null);
-						Pump(() => form.IsDisposed, 30, "the main window does not close");
-						// The program ends with its window; the next window here must not meet this one's handler.
-						typeof(GenuineGlobalEventProvider).GetField("GenuineChannelsGlobalEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-					}
-				}
-				finally
-				{
-					answering.Dispose();
-				}
-			}, 180000);
-		}
-
-		private void Pump(Func<bool> done, int seconds = 30, string what = "timed out")
-		{
-			DateTime end = DateTime.Now.AddSeconds(seconds);
-			while (!done() && DateTime.Now < end)
-			{
-				Application.DoEvents();
-				Thread.Sleep(20);
-			}
-			Assert.True(done(), what + ": " + _shown);
-		}
-
-		private static object Call(object owner, string name, params object[] args)
-		{
-			return owner.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
-		}
-
 		/// <summary>The usual answers: Yes to a question, OK to other dialogs; a workspace name dialog gets the name and its OK button.</summary>
 		private static DialogResult Usual(Form dialog, string workspaceName)
 		{
 			WSNameForm names = dialog as WSNameForm;
 			if (names == null)
-				return dialog.GetType().Name == "MessageBoxForm" ? DialogResult.Yes : DialogResult.OK;
+				return Usual(dialog);
 			names._textWSName.Text = workspaceName;
 			((Button)names.AcceptButton).PerformClick();
 			return names.DialogResult;
@@ -138,7 +46,7 @@ namespace Tests
 		{
 			Guid alpha = Guid.Empty;
 			string name = null;
-			OnUiThread(d => Usual(d, name), form =>
+			Session(form =>
 			{
 				BSWorkspaceManager manager = Field<BSWorkspaceManager>(form, "_workspaceManager");
 				manager.ClearAll();
@@ -153,14 +61,15 @@ namespace Tests
 				System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
 				doc.LoadXml("<Root><ViewForSave columns=\"3\"/></Root>");
 				form.SetTemplateData(alpha, "Views.QuotationsView", doc.DocumentElement);
-			}, form =>
+			}, d => Usual(d, name));
+			Session(form =>
 			{
 				BSWorkspaceManager manager = Field<BSWorkspaceManager>(form, "_workspaceManager");
 				Assert.Equal(new[] { "Gamma", "Alpha" }, manager.BSWorkspaces.Select(w => w.Text));
 				Assert.Equal(alpha, manager.BSWorkspaces[1].ID);
 				Assert.Equal("Gamma", manager.SelectedTabPage.Text);
 				Assert.Equal("3", form.GetTemplateData(alpha, "Views.QuotationsView").GetAttribute("columns"));
-			});
+			}, d => Usual(d, name));
 		}
 
 		/// <summary>The settings of an old install (a folder named after the login) reach the user folder at the first start.</summary>
@@ -173,7 +82,8 @@ namespace Tests
 			File.WriteAllText(Path.Combine(old, "docs.xml"), "<DockManagers/>");
 			try
 			{
-				new MainForm().Dispose();
+				Login();
+				Ui(() => new MainForm().Dispose());
 				Assert.Equal("<DockManagers/>", File.ReadAllText(Path.Combine(_userDir, "docs.xml")));
 			}
 			finally
@@ -195,7 +105,7 @@ namespace Tests
 			Guid fresh = tickers.Last();
 			Directory.CreateDirectory(_userDir);
 			File.WriteAllLines(Path.Combine(_userDir, "lastinstr.txt"), tickers.Take(tickers.Length - 1).Select(t => t.ToString()));
-			OnUiThread(d => Usual(d, null), form =>
+			Session(form =>
 			{
 				Pump(() => Application.OpenForms.OfType<NewInstrForm>().Any());
 				NewInstrForm offer = Application.OpenForms.OfType<NewInstrForm>().Single();
@@ -206,32 +116,54 @@ namespace Tests
 				Assert.Contains(fresh, UserTickersHolder.Instance.DealUserTickers.TickersGuidArray);
 				Assert.Equal(tickers, File.ReadAllLines(Path.Combine(_userDir, "lastinstr.txt")).Select(Guid.Parse).OrderBy(t => t));
 				UserTickersHolder.Instance.QuotationUserTickers.ClearAll();
-			}, form =>
+			});
+			Session(form =>
 			{
 				Assert.Contains(fresh, UserTickersHolder.Instance.QuotationUserTickers.TickersGuidArray);
 				Assert.Empty(Application.OpenForms.OfType<NewInstrForm>());
 			});
 		}
-
-		/// <summary>The server stops and starts again: the client sees the drop, logs in anew and loads its tables (the deals too) again.</summary>
+		/// <summary>
+		/// A quotation changed on the server reaches the client by polling; the server stops and starts again: the
+		/// client sees the drop, logs in anew and loads its tables (the deals too) again.
+		/// </summary>
 		[Fact]
-		public void ClientLogsInAgainWhenTheServerComesBack()
+		public void PollingAndLogingInAgainWhenTheServerComesBack()
 		{
-			OnUiThread(d => Usual(d, null), form =>
+			MainSettings.DownloadHistoryDealsType history = MainSettings.Instance.CurrentDownloadHistoryDealsType;
+			object days = MainSettings.Instance.DownloadHistoryPeriodVal;
+			// The data file's deals end on the latest trading day, which is yesterday before its last deal's time.
+			MainSettings.Instance.CurrentDownloadHistoryDealsType = MainSettings.DownloadHistoryDealsType.COUNT_DAYS;
+			MainSettings.Instance.DownloadHistoryPeriodVal = 10;
+			try
 			{
-				BarStaticItem state = Field<BarStaticItem>(form, "_connectionStatePanelDev");
-				object login = RemoteServices.Instance.ServerLoginResult;
-				int port = _server.Port;
-				Pump(() => ClientDataCache.Instance.DataSet.DealTable.Count > 0);
-				int deals = ClientDataCache.Instance.DataSet.DealTable.Count;
-				_server.Stop();
-				Pump(() => state.Caption == ResourceStrings.Instance.MSG_DISCONNECTED);
-				_server = new Server.StandInServer(_dataFile);
-				_server.Start(port);
-				Pump(() => RemoteServices.Instance.ServerLoginResult != login && !ClientDataCache.Instance.DataCache.ConnectionLost
-					&& ClientDataCache.Instance.DataSet.TickerTable.Count > 0 && ClientDataCache.Instance.DataSet.DealTable.Count == deals, 60);
-				Assert.Equal(ResourceStrings.Instance.MSG_CONNECTED, state.Caption);
-			});
+				Session(form =>
+				{
+					BarStaticItem state = Field<BarStaticItem>(form, "_connectionStatePanelDev");
+					object login = RemoteServices.Instance.ServerLoginResult;
+					int port = _server.Port;
+					Pump(() => ClientDataCache.Instance.DataSet.DealTable.Count > 0);
+					int deals = ClientDataCache.Instance.DataSet.DealTable.Count;
+					Open<Views.QuotationsView>(form, Views.QuotationsView.Caption);
+					Pump(() => ClientDataCache.Instance.DataSet.QuotationTable.FindBytickerId(Sber) != null);
+					lock (_server.Data)
+						_server.Data.QuotationTable.FindBytickerId(Sber).bidPrice = 2901m;
+					Pump(() => ClientDataCache.Instance.DataSet.QuotationTable.FindBytickerId(Sber).bidPrice == 2901m);
+
+					_server.Stop();
+					Pump(() => state.Caption == ResourceStrings.Instance.MSG_DISCONNECTED);
+					_server = new Server.StandInServer(_dataFile);
+					_server.Start(port);
+					Pump(() => RemoteServices.Instance.ServerLoginResult != login && !ClientDataCache.Instance.DataCache.ConnectionLost
+						&& ClientDataCache.Instance.DataSet.TickerTable.Count > 0 && ClientDataCache.Instance.DataSet.DealTable.Count == deals, 60);
+					Assert.Equal(ResourceStrings.Instance.MSG_CONNECTED, state.Caption);
+				});
+			}
+			finally
+			{
+				MainSettings.Instance.CurrentDownloadHistoryDealsType = history;
+				MainSettings.Instance.DownloadHistoryPeriodVal = days;
+			}
 		}
 
 		/// <summary>An error of a background job is listed with the status-bar icon lit; Details shows the full description, Clear empties the list.</summary>
@@ -239,12 +171,7 @@ namespace Tests
 		public void BackgroundErrorIsListedWithDetails()
 		{
 			string details = null;
-			OnUiThread(d =>
-			{
-				if (d is ErrorForm)
-					details = d.Controls.OfType<TextBox>().Single().Text;
-				return Usual(d, null);
-			}, form =>
+			Session(form =>
 			{
 				ErrorListControl list = Field<ErrorListControl>(form, "_errControl");
 				BarStaticItem icon = Field<BarStaticItem>(form, "_errStatusDev");
@@ -270,7 +197,40 @@ namespace Tests
 				Call(list, "_btnClearErrLog_ItemClick", null, null);
 				Assert.Equal(0, list.ErrorTable.Count);
 				Assert.Equal((int)IconIndex.IEmptyStatusIconIndex, icon.ImageIndex);
+			}, d =>
+			{
+				if (d is ErrorForm)
+					details = d.Controls.OfType<TextBox>().Single().Text;
+				return Usual(d);
 			});
+		}
+
+		/// <summary>The settings dialog of the Functions menu changes a setting, which form.bin brings back at the next start.</summary>
+		[Fact]
+		public void SettingChangedInTheDialogIsBackAfterExit()
+		{
+			bool before = MainSettings.Instance.WarningOrder;
+			try
+			{
+				Session(form =>
+				{
+					Click(Field<BarItem>(form, "_barSettings"));
+					Assert.Equal(!before, MainSettings.Instance.WarningOrder);
+				}, d =>
+				{
+					if (d.Controls.Find("_ceWarningOrder", true).Length == 0)
+						return Usual(d);
+					CheckEdit warning = (CheckEdit)Find(d, "_ceWarningOrder");
+					warning.Checked = !warning.Checked;
+					return DialogResult.OK;
+				});
+				MainSettings.Instance.WarningOrder = before;
+				Session(form => Assert.Equal(!before, MainSettings.Instance.WarningOrder));
+			}
+			finally
+			{
+				MainSettings.Instance.WarningOrder = before;
+			}
 		}
 
 		/// <summary>An outside program's transaction import (the COM TransactionWorker) happens only if the user says yes.</summary>
@@ -279,19 +239,19 @@ namespace Tests
 		{
 			DialogResult reply = DialogResult.No;
 			int asked = 0;
-			OnUiThread(d =>
-			{
-				if (d.GetType().Name != "MessageBoxForm")
-					return Usual(d, null);
-				asked++;
-				return reply;
-			}, form =>
+			Session(form =>
 			{
 				MainSettings.Instance.WarningImportON = true;
 				Assert.ThrowsAny<Exception>(() => new TransactionWorker());
 				reply = DialogResult.Yes;
 				new TransactionWorker();
 				Assert.Equal(2, asked);
+			}, d =>
+			{
+				if (d.GetType().Name != "MessageBoxForm")
+					return Usual(d);
+				asked++;
+				return reply;
 			});
 		}
 
@@ -315,7 +275,7 @@ namespace Tests
 			try
 			{
 				bool upgraded = false;
-				Sta(delegate()
+				Ui(delegate
 				{
 					System.Windows.Forms.Timer answering = new System.Windows.Forms.Timer();
 					answering.Interval = 50;
@@ -328,7 +288,7 @@ namespace Tests
 					object[] args = { false };
 					upgraded = (bool)typeof(MainForm).GetMethod("UpgradeIfNeeded", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
 					answering.Dispose();
-				}, 60000, "the upgrade hangs");
+				}, 60000);
 				Assert.True(upgraded);
 				Assert.Equal(package, File.ReadAllBytes(Path.Combine(update, "MelraVan.exe")));
 
@@ -338,7 +298,7 @@ namespace Tests
 				File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "bsclientstarter.exe"), Path.Combine(install, "bsclientstarter.exe"));
 				Process starter = Process.Start(new ProcessStartInfo(Path.Combine(install, "bsclientstarter.exe")) { UseShellExecute = false, WorkingDirectory = install });
 				Assert.True(starter.WaitForExit(30000));
-				Pump(() => File.Exists(marker), 10);
+				Assert.True(SpinWait.SpinUntil(() => File.Exists(marker), 10000));
 				Assert.Equal(package, File.ReadAllBytes(Path.Combine(install, "MelraVan.exe")));
 				Assert.False(Directory.Exists(Path.Combine(install, UpgradeClientForm.UPDATE_FOLDER)));
 			}

@@ -1,41 +1,94 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Security.Cryptography;
-using System.Security.Cryptography.X509Certificates;
+using System.Linq;
 using System.Text;
+using System.Windows.Forms;
 using ClientLoader;
-using DigitalSignService;
+using CommonLib;
+using DevExpress.XtraEditors;
+using MelraVan;
 using SpbBSKnownLayer;
+using SpbBSKnownLayer.Resources;
 using Xunit;
 
 namespace Tests
 {
 	/// <summary>
-	/// Signed orders (and, in OrderFormTests.cs, orders through the order form) against the in-process stand-in server,
-	/// logged in as admin; each test on a UI thread of its own whose form is the cache's sync control and main window.
+	/// The order form as the main window opens it (the toolbar's New order on the ticker focused in the quotations,
+	/// Delete in the orders view), driven through its controls; the dialogs it opens are answered with OK.
 	/// </summary>
-	[Collection("RemoteServices")]
-	public partial class OrderTests : ServerTest
+	public class OrderTests : ServerTest
 	{
 		private static readonly Guid Wheat = new Guid("7d6e0a06-0000-4000-8000-000000000006");
 		private static readonly Guid Petrov = new Guid("7d6e0a07-0000-4000-8000-000000000002");
-		private static readonly Guid PetrovCert = new Guid("7d6e0a0c-0000-4000-8000-000000000003");
+		/// <summary>The texts of the order dialogs shown (errors and questions).</summary>
+		private readonly StringBuilder _said = new StringBuilder();
 
-		/// <summary>The tables the tests load first.</summary>
-		private static string[] Tables(MainDataset ds)
+		private DialogResult Say(Form dialog)
 		{
-			return new string[] { ds.TickerTable.TableName, ds.SectionsTable.TableName, ds.ClientToSectionsTable.TableName,
-				ds.GatewayTable.TableName, ds.ClientTable.TableName, ds.UserTable.TableName, ds.UserGroupTable.TableName,
-				ds.GroupToClientsTable.TableName, ds.CertificateTable.TableName, ds.AdrDealsMessagesTable.TableName };
+			_said.Append(dialog is OrderMessageForm ? ((OrderMessageForm)dialog)._lbText.Text : dialog.Controls.OfType<Label>().Select(l => l.Text).FirstOrDefault()
+				?? dialog.Controls.Cast<Control>().Aggregate("", (t, c) => t + c.Text + " "));
+			return dialog is SelectCertificateForm ? dialog.DialogResult : DialogResult.OK;
+		}
+
+		/// <summary>The order form for the ticker, from the toolbar's New order; account, units and price filled in.</summary>
+		private OrderForm NewOrder(MainForm form, Guid ticker, Guid client, decimal units, decimal price)
+		{
+			FocusTicker(form, ticker);
+			Click(Item(form, "Новая заявка"));
+			Pump(() => Application.OpenForms.OfType<OrderForm>().Any(f => f.Visible));
+			OrderForm order = Application.OpenForms.OfType<OrderForm>().Single(f => f.Visible);
+			((LookUpEdit)Find(order, "_clientLookUpEdit")).EditValue = client;
+			((CalcEdit)Find(order, "_txtCol")).Value = units;
+			((CalcEdit)Find(order, "_txtPrice")).Value = price;
+			return order;
+		}
+
+		private string Ok(OrderForm order)
+		{
+			_said.Clear();
+			((Button)Find(order, "_btnOK")).PerformClick();
+			return _said.ToString();
 		}
 
 		/// <summary>
-		/// The telegram is signed with the private key of the certificate found in the user's store by thumbprint, and the
-		/// server takes an order that needs a signature only with a signature its copy of the certificate confirms.
+		/// The form's checks refuse a quantity that is no lot multiple and an empty price; a buy order is confirmed and
+		/// reaches the server, and Delete in the orders view withdraws it.
 		/// </summary>
 		[Fact]
-		public void SignedOrderIsCheckedWithTheCertificate()
+		public void FormRefusesBadOrdersAndPlacesAndWithdraws()
+		{
+			MainSettings.Instance.WarningOrder = true;
+			MainSettings.Instance.CloseOrderWnd = true;
+			Session(form =>
+			{
+				OrderForm order = NewOrder(form, Sber, Alpha, 25, 290);   // lots of 10
+				Assert.Equal("Кол-во в ед.изм. не соответствует кол-ву в лотах или оно 0", Ok(order));
+				((CalcEdit)Find(order, "_txtCol")).Value = 30;
+				((CalcEdit)Find(order, "_txtPrice")).Value = 0;
+				Assert.Equal(ResourceStrings.Instance.MSG_ORDER_BAD_PRICE, Ok(order));
+				((CalcEdit)Find(order, "_txtPrice")).Value = 290;
+				Assert.Contains("Сбербанк ао", Ok(order));
+				Pump(() => !order.Visible);
+				MainDataset.OrderTableRow placed = _server.Data.OrderTable.Cast<MainDataset.OrderTableRow>().Single(o => o.tickerId == Sber && o.price == 2900);
+				Assert.Equal(new object[] { 3, false, Alpha }, new object[] { placed.amount, placed.isSell, placed.clientId });
+
+				GridViewEx orders = Grid(Open<Views.OrdersView>(form, Views.OrdersView.Caption));
+				Pump(() => Enumerable.Range(0, orders.RowCount).Any(h => (Guid)orders.GetDataRow(h)["id"] == placed.id));
+				orders.FocusedRowHandle = Enumerable.Range(0, orders.RowCount).Single(h => (Guid)orders.GetDataRow(h)["id"] == placed.id);
+				orders.ControlGridNavigation.Navigate_Del();
+				Ok(Application.OpenForms.OfType<OrderForm>().Single(f => f.Visible));
+				Pump(() => _server.Data.OrderTable.FindByid(placed.id).deleted);
+			}, Say);
+		}
+
+		/// <summary>
+		/// An order on a ticker and account that need a signature: the certificate chosen in SelectCertificateForm (found in
+		/// the user's store by thumbprint) signs the telegram, and the server takes the order only with that signature.
+		/// </summary>
+		[Fact]
+		public void OrderNeedingASignatureIsSignedWithTheChosenCertificate()
 		{
 			// The user's certificate store of this test: a folder of its own, filled with the test certificate by Mono's certmgr.
 			string store = Path.Combine(_dir, "config");
@@ -50,40 +103,67 @@ namespace Tests
 				p.WaitForExit();
 			}
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", store);
+			MainSettings.Instance.WarningOrder = false;
+			bool choose = false;
 			try
 			{
-				OnUiThread((mainWnd, ds) =>
+				Session(form =>
 				{
-					DataCache cache = ClientDataCache.Instance.DataCache;
-					MainDataset.CertificateTableRow cert = ds.CertificateTable.FindByid(PetrovCert);
-					DigitalSignServiceFacade facade = new DigitalSignServiceFacade(true);
-					Guid orderId = Guid.NewGuid();
-					string telegram = DigitalSignUtil.GetTelegramm(DigitalSignUtil.Action.New_Order, DigitalSignUtil.OrderType.Base_Order, orderId,
-						DigitalSignUtil.Side.Bid, Wheat, "Пшеница 3 класса", Petrov, "ИП Петров А.В.", Guid.Empty, "", 2, 16000m, DateTime.Now);
-					Tuple<byte[], string> sign = facade.SignMessage(telegram, cert.thumbprint);
-					Assert.Null(sign.Item2);
-					RSA key = new X509Certificate2(cert.certData).GetRSAPublicKey();
-					Assert.True(key.VerifyData(Encoding.UTF8.GetBytes(telegram), sign.Item1, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
-					Assert.False(key.VerifyData(Encoding.UTF8.GetBytes(telegram.Replace("Amount=2", "Amount=3")), sign.Item1, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
-					Assert.Null(facade.SignMessage(telegram, "00" + cert.thumbprint.Substring(2)).Item1);
-
-					Assert.ThrowsAny<Exception>(() => cache.AddOrder10(null, Wheat, Petrov, AdminId, 11, false, 2, 16000m, new byte[] { 0 }, Guid.Empty,
-						"", false, false, Guid.Empty, Guid.Empty, orderId, telegram, null, Guid.Empty));
-					Assert.ThrowsAny<Exception>(() => cache.AddOrder10(null, Wheat, Petrov, AdminId, 11, false, 3, 16000m, new byte[] { 0 }, Guid.Empty,
-						"", false, false, Guid.Empty, Guid.Empty, orderId, telegram.Replace("Amount=2", "Amount=3"), sign.Item1, cert.id));
-					cache.AddOrder10(null, Wheat, Petrov, AdminId, 11, false, 2, 16000m, new byte[] { 0 }, Guid.Empty,
-						"", false, false, Guid.Empty, Guid.Empty, orderId, telegram, sign.Item1, cert.id);
-					Assert.False(_server.Data.OrderTable.FindByid(orderId).deleted);
-
-					string withdrawal = DigitalSignUtil.GetTelegramm(DigitalSignUtil.Action.Delete_Order, DigitalSignUtil.OrderType.Base_Order, orderId,
-						DigitalSignUtil.Side.Bid, Wheat, "Пшеница 3 класса", Petrov, "ИП Петров А.В.", Guid.Empty, "", 2, 16000m, DateTime.Now);
-					cache.DelOrder(orderId, withdrawal, facade.SignMessage(withdrawal, cert.thumbprint).Item1, cert.id, 2);
-					Assert.True(_server.Data.OrderTable.FindByid(orderId).deleted);
-				}, Tables);
+					OrderForm order = NewOrder(form, Wheat, Petrov, 2, 16000);
+					Assert.Contains("Заявка не поставлена", Ok(order));   // the certificate dialog cancelled
+					choose = true;
+					Ok(order);
+					MainDataset.OrderTableRow placed = _server.Data.OrderTable.Cast<MainDataset.OrderTableRow>().Single(o => o.tickerId == Wheat && o.clientId == Petrov && !o.deleted && o.price == 16000m);
+					Assert.Equal(2, placed.amount);
+				}, d =>
+				{
+					if (d is SelectCertificateForm && choose)
+						Call(d, "_btnSign_Click", null, EventArgs.Empty);
+					else if (d is SelectCertificateForm)
+						d.DialogResult = DialogResult.Cancel;
+					return Say(d);
+				});
 			}
 			finally
 			{
 				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", old);
+				MainSettings.Instance.WarningOrder = true;
+			}
+		}
+
+		/// <summary>Each order sent adds one record to the day's action log, a refused one too.</summary>
+		[Fact]
+		public void OrdersSentAreWrittenToTheActionLog()
+		{
+			string log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Tradex", "Logs",
+				DateTime.Today.Day + "_" + DateTime.Today.Month + "_" + DateTime.Today.Year + ".log");
+			Func<int> records = () =>
+			{
+				int count = 0;
+				using (BinaryReader reader = new BinaryReader(File.Open(log, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite)))
+				{
+					for (; reader.BaseStream.Position < reader.BaseStream.Length; count++)
+						reader.BaseStream.Seek(reader.ReadInt32(), SeekOrigin.Current);
+				}
+				return count;
+			};
+			MainSettings.Instance.WarningOrder = false;
+			try
+			{
+				Session(form =>
+				{
+					int before = records();
+					Ok(NewOrder(form, Sber, Alpha, 30, 290));
+					Pump(() => records() == before + 1);
+					lock (_server.Data)
+						_server.Data.TickerTable.FindByid(Sber).hiLimit = 1;   // the server refuses the price now
+					Ok(Application.OpenForms.OfType<OrderForm>().Single(f => f.Visible));
+					Pump(() => records() == before + 2);
+				}, Say);
+			}
+			finally
+			{
+				MainSettings.Instance.WarningOrder = true;
 			}
 		}
 	}

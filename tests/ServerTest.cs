@@ -1,47 +1,68 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml;
-using Belikov.GenuineChannels;
+using Belikov.GenuineChannels.TransportContext;
 using ClientLoader;
 using CommonLib;
 using DevExpress.XtraBars;
-using DXChannels.DXQueries;
-using DXChannels.Proxies;
 using MelraVan;
-using SpbBSKnownLayer;
-using SpbBSKnownLayer.Resources;
 using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Tests
 {
 	/// <summary>
-	/// The tests' in-process stand-in server: a copy of ServerData.xml in a folder of the test's own, served on a free
-	/// port, logged in as the administrator through RemoteServices (unless a class logs in itself).
+	/// The tests' in-process stand-in server (a copy of ServerData.xml in a folder of the test's own, on a free port) and
+	/// the main window as Main opens it after a login to "localhost", whose user folder admin_localhost is the tests' own.
+	/// All forms live on one UI thread for the whole run (Mono's WinForms takes badly to several).
 	/// </summary>
 	public abstract class ServerTest : IDisposable
 	{
+		protected const string Host = "localhost";
 		protected static readonly Guid AdminId = new Guid("7d6e0a03-0000-4000-8000-000000000001");
 		protected static readonly Guid Sber = new Guid("7d6e0a06-0000-4000-8000-000000000001");
 		protected static readonly Guid Alpha = new Guid("7d6e0a07-0000-4000-8000-000000000001");
+		private static readonly BlockingCollection<Action> UiWork = new BlockingCollection<Action>();
+		private static Thread _ui;
 		protected readonly string _dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 		protected readonly string _dataFile;
-		private readonly string _host;
+		protected readonly string _userDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), MainForm.TRADEX_SETTING_FOLDER, "admin_" + Host);
+		private readonly string _settingsServer = ClientBaseSettings.Instance.Server;
+		private readonly int _settingsPort = ClientBaseSettings.Instance.Port;
+		/// <summary>The error dialogs shown (a failure reports them).</summary>
+		protected readonly StringBuilder _shown = new StringBuilder();
 		protected Server.StandInServer _server;
 
-		protected ServerTest(string host = "127.0.0.1", bool login = true)
+		protected ServerTest()
 		{
-			_host = host;
 			Directory.CreateDirectory(_dir);
 			_dataFile = Path.Combine(_dir, "ServerData.xml");
 			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerData.xml"), _dataFile);
 			_server = new Server.StandInServer(_dataFile);
 			_server.Start(0);
-			if (login)
-				Login();
+			if (Directory.Exists(_userDir))
+				Directory.Delete(_userDir, true);
+			ClientBaseSettings.Instance.Server = Host;
+			ClientBaseSettings.Instance.Port = _server.Port;
+		}
+
+		public virtual void Dispose()
+		{
+			RemoteServices.Instance.Reset();
+			_server.Stop();
+			ClientLogger.SetErrorProvider(null);
+			ClientBaseSettings.Instance.Server = _settingsServer;
+			ClientBaseSettings.Instance.Port = _settingsPort;
+			Directory.Delete(_dir, true);
+			if (Directory.Exists(_userDir))
+				Directory.Delete(_userDir, true);
 		}
 
 		/// <summary>Logs in (again: the channel of a former login is dropped first).</summary>
@@ -49,160 +70,184 @@ namespace Tests
 		{
 			if (RemoteServices.Instance.GenuineTcpChannel != null)
 				RemoteServices.Instance.Reset();
-			RemoteServices.Instance.Login(_host, "test", _server.Port.ToString(), login, password, true, null);
+			RemoteServices.Instance.Login(Host, "test", _server.Port.ToString(), login, password, true, null);
 		}
 
-		public virtual void Dispose()
+		/// <summary>Runs body on the UI thread; what it throws fails the test, and so does a body that outlasts timeout ms.</summary>
+		protected static void Ui(Action body, int timeout = 180000)
 		{
-			RemoteServices.Instance.Reset();
-			_server.Stop();
-			Directory.Delete(_dir, true);
-		}
-
-		/// <summary>Runs body on an STA thread of its own; what it throws fails the test, and so does a thread that outlasts timeout ms.</summary>
-		protected static void Sta(ThreadStart body, int timeout = 120000, string hangs = "the test hangs")
-		{
-			Exception failure = null;
-			Thread thread = new Thread(delegate()
+			lock (UiWork)
 			{
-				try
+				if (_ui == null)
 				{
-					body();
+					_ui = new Thread(() => { foreach (Action work in UiWork.GetConsumingEnumerable()) work(); });
+					_ui.IsBackground = true;
+					_ui.SetApartmentState(ApartmentState.STA);
+					_ui.Start();
 				}
-				catch (Exception ex)
+			}
+			Exception failure = null;
+			using (ManualResetEvent done = new ManualResetEvent(false))
+			{
+				UiWork.Add(delegate
 				{
-					failure = ex;
-				}
-			});
-			thread.SetApartmentState(ApartmentState.STA);
-			thread.Start();
-			Assert.True(thread.Join(timeout), hangs);
+					try
+					{
+						body();
+					}
+					catch (Exception ex)
+					{
+						failure = ex;
+					}
+					finally
+					{
+						done.Set();
+					}
+				});
+				Assert.True(done.WaitOne(timeout), "the test hangs");
+			}
 			if (failure != null)
 				throw new Exception(failure.Message, failure);
 		}
 
 		/// <summary>
-		/// Runs the test on a UI thread whose host (shown if show) is the main window and the sync control of ClientDataCache,
-		/// made as MainForm.LoadData makes it; the tables named, if any, are loaded first.
+		/// Logs in and opens the main window as Main does, runs session on it and closes it with File → Exit (which logs
+		/// out). Every modal dialog that shows meanwhile gets answer's reply (none: the usual one).
 		/// </summary>
-		protected void OnUiThread(Action<TestHost, MainDataset> test, Func<MainDataset, string[]> tables = null, bool show = false)
+		protected void Session(Action<MainForm> session, Func<Form, DialogResult> answer = null)
 		{
-			Sta(delegate()
+			Ui(delegate
 			{
-				using (TestHost host = new TestHost())
+				System.Windows.Forms.Timer answering = Answering(answer ?? Usual);
+				MainForm form = null;
+				try
 				{
-					if (show)
-						host.Show();
-					IntPtr handle = host.Handle;
-					MainDataset ds = new MainDataset();
-					string relative;
-					string uri = GenuineUtility.Parse(string.Format("gtcp://{0}:{1}/{2}", _host, _server.Port, "dxchs"), out relative);
-					RemoteServices rs = RemoteServices.Instance;
-					ClientDataCache.CreateAndInit(new DataCache(new ServerTablesProxy(rs.ITransportContext.KnownHosts.Get(uri), "dxchs",
-						rs.GenuineTcpChannel, new DXStandartParametersCreator(ds), Logger.Instance, rs.TDes.CreateEncryptor(), rs.TDes.CreateDecryptor(),
-						ResourceStrings.Instance.Localizer), ds, host, rs.ServerLoginResult.UserId));
-					if (tables != null)
-						SyncRefresh(null, tables(ds));
-					test(host, ds);
+					Login();
+					form = new MainForm();
+					form.Show();
+					Pump(() => !Field<bool>(form, "_errorLoadApp") || form.IsDisposed);
+					Assert.False(form.IsDisposed, "the main window does not load: " + _shown);
+					session(form);
+					Call(form, "_barBtnExit_ItemClick", null, null);
+					Pump(() => form.IsDisposed, 30, "the main window does not close");
+				}
+				finally
+				{
+					answering.Dispose();
+					if (form != null)
+					{
+						// The program ends with its window: its handler of connection events goes with it.
+						GenuineGlobalEventProvider.GenuineChannelsGlobalEvent -= (GenuineChannelsGlobalEventHandler)Delegate.CreateDelegate(
+							typeof(GenuineChannelsGlobalEventHandler), form, "GenuineTcpChannel_GenuineChannelsEvent");
+						if (!form.IsDisposed)
+							form.Dispose();
+					}
+					// Forms the window owned (the order form) go with it, as at the program's end.
+					foreach (Form left in Application.OpenForms.Cast<Form>().ToArray())
+						left.Dispose();
 				}
 			});
 		}
 
-		/// <summary>The tables of the administration: gateways, tickers, sections, clients, users and their groups and rights.</summary>
-		protected static string[] AdminTables(MainDataset ds)
+		/// <summary>A timer of the UI thread that gives every modal dialog that shows answer's reply (error texts are kept).</summary>
+		protected System.Windows.Forms.Timer Answering(Func<Form, DialogResult> answer)
 		{
-			return new string[] { ds.GatewayTable.TableName, ds.TickerTable.TableName, ds.SectionsTable.TableName, ds.ClientTable.TableName,
-				ds.ClientToSectionsTable.TableName, ds.GroupToClientsTable.TableName, ds.UserTable.TableName, ds.UserGroupTable.TableName,
-				ds.PermissionsTable.TableName };
+			System.Windows.Forms.Timer answering = new System.Windows.Forms.Timer();
+			answering.Interval = 50;
+			answering.Tick += delegate
+			{
+				foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
+				{
+					if (dialog is ErrorForm)
+						_shown.AppendLine(dialog.Controls.Cast<Control>().Aggregate("", (t, c) => t + c.Text + " | "));
+					try
+					{
+						dialog.DialogResult = answer(dialog);
+					}
+					catch (Exception ex)
+					{
+						_shown.AppendLine("answering " + dialog.GetType().Name + ": " + ex.Message);
+						dialog.DialogResult = DialogResult.Cancel;
+					}
+				}
+			};
+			answering.Start();
+			return answering;
 		}
 
-		protected static void SyncRefresh(StandartFilterInfo filter, params string[] tables)
+		/// <summary>Yes to a question, OK to other dialogs.</summary>
+		protected static DialogResult Usual(Form dialog)
 		{
-			TableRefresher refresher = new TableRefresher();
-			refresher.TablesForRefresh.AddRange(tables);
-			Assert.True(refresher.SyncRefresh(filter));
+			return dialog.GetType().Name == "MessageBoxForm" ? DialogResult.Yes : DialogResult.OK;
 		}
 
-		/// <summary>Pumps the UI thread's messages until done, 10 s at most; whether it is done.</summary>
-		protected static bool Pump(Func<bool> done)
+		/// <summary>Pumps the UI thread's messages until done; fails after the seconds given.</summary>
+		protected void Pump(Func<bool> done, int seconds = 30, string what = "timed out")
 		{
-			for (int i = 0; i < 200 && !done(); i++)
+			DateTime end = DateTime.Now.AddSeconds(seconds);
+			while (!done() && DateTime.Now < end)
 			{
 				Application.DoEvents();
-				Thread.Sleep(50);
+				Thread.Sleep(20);
 			}
-			return done();
-		}
-
-		protected static void WaitFor(Func<bool> done)
-		{
-			Assert.True(Pump(done), "timed out");
+			Assert.True(done(), what + ": " + _shown);
 		}
 
 		protected static T Field<T>(object owner, string name)
 		{
-			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(owner);
 		}
 
-		protected static Control Find(Form form, string name)
+		protected static object Call(object owner, string name, params object[] args)
+		{
+			return owner.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
+		}
+
+		protected static Control Find(Control form, string name)
 		{
 			return form.Controls.Find(name, true).Single();
 		}
 
-		/// <summary>A click on the menu item (the stand-in's click is internal, as a user reaches it).</summary>
-		protected static void Click(BarItemLink link)
+		/// <summary>A click on the bar item (the stand-in's click is internal, as a user reaches it).</summary>
+		protected static void Click(BarItem item)
 		{
-			typeof(BarItem).GetMethod("PerformClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(link.Item, new object[] { link });
+			typeof(BarItem).GetMethod("PerformClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new object[] { null });
 		}
 
-		/// <summary>A chart's subscription to a ticker's candles.</summary>
-		protected class Listener : IArcTableWorker
+		/// <summary>The main window's menu or toolbar item of that caption (the views' library adds them).</summary>
+		protected static BarItem Item(MainForm form, string caption)
 		{
-			public ArcTableWorker Worker;
-
-			public void ArcDataDownloaded(ArcTableWorker arcTableWorker)
-			{
-				Worker = arcTableWorker;
-			}
+			return form.BarManager.Items.Cast<BarItem>().First(i => i.Caption == caption);
 		}
 
-		/// <summary>The main window as modules and views see it, with a workspace manager as MainForm has: panels go to its active workspace.</summary>
-		protected class TestHost : Form, IBSHost
+		protected static IEnumerable<RSUserControl> Panels(MainForm form)
 		{
-			private readonly BarManager _barManager = new BarManager();
-			public readonly BSWorkspaceManager Workspaces = new BSWorkspaceManager();
-			public IMsgHelper MsgHelper;
-			/// <summary>The user's settings folder.</summary>
-			public string Folder = Path.GetTempPath();
+			return Field<BSWorkspaceManager>(form, "_workspaceManager").ActiveBSWorkspace.Panels.Select(p => p.GetRSUserControl());
+		}
 
-			public TestHost()
-			{
-				_barManager.Images = new ImageList();
-				Workspaces.Dock = DockStyle.Fill;
-				Controls.Add(Workspaces);
-			}
+		/// <summary>Opens the view from the Trading menu; the chart and the order book are of the ticker focused in the quotations.</summary>
+		protected T Open<T>(MainForm form, string caption) where T : RSUserControl
+		{
+			Click(Item(form, caption));
+			Application.DoEvents();
+			return Panels(form).OfType<T>().Last();
+		}
 
-			public UserControlWrapper CurrentControlWrapper { get; set; }
-			public ControlNavigation CurrentControlNavigation { get; set; }
-			public ControlChartNavigation CurrentChartNavigation { get; set; }
-			public ActionSupported CurrentActionSupported { get; set; }
-			public BarManager BarManager { get { return _barManager; } }
-			public Guid UserId { get { return ClientDataCache.Instance.DataCache.UserId; } }
-			public void DeleteCurrentControlNavigation() { CurrentControlNavigation = null; }
-			public void DeleteCurrentChartNavigation() { CurrentChartNavigation = null; }
-			public string GetPathToUserSetting(string strFile) { return Path.Combine(Folder, strFile); }
-			public IBSPanel CreateDockPanelOnActiveWS(string strPanelName, int nOptimalWidth, int nOptimalHeight)
-			{
-				return Workspaces.AddPanelToActiveWS(strPanelName, true, nOptimalWidth, nOptimalHeight);
-			}
-			public bool IsDockPanelExistOnActiveWS(IBSPanel dockPanel) { return Workspaces.ActiveBSWorkspace.IsPanelExist(dockPanel); }
-			public Form GetMainWnd() { return this; }
-			public void SetTemplateData(Guid wsId, string strTypeName, XmlElement xmlData) { }
-			public XmlElement GetTemplateData(Guid wsId, string strTypeName) { return null; }
-			public void SelectNextWS() { }
-			public string GetVersion() { return ""; }
-			public void UpdateLastMsgCount() { }
-			public void SetMsgHelper(IMsgHelper iMsgHelper) { MsgHelper = iMsgHelper; }
+		protected static GridViewEx Grid(RSUserControl view)
+		{
+			return (GridViewEx)view.Controls.OfType<GridControlEx>().Single().MainView;
+		}
+
+		/// <summary>The quotations' grid with the ticker's row focused, once the rows are in.</summary>
+		protected GridViewEx FocusTicker(MainForm form, Guid ticker)
+		{
+			GridViewEx quotes = Grid(Open<Views.QuotationsView>(form, Views.QuotationsView.Caption));
+			Pump(() => Enumerable.Range(0, quotes.RowCount).Any(h => (Guid)quotes.GetDataRow(h)["tickerId"] == ticker));
+			quotes.FocusedRowHandle = Enumerable.Range(0, quotes.RowCount).Single(h => (Guid)quotes.GetDataRow(h)["tickerId"] == ticker);
+			form.CurrentControlNavigation = quotes.ControlGridNavigation;
+			// The navigation toolbar takes it on its timer's tick.
+			Pump(() => form.CurrentControlNavigation == quotes.ControlGridNavigation);
+			return quotes;
 		}
 	}
 }

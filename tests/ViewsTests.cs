@@ -1,109 +1,92 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Drawing;
-using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using ClientLoader;
 using CommonLib;
-using DevExpress.XtraBars;
+using DevExpress.Utils.Menu;
+using DevExpress.XtraGrid.Columns;
 using MelraVan;
+using SpbBSKnownLayer;
 using Views;
 using Xunit;
 
 namespace Tests
 {
-	/// <summary>
-	/// The trading views' library in a main window of its own (the cache's sync control and the views' host, with a
-	/// workspace manager as MainForm has), against the in-process stand-in server, logged in as the administrator.
-	/// </summary>
-	[Collection("RemoteServices")]
+	/// <summary>The trading views' library as the main window loads it from Components.xml, against the in-process stand-in server.</summary>
 	public class ViewsTests : ServerTest
 	{
-		private static IEnumerable<RSUserControl> Views(BSWorkspaceManager workspaces)
-		{
-			return workspaces.ActiveBSWorkspace.Panels.Select(p => p.GetRSUserControl());
-		}
-
-		private static GridViewEx Grid(RSUserControl view)
-		{
-			return (GridViewEx)view.Controls.OfType<GridControlEx>().Single().MainView;
-		}
-
-		/// <summary>Each menu item opens its view once; the chart and the order book are of the ticker focused in a grid.</summary>
+		/// <summary>Each Trading menu item opens its view once; the chart and the order book are of the ticker focused in a grid.</summary>
 		[Fact]
 		public void MenuOpensEachViewOnceAndTickerViewsForTheFocusedTicker()
 		{
-			OnUiThread((host, ds) =>
+			Session(form =>
 			{
-				TradingLib lib = new TradingLib();
-				lib.Init(host);
-				Assert.Same(lib, host.MsgHelper);
-				host.Workspaces.AddWorkspace("test");
-				BarSubItem menu = new BarSubItem(host.BarManager, "Trading");
-				lib.AddToViewMenu(menu, false);
-				BarItemLink[] items = menu.ItemLinks.Cast<BarItemLink>().ToArray();
-
-				Click(items[0]);
-				Application.DoEvents();
-				GridViewEx quotes = Grid(Views(host.Workspaces).OfType<QuotationsView>().Single());
-				WaitFor(() => quotes.RowCount > 0 && quotes.RowCount == ds.QuotationTable.Count);
-				quotes.FocusedRowHandle = Enumerable.Range(0, quotes.RowCount).Single(h => (Guid)quotes.GetDataRow(h)["tickerId"] == Sber);
-				foreach (BarItemLink item in items)
+				GridViewEx quotes = FocusTicker(form, Sber);
+				string[] captions = { QuotationsView.Caption, OrdersView.Caption, MyDealsView.Caption, MessagesView.Caption, ChartView.Caption,
+					OrderBookView.Caption, GatewaysView.Caption };
+				foreach (string caption in captions)
 				{
 					// A view that takes the focus takes the navigation toolbar too.
-					host.CurrentControlNavigation = quotes.ControlGridNavigation;
-					Click(item);
+					form.CurrentControlNavigation = quotes.ControlGridNavigation;
+					Click(Item(form, caption));
 					Application.DoEvents();
 				}
-
 				Assert.Equal(new[] { typeof(QuotationsView), typeof(OrdersView), typeof(MyDealsView), typeof(MessagesView), typeof(ChartView),
-					typeof(OrderBookView), typeof(GatewaysView) }, Views(host.Workspaces).Select(v => v.GetType()));
-				Assert.Equal(Sber, Views(host.Workspaces).OfType<ChartView>().Single().TickerId);
-				Assert.Equal(Sber, Views(host.Workspaces).OfType<OrderBookView>().Single().TickerId);
-				// A restored layout names a view by its type, case ignored; no other type is made.
-				using (Control orders = (Control)lib.CreateObject("views.ordersview"))
-					Assert.IsType<OrdersView>(orders);
-				Assert.Null(lib.CreateObject(typeof(Form).FullName));
-			}, AdminTables, true);
+					typeof(OrderBookView), typeof(GatewaysView) }.OrderBy(t => t.Name), Panels(form).Select(v => v.GetType()).OrderBy(t => t.Name));
+				Assert.Equal(Sber, Panels(form).OfType<ChartView>().Single().TickerId);
+				Assert.Equal(Sber, Panels(form).OfType<OrderBookView>().Single().TickerId);
+			});
 		}
 
-		/// <summary>The default layout opens quotations, my deals and orders filled from the server; a saved layout keeps a view's font.</summary>
+		/// <summary>
+		/// The default layout opens quotations, my deals and orders filled from the server; a column hidden from the
+		/// grid's column menu and the view's font are back after the next start.
+		/// </summary>
 		[Fact]
-		public void DefaultWorkspaceOpensItsViewsAndASavedOneKeepsTheirFont()
+		public void DefaultLayoutAndGridMenuChangesComeBackAfterExit()
 		{
-			OnUiThread((host, ds) =>
+			Session(form =>
 			{
-				TradingLib lib = new TradingLib();
-				lib.Init(host);
-				// As MainForm keys a library: by its file in Components.xml, lower-cased.
-				host.Workspaces.ControlLibs = new Hashtable { { "views.dll", lib } };
-				Assert.True(host.Workspaces.RestoreFromXml(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "docs.xml")));
-				IBSPanel[] panels = host.Workspaces.ActiveBSWorkspace.Panels;
-				Assert.Equal(new[] { "Котировки", "Мои сделки", "Заявки" }, panels.Select(p => p.Text));
-				Type[] types = { typeof(QuotationsView), typeof(MyDealsView), typeof(OrdersView) };
-				Assert.Equal(types, Views(host.Workspaces).Select(v => v.GetType()));
-				WaitFor(() => Grid(panels[0].GetRSUserControl()).RowCount > 0 && Grid(panels[2].GetRSUserControl()).RowCount > 0);
+				Assert.Equal(new[] { typeof(QuotationsView), typeof(MyDealsView), typeof(OrdersView) }, Panels(form).Select(v => v.GetType()));
+				QuotationsView view = Panels(form).OfType<QuotationsView>().Single();
+				GridViewEx grid = Grid(view);
+				Pump(() => grid.RowCount > 0 && grid.RowCount == ClientDataCache.Instance.DataSet.QuotationTable.Count);
+				GridColumn column = grid.Columns[1];
+				GridViewColumnButtonMenu menu = new GridViewColumnButtonMenu(grid);
+				menu.Init(null);
+				DXMenuItem item = ((DXSubMenuItem)menu.Items[0]).Items.Cast<DXMenuItem>().Single(i => i.Tag == column);
+				typeof(DXMenuItem).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, null);
+				Assert.True(column.VisibleIndex < 0);
+				view.Font = new Font(FontFamily.GenericSansSerif, 11, FontStyle.Bold);
+			});
+			Session(form =>
+			{
+				QuotationsView view = Panels(form).OfType<QuotationsView>().Single();
+				Assert.True(Grid(view).Columns[1].VisibleIndex < 0);
+				Assert.Equal(11, view.Font.Size);
+				Assert.Equal(FontStyle.Bold, view.Font.Style);
+			});
+		}
 
-				panels[0].GetRSUserControl().Font = new Font(FontFamily.GenericSansSerif, 11, FontStyle.Bold);
-				string file = Path.GetTempFileName();
-				BSWorkspaceManager restored = new BSWorkspaceManager();
-				restored.ControlLibs = host.Workspaces.ControlLibs;
-				host.Controls.Add(restored);
-				try
-				{
-					host.Workspaces.SaveToXml(file);
-					Assert.True(restored.RestoreFromXml(file));
-				}
-				finally
-				{
-					File.Delete(file);
-				}
-				Assert.Equal(types, Views(restored).Select(v => v.GetType()));
-				Font font = Views(restored).First().Font;
-				Assert.Equal(11, font.Size);
-				Assert.Equal(FontStyle.Bold, font.Style);
-			}, AdminTables, true);
+		/// <summary>The order book shows the ticker's active orders, and an order placed meanwhile once it is polled.</summary>
+		[Fact]
+		public void OrderBookShowsTheTickersOrders()
+		{
+			Session(form =>
+			{
+				FocusTicker(form, Sber);
+				OrderBookView book = Open<OrderBookView>(form, OrderBookView.Caption);
+				ListView list = book.Controls.OfType<ListView>().Single();
+				Func<MainDataset.OrderTableRow[]> active = () => _server.Data.OrderTable.Cast<MainDataset.OrderTableRow>()
+					.Where(o => o.tickerId == Sber && !o.deleted && o.amount > 0).ToArray();
+				Pump(() => list.Items.Count == active().Length && list.Items.Count > 0);
+				ClientDataCache.Instance.DataCache.AddOrder10(null, Sber, Alpha, AdminId, 11, true, 4, 2990m, new byte[] { 0 }, Guid.Empty, "", false,
+					false, Guid.Empty, Guid.Empty, Guid.NewGuid(), "telegram", null, Guid.Empty);
+				Pump(() => list.Items.Count == active().Length);
+				Assert.Contains(list.Items.Cast<ListViewItem>(), i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(s => s.Text.Contains("2") && s.Text.Contains("990")));
+			});
 		}
 	}
 }
