@@ -36,10 +36,16 @@ namespace Tests
 		private TreeNode GatewayNode(MainForm form)
 		{
 			TreeView tree = Open<GatewaysView>(form, GatewaysView.Caption).Controls.OfType<TreeView>().Single();
-			Pump(() => tree.Nodes[0].Nodes.Count > 0 && tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Any(n => n.Tag is ExNodeTag && ((ExNodeTag)n.Tag)._Type == 10));
+			Pump(() => tree.Nodes[0].Nodes.Count > 0 && tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Any(n => n.Nodes.Count > 0));
 			TreeNode node = tree.Nodes[0].Nodes[0];
 			tree.SelectedNode = node;
 			return node;
+		}
+
+		/// <summary>The trading system's node (its brokers under it; the accounts' nodes have none).</summary>
+		private static TreeNode TradingSystem(TreeNode gateway)
+		{
+			return gateway.Nodes.Cast<TreeNode>().Single(n => n.Nodes.Count > 0);
 		}
 
 		/// <summary>A click on the item of the node's menu.</summary>
@@ -56,11 +62,11 @@ namespace Tests
 				MainDataset ds = ClientDataCache.Instance.DataSet;
 				TreeNode node = GatewayNode(form);
 
-				TreeNode ts = node.Nodes.Cast<TreeNode>().Single(n => ((ExNodeTag)n.Tag)._Type == 10);
+				TreeNode ts = TradingSystem(node);
 				Assert.Equal("KN0001: Расчетная фирма «Калра-Нор»", ts.Text);
 				Assert.Equal(new[] { "01: ООО «Альфа-Брокер»", "02: АО «Бета-Инвест»", "03: ООО «Гамма Финанс»", "04: ИК «Дельта»" },
 					ts.Nodes.Cast<TreeNode>().Select(n => n.Text));
-				TreeNode[] clients = node.Nodes.Cast<TreeNode>().Where(n => ((ExNodeTag)n.Tag)._Type == 12).ToArray();
+				TreeNode[] clients = node.Nodes.Cast<TreeNode>().Where(n => n != ts).ToArray();
 				Assert.Equal(ds.ClientTable.Cast<MainDataset.ClientTableRow>().Count(c => c.gatewayId == Gateway), clients.Length);
 				Assert.Contains("EQ: ООО «Гамма»", clients.Select(n => n.Text));
 				Assert.Equal("1000", ((ExNodeTag)clients.Single(n => (Guid)((ExNodeTag)n.Tag)._rowUID == Alpha).Tag)._strText);
@@ -100,7 +106,7 @@ namespace Tests
 				CylevoBrokerData broker = publicData.Brokers.Single(b => b.Code == "05");
 				Assert.Equal("ООО «Эпсилон»", broker.Name);
 				Assert.Equal(CommonHelper.Encode("eps05"), broker.Password);
-				Assert.Equal("05: ООО «Эпсилон»", node.Nodes.Cast<TreeNode>().Single(n => ((ExNodeTag)n.Tag)._Type == 10).Nodes[4].Text);
+				Assert.Equal("05: ООО «Эпсилон»", TradingSystem(node).Nodes[4].Text);
 			}, d =>
 			{
 				if (!(d is CreateBrokerForm))
