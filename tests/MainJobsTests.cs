@@ -130,40 +130,30 @@ namespace Tests
 		[Fact]
 		public void PollingAndLogingInAgainWhenTheServerComesBack()
 		{
-			MainSettings.DownloadHistoryDealsType history = MainSettings.Instance.CurrentDownloadHistoryDealsType;
-			object days = MainSettings.Instance.DownloadHistoryPeriodVal;
 			// The data file's deals end on the latest trading day, which is yesterday before its last deal's time.
 			MainSettings.Instance.CurrentDownloadHistoryDealsType = MainSettings.DownloadHistoryDealsType.COUNT_DAYS;
 			MainSettings.Instance.DownloadHistoryPeriodVal = 10;
-			try
+			Session(form =>
 			{
-				Session(form =>
-				{
-					BarStaticItem state = Field<BarStaticItem>(form, "_connectionStatePanelDev");
-					object login = RemoteServices.Instance.ServerLoginResult;
-					int port = _server.Port;
-					Pump(() => ClientDataCache.Instance.DataSet.DealTable.Count > 0);
-					int deals = ClientDataCache.Instance.DataSet.DealTable.Count;
-					Open<Views.QuotationsView>(form, Views.QuotationsView.Caption);
-					Pump(() => ClientDataCache.Instance.DataSet.QuotationTable.FindBytickerId(Sber) != null);
-					lock (_server.Data)
-						_server.Data.QuotationTable.FindBytickerId(Sber).bidPrice = 2901m;
-					Pump(() => ClientDataCache.Instance.DataSet.QuotationTable.FindBytickerId(Sber).bidPrice == 2901m);
+				BarStaticItem state = Field<BarStaticItem>(form, "_connectionStatePanelDev");
+				object login = RemoteServices.Instance.ServerLoginResult;
+				int port = _server.Port;
+				Pump(() => ClientDataCache.Instance.DataSet.DealTable.Count > 0);
+				int deals = ClientDataCache.Instance.DataSet.DealTable.Count;
+				Open<Views.QuotationsView>(form, Views.QuotationsView.Caption);
+				Pump(() => ClientDataCache.Instance.DataSet.QuotationTable.FindBytickerId(Sber) != null);
+				lock (_server.Data)
+					_server.Data.QuotationTable.FindBytickerId(Sber).bidPrice = 2901m;
+				Pump(() => ClientDataCache.Instance.DataSet.QuotationTable.FindBytickerId(Sber).bidPrice == 2901m);
 
-					_server.Stop();
-					Pump(() => state.Caption == ResourceStrings.Instance.MSG_DISCONNECTED);
-					_server = new Server.StandInServer(_dataFile);
-					_server.Start(port);
-					Pump(() => RemoteServices.Instance.ServerLoginResult != login && !ClientDataCache.Instance.DataCache.ConnectionLost
-						&& ClientDataCache.Instance.DataSet.TickerTable.Count > 0 && ClientDataCache.Instance.DataSet.DealTable.Count == deals, 60);
-					Assert.Equal(ResourceStrings.Instance.MSG_CONNECTED, state.Caption);
-				});
-			}
-			finally
-			{
-				MainSettings.Instance.CurrentDownloadHistoryDealsType = history;
-				MainSettings.Instance.DownloadHistoryPeriodVal = days;
-			}
+				_server.Stop();
+				Pump(() => state.Caption == ResourceStrings.Instance.MSG_DISCONNECTED);
+				_server = new Server.StandInServer(_dataFile);
+				_server.Start(port);
+				Pump(() => RemoteServices.Instance.ServerLoginResult != login && !ClientDataCache.Instance.DataCache.ConnectionLost
+					&& ClientDataCache.Instance.DataSet.TickerTable.Count > 0 && ClientDataCache.Instance.DataSet.DealTable.Count == deals, 60);
+				Assert.Equal(ResourceStrings.Instance.MSG_CONNECTED, state.Caption);
+			});
 		}
 
 		/// <summary>An error of a background job is listed with the status-bar icon lit; Details shows the full description, Clear empties the list.</summary>
@@ -210,27 +200,20 @@ namespace Tests
 		public void SettingChangedInTheDialogIsBackAfterExit()
 		{
 			bool before = MainSettings.Instance.WarningOrder;
-			try
+			Session(form =>
 			{
-				Session(form =>
-				{
-					Click(Field<BarItem>(form, "_barSettings"));
-					Assert.Equal(!before, MainSettings.Instance.WarningOrder);
-				}, d =>
-				{
-					if (d.Controls.Find("_ceWarningOrder", true).Length == 0)
-						return Usual(d);
-					CheckEdit warning = (CheckEdit)Find(d, "_ceWarningOrder");
-					warning.Checked = !warning.Checked;
-					return DialogResult.OK;
-				});
-				MainSettings.Instance.WarningOrder = before;
-				Session(form => Assert.Equal(!before, MainSettings.Instance.WarningOrder));
-			}
-			finally
+				Click(Field<BarItem>(form, "_barSettings"));
+				Assert.Equal(!before, MainSettings.Instance.WarningOrder);
+			}, d =>
 			{
-				MainSettings.Instance.WarningOrder = before;
-			}
+				if (d.Controls.Find("_ceWarningOrder", true).Length == 0)
+					return Usual(d);
+				CheckEdit warning = (CheckEdit)Find(d, "_ceWarningOrder");
+				warning.Checked = !warning.Checked;
+				return DialogResult.OK;
+			});
+			MainSettings.Instance.WarningOrder = before;
+			Session(form => Assert.Equal(!before, MainSettings.Instance.WarningOrder));
 		}
 
 		/// <summary>An outside program's transaction import (the COM TransactionWorker) happens only if the user says yes.</summary>

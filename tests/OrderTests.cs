@@ -45,8 +45,10 @@ namespace Tests
 			return order;
 		}
 
+		/// <summary>OK once the form's former order is sent (orders go on the pool's thread); the dialogs' texts are returned.</summary>
 		private string Ok(OrderForm order)
 		{
+			Pump(() => !order.FormBusy);
 			_said.Clear();
 			((Button)Find(order, "_btnOK")).PerformClick();
 			return _said.ToString();
@@ -109,16 +111,21 @@ namespace Tests
 			{
 				Session(form =>
 				{
+					// The order goes on the pool's thread: the certificate dialog and the refusal come from there.
 					OrderForm order = NewOrder(form, Wheat, Petrov, 2, 16000);
-					Assert.Contains("Заявка не поставлена", Ok(order));   // the certificate dialog cancelled
+					Ok(order);   // the certificate dialog cancelled
+					Pump(() => Find(order, "_richStatus").Text == "Заявка не поставлена");
+					// The user's certificates come with the refresh of the main window's message timer.
+					Pump(() => ClientDataCache.Instance.DataSet.CertificateTable.Count > 0);
 					choose = true;
 					Ok(order);
+					Pump(() => _server.Data.OrderTable.Cast<MainDataset.OrderTableRow>().Any(o => o.tickerId == Wheat && o.clientId == Petrov && !o.deleted && o.price == 16000m));
 					MainDataset.OrderTableRow placed = _server.Data.OrderTable.Cast<MainDataset.OrderTableRow>().Single(o => o.tickerId == Wheat && o.clientId == Petrov && !o.deleted && o.price == 16000m);
 					Assert.Equal(2, placed.amount);
 				}, d =>
 				{
 					if (d is SelectCertificateForm && choose)
-						Call(d, "_btnSign_Click", null, EventArgs.Empty);
+						d.Invoke((Action)(() => Call(d, "_btnSign_Click", null, EventArgs.Empty)));
 					else if (d is SelectCertificateForm)
 						d.DialogResult = DialogResult.Cancel;
 					return Say(d);
@@ -127,7 +134,6 @@ namespace Tests
 			finally
 			{
 				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", old);
-				MainSettings.Instance.WarningOrder = true;
 			}
 		}
 
@@ -148,23 +154,19 @@ namespace Tests
 				return count;
 			};
 			MainSettings.Instance.WarningOrder = false;
-			try
+			MainSettings.Instance.CloseOrderWnd = false;
+			Session(form =>
 			{
-				Session(form =>
-				{
-					int before = records();
-					Ok(NewOrder(form, Sber, Alpha, 30, 290));
-					Pump(() => records() == before + 1);
-					lock (_server.Data)
-						_server.Data.TickerTable.FindByid(Sber).hiLimit = 1;   // the server refuses the price now
-					Ok(Application.OpenForms.OfType<OrderForm>().Single(f => f.Visible));
-					Pump(() => records() == before + 2);
-				}, Say);
-			}
-			finally
-			{
-				MainSettings.Instance.WarningOrder = true;
-			}
+				int before = records();
+				OrderForm order = NewOrder(form, Sber, Alpha, 30, 290);
+				Ok(order);
+				Pump(() => records() > before);   // (other programs of the user may write too)
+				before = records();
+				lock (_server.Data)
+					_server.Data.TickerTable.FindByid(Sber).hiLimit = 1;   // the server refuses the price now
+				Ok(order);
+				Pump(() => records() > before);
+			}, Say);
 		}
 	}
 }

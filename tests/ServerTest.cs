@@ -34,8 +34,6 @@ namespace Tests
 		protected readonly string _dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 		protected readonly string _dataFile;
 		protected readonly string _userDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), MainForm.TRADEX_SETTING_FOLDER, "admin_" + Host);
-		private readonly string _settingsServer = ClientBaseSettings.Instance.Server;
-		private readonly int _settingsPort = ClientBaseSettings.Instance.Port;
 		/// <summary>The error dialogs shown (a failure reports them).</summary>
 		protected readonly StringBuilder _shown = new StringBuilder();
 		protected Server.StandInServer _server;
@@ -49,6 +47,9 @@ namespace Tests
 			_server.Start(0);
 			if (Directory.Exists(_userDir))
 				Directory.Delete(_userDir, true);
+			// Each test starts from the settings as they were: the client's of its own folder, the user's kept here.
+			MainSettings.Instance.Save(Path.Combine(_dir, "form.bin"));
+			ClientBaseSettings.Load(_dir);
 			ClientBaseSettings.Instance.Server = Host;
 			ClientBaseSettings.Instance.Port = _server.Port;
 		}
@@ -58,8 +59,7 @@ namespace Tests
 			RemoteServices.Instance.Reset();
 			_server.Stop();
 			ClientLogger.SetErrorProvider(null);
-			ClientBaseSettings.Instance.Server = _settingsServer;
-			ClientBaseSettings.Instance.Port = _settingsPort;
+			MainSettings.Instance.Load(Path.Combine(_dir, "form.bin"));
 			Directory.Delete(_dir, true);
 			if (Directory.Exists(_userDir))
 				Directory.Delete(_userDir, true);
