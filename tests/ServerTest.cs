@@ -246,7 +246,7 @@ namespace Tests
 			quotes.FocusedRowHandle = Enumerable.Range(0, quotes.RowCount).Single(h => (Guid)quotes.GetDataRow(h)["tickerId"] == ticker);
 			form.CurrentControlNavigation = quotes.ControlGridNavigation;
 			// The navigation toolbar takes it on its timer's tick.
-			Pump(() => form.CurrentControlNavigation == quotes.ControlGridNavigation);
+			Pump(() => Field<GridNavigation>(form, "_gridNavigation").CurrentActionSupported == quotes.ControlGridNavigation.GetActionSupported());
 			return quotes;
 		}
 	}
