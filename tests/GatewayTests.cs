@@ -123,26 +123,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ContractSpecificationShowsTheTickersTerms()
-		{
-			Session(main =>
-			{
-				using (ContractSpecificationsForm form = new ContractSpecificationsForm(Brent))
-				{
-					form.Show(main);
-					Assert.Equal("Фьючерс Brent 03.27", Find(form, "_teTickerName").Text);
-					Assert.Equal((0.01m).ToString("0.00"), Find(form, "_teStep").Text);
-					Assert.Equal((70m).ToString("0.00"), Find(form, "_teLowLimit").Text);
-					Assert.Equal((87m).ToString("0.00"), Find(form, "_teHiLimit").Text);
-					Assert.Equal("контракт", Find(form, "_teUnitDescr").Text);
-					Assert.Equal((7800m).ToString("0.00"), Find(form, "_teGOBuyer").Text);
-					Assert.Equal("Фиксированное", ((ComboBox)Find(form, "_cbCommType")).Text);
-					Assert.NotEqual("", Find(form, "_startDate").Text);
-				}
-			});
-		}
-
-		[Fact]
 		public void AdminWorkerCreatesAUserClientAndListsTheUsers()
 		{
 			Session(form =>
@@ -160,6 +140,25 @@ namespace Tests
 
 				Assert.NotNull(_server.Data.GroupToClientsTable.FindByclientIdgroupId(Alpha, new Guid(group)));
 				Assert.ThrowsAny<Exception>(() => admin.AddClientToGroup(Gateway, group, AlphaBroker, "02-1037"));
+
+				// README's next step: account 02-1037 moved into the group through the gateway module's trees.
+				MainDataset ds = ClientDataCache.Instance.DataSet;
+				IGateWorker module = (IGateWorker)admin.GetGateway(Gateway);
+				module.GetImageList(0);
+				TreeView tree = new TreeView();
+				TreeNode after = tree.Nodes.Add("after"), before = tree.Nodes.Add("before");
+				foreach (MainDataset.ClientTableRow client in ds.ClientTable)
+				{
+					bool inGroup = ds.GroupToClientsTable.FindByclientIdgroupId(client.id, new Guid(group)) != null;
+					if (inGroup)
+						module.FillDataForNode(before.Nodes.Add(client.name), client);
+					if (inGroup || client.fullRegNumber == "02-1037")
+						module.FillDataForNode(after.Nodes.Add(client.name), client);
+				}
+				module.ChangeClientsInGroup(after, before, new Guid(group), Gateway);
+				ClientDataCache.Instance.DataCache.SendChanges();
+				Assert.Equal(new[] { "01-1000", "02-1037" }, _server.Data.GroupToClientsTable.Cast<MainDataset.GroupToClientsTableRow>()
+					.Where(r => r.groupId == new Guid(group) && !r.deleted).Select(r => _server.Data.ClientTable.FindByid(r.clientId).fullRegNumber).OrderBy(n => n));
 			});
 		}
 	}

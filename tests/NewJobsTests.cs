@@ -102,39 +102,6 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// README's administration example: a user group with account 01-1000, then account 02-1037 moved into it through
-		/// the gateway module's trees (ChangeClientsInGroup) and sent: the server's group holds both.
-		/// </summary>
-		[Fact]
-		public void AccountMovedIntoAGroupThroughTheModulesTrees()
-		{
-			Session(form =>
-			{
-				MainDataset ds = ClientDataCache.Instance.DataSet;
-				AdminWorker admin = new AdminWorker();
-				Guid group = new Guid(admin.CreateUserClient(new Guid("7d6e0a02-0000-4000-8000-000000000001"),
-					new Guid("7d6e0a01-0000-4000-8000-000000000002"), "client1", "c1-pass", true));
-				admin.AddClientToGroup(Gateway, group.ToString(), new Guid("7d6e0a0d-0000-4000-8000-000000000001"), "01-1000");
-				IGateWorker module = (IGateWorker)admin.GetGateway(Gateway);
-				module.GetImageList(0);
-				TreeView tree = new TreeView();
-				TreeNode after = tree.Nodes.Add("after"), before = tree.Nodes.Add("before");
-				foreach (MainDataset.ClientTableRow client in ds.ClientTable)
-				{
-					bool inGroup = ds.GroupToClientsTable.FindByclientIdgroupId(client.id, group) != null;
-					if (inGroup)
-						module.FillDataForNode(before.Nodes.Add(client.name), client);
-					if (inGroup || client.fullRegNumber == "02-1037")
-						module.FillDataForNode(after.Nodes.Add(client.name), client);
-				}
-				module.ChangeClientsInGroup(after, before, group, Gateway);
-				ClientDataCache.Instance.DataCache.SendChanges();
-				Assert.Equal(new[] { "01-1000", "02-1037" }, _server.Data.GroupToClientsTable.Cast<MainDataset.GroupToClientsTableRow>()
-					.Where(r => r.groupId == group && !r.deleted).Select(r => _server.Data.ClientTable.FindByid(r.clientId).fullRegNumber).OrderBy(n => n));
-			});
-		}
-
-		/// <summary>
 		/// A user with no tickers of their own opens the order form on one ticker, then on a ticker of another section:
 		/// the form shows the second one's name and unit, and 5 units are 5 of its lots.
 		/// </summary>
@@ -184,12 +151,8 @@ namespace Tests
 					((Button)Find(order, "_btnOK")).PerformClick();
 					Pump(() => !order.Visible);
 				}
-				// Обновить of the toolbar for Мои сделки, the view focused.
+				// The deal comes with the poll of the user's deals, no refresh asked.
 				Guid made = _server.Data.DealTable.Cast<MainDataset.DealTableRow>().Single(d => d.orderTime > DateTime.Today).id;
-				UserControlWrapper view = (UserControlWrapper)Panels(form).OfType<MyDealsView>().Single().Tag;
-				form.CurrentControlWrapper = view;
-				Pump(() => form.CurrentControlWrapper == view);
-				Click(Field<BarItem>(form, "_barRefresh"));
 				Pump(() => Enumerable.Range(0, deals.RowCount).Any(h => (Guid)deals.GetDataRow(h)["id"] == made));
 			});
 		}
