@@ -14,6 +14,7 @@ using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using MelraVan;
 using SpbBSKnownLayer;
+using SpbBSKnownLayer.Framework;
 using SpbBSKnownLayer.Resources;
 using Xunit;
 
@@ -125,7 +126,8 @@ namespace Tests
 		}
 		/// <summary>
 		/// A quotation changed on the server reaches the client by polling; the server stops and starts again: the
-		/// client sees the drop, logs in anew and loads its tables (the deals too) again.
+		/// client sees the drop, logs in anew and loads its tables (the deals too) again; the gateways view shows the gateway
+		/// once.
 		/// </summary>
 		[Fact]
 		public void PollingAndLogingInAgainWhenTheServerComesBack()
@@ -141,6 +143,7 @@ namespace Tests
 				Pump(() => ClientDataCache.Instance.DataSet.DealTable.Count > 0);
 				int deals = ClientDataCache.Instance.DataSet.DealTable.Count;
 				Open<Views.QuotationsView>(form, Views.QuotationsView.Caption);
+				TreeView gateways = Open<Views.GatewaysView>(form, Views.GatewaysView.Caption).Controls.OfType<TreeView>().Single();
 				Pump(() => ClientDataCache.Instance.DataSet.QuotationTable.FindBytickerId(Sber) != null);
 				lock (_server.Data)
 					_server.Data.QuotationTable.FindBytickerId(Sber).bidPrice = 2901m;
@@ -153,6 +156,9 @@ namespace Tests
 				Pump(() => RemoteServices.Instance.ServerLoginResult != login && !ClientDataCache.Instance.DataCache.ConnectionLost
 					&& ClientDataCache.Instance.DataSet.TickerTable.Count > 0 && ClientDataCache.Instance.DataSet.DealTable.Count == deals, 60);
 				Assert.Equal(ResourceStrings.Instance.MSG_CONNECTED, state.Caption);
+				// The gateway's node is made again from its row loaded anew, in place of the former one.
+				Assert.Equal(new[] { "Шлюз «КАЛРА-НОР»" }, gateways.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+				Assert.DoesNotContain(gateways.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>(), n => n.Text == "Шлюз «КАЛРА-НОР»");
 			});
 		}
 
@@ -195,25 +201,45 @@ namespace Tests
 			});
 		}
 
-		/// <summary>The settings dialog of the Functions menu changes a setting, which form.bin brings back at the next start.</summary>
-		[Fact]
-		public void SettingChangedInTheDialogIsBackAfterExit()
+		/// <summary>
+		/// The program's settings dialog of the Functions menu (in either language) changes a setting, which form.bin brings
+		/// back at the next start.
+		/// </summary>
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void SettingChangedInTheDialogIsBackAfterExit(bool english)
 		{
 			bool before = MainSettings.Instance.WarningOrder;
-			Session(form =>
+			if (english)
 			{
-				Click(Field<BarItem>(form, "_barSettings"));
-				Assert.Equal(!before, MainSettings.Instance.WarningOrder);
-			}, d =>
+				// As the program started in English: no localizer of a Russian window before.
+				ResourceStrings.Instance.Localizer = new SpbBSLocalizer(SpbBSLocalizer.LANGUAGE.LANGUAGE_ENGLISH);
+				DevExpress.XtraBars.Localization.BarLocalizer.Active = null;
+			}
+			try
 			{
-				if (d.Controls.Find("_ceWarningOrder", true).Length == 0)
-					return Usual(d);
-				CheckEdit warning = (CheckEdit)Find(d, "_ceWarningOrder");
-				warning.Checked = !warning.Checked;
-				return DialogResult.OK;
-			});
-			MainSettings.Instance.WarningOrder = before;
-			Session(form => Assert.Equal(!before, MainSettings.Instance.WarningOrder));
+				Session(form =>
+				{
+					Click(Field<BarItem>(form, "_barSettings"));
+					Assert.Equal(!before, MainSettings.Instance.WarningOrder);
+				}, d =>
+				{
+					if (d.Controls.Find("_ceWarningOrder", true).Length == 0)
+						return Usual(d);
+					CheckEdit warning = (CheckEdit)Find(d, "_ceWarningOrder");
+					warning.Checked = !warning.Checked;
+					return DialogResult.OK;
+				});
+				MainSettings.Instance.WarningOrder = before;
+				Session(form => Assert.Equal(!before, MainSettings.Instance.WarningOrder));
+			}
+			finally
+			{
+				ResourceStrings.Instance.Localizer = null;
+				if (Directory.Exists(_userDir + "EN"))
+					Directory.Delete(_userDir + "EN", true);
+			}
 		}
 
 		/// <summary>An outside program's transaction import (the COM TransactionWorker) happens only if the user says yes.</summary>

@@ -79,7 +79,7 @@ namespace Tests
 
 		/// <summary>
 		/// Котировки: View of the navigation toolbar and of the row menu shows the focused ticker's contract specification
-		/// (the module of the ticker's gateway): each one's name, step, limits and unit.
+		/// (the module of the ticker's gateway): each one's name, step, limits and unit. Add and Delete are not offered.
 		/// </summary>
 		[Fact]
 		public void QuotationsViewShowsTheContractSpecification()
@@ -89,6 +89,7 @@ namespace Tests
 			{
 				FocusTicker(form, Brent);
 				Pump(() => Item(form, "Просмотр").Enabled);
+				Assert.False(Item(form, "Добавить").Enabled || Item(form, "Удалить").Enabled);
 				Click(Item(form, "Просмотр"));
 				GridViewEx quotes = FocusTicker(form, Sber);
 				RowMenu(quotes, Handle(quotes, "tickerId", Sber), ResourceStrings.Instance.CTXT_MENU_VIEW);
@@ -98,7 +99,7 @@ namespace Tests
 					shown.Add(string.Join(" ", new[] { "_teTickerName", "_teStep", "_teLowLimit", "_teHiLimit", "_teUnitDescr" }.Select(n => Find(d, n).Text)));
 				return Usual(d);
 			});
-			Assert.Equal(new[] { $"Фьючерс Brent 03.27 {0.01m:0.00} {70m:0.00} {87m:0.00} контракт", $"Сбербанк ао {0m:0.0} {250m:0.0} {330m:0.0} акция" }, shown);
+			Assert.Equal(new[] { $"Фьючерс Brent 03.27 {0.01m:0.00} {70m:0.00} {87m:0.00} контракт", $"Сбербанк ао {0.1m:0.0} {250m:0.0} {330m:0.0} акция" }, shown);
 		}
 
 		/// <summary>

@@ -356,9 +356,10 @@ namespace MelraVan
 			_canSaveWindowSize = false;
 			_formSettings = CommonLib.MainSettings.Instance;
 			_formSettings.ResetWS += new EventHandler(_formSettings_ResetWS);
+			// The bar localizer makes the program's settings dialog, which has a layout for each language.
+			DevExpress.XtraBars.Localization.BarLocalizer.Active = new CommonLib.Localization.RussianBarLocalizer(_barManager1);
 			if(ResourceStrings.Instance.Localizer.Language == SpbBSLocalizer.LANGUAGE.RUS)
 			{
-				DevExpress.XtraBars.Localization.BarLocalizer.Active = new CommonLib.Localization.RussianBarLocalizer(_barManager1);
 				DevExpress.XtraGrid.Localization.GridLocalizer.Active = new CommonLib.Localization.RussianGridLocalizer();
 				DevExpress.XtraEditors.Controls.Localizer.Active = new CommonLib.Localization.RussianEditorsLocalizer();
 			}

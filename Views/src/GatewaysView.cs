@@ -86,6 +86,15 @@ namespace Views
 				module.FillDataForNode(node, dr);
 		}
 
+		/// <summary>A reconnect clears the table and adds its rows again: the node of the row's earlier copy goes first.</summary>
+		protected override void AppendNode(DataRow dr)
+		{
+			TreeNode old = FindNode(_parent, dr[_strIDcolumn]);
+			if (old != null)
+				old.Remove();
+			base.AppendNode(dr);
+		}
+
 		protected override void UpdateNode(TreeNode node, DataRow dr)
 		{
 			IGateWorker module = Module(dr);

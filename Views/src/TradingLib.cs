@@ -152,10 +152,11 @@ namespace Views
 				view.Columns.Add(column);
 				column.Visible = true;
 			}
-			// No view edits its rows; the quotations view shows the ticker's contract. The row menu of the views with
-			// row actions does what the navigation toolbar does.
+			// No view edits its rows; the quotations view only shows the ticker's contract. The row menu of the views
+			// with row actions does what the navigation toolbar does.
 			view.barEdit_Enable = false;
 			view.barView_Enable = unitWorker is ContractUnitWorker;
+			view.barAdd_Enable = view.barDelete_Enable = !view.barView_Enable;
 			view.EnableContextMenu = unitWorker != null;
 			owner.Controls.Add(grid);
 			grid.Init(table, iBSHost, owner, bLoadRefresh);
