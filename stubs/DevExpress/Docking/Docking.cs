@@ -61,7 +61,8 @@ namespace DevExpress.XtraBars.Docking
 	{
 		internal FloatForm(DockPanel panel)
 		{
-			FormBorderStyle = FormBorderStyle.SizableToolWindow;
+			// Sizable, as the program makes it: Mono gives a tool window an X window of its whole size, read back as the client size once Sizable.
+			FormBorderStyle = FormBorderStyle.Sizable;
 			ShowInTaskbar = false;
 			StartPosition = FormStartPosition.Manual;
 			Text = panel.Text;
@@ -88,6 +89,14 @@ namespace DevExpress.XtraBars.Docking
 					panel.Close();
 				}
 			};
+		}
+
+		/// <summary>Shown (again, e.g. as its workspace's tab is chosen), the window comes to the front.</summary>
+		protected override void SetVisibleCore(bool value)
+		{
+			base.SetVisibleCore(value);
+			if (value)
+				BringToFront();
 		}
 	}
 

@@ -71,6 +71,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		private int _focused = GridControl.InvalidRowHandle;
 		private object _focusedKey;
 		private bool _rebuilding;
+		private bool _sorted;
 		private GridColumn _groupColumn;
 		private readonly List<int> _visible = new List<int>();
 		private readonly List<int> _groupStarts = new List<int>();
@@ -150,7 +151,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
 		internal void OnSortChanged()
 		{
-			_rowsDirty = true;
+			_rowsDirty = _sorted = true;
 			RequestSync();
 		}
 
@@ -190,15 +191,17 @@ namespace DevExpress.XtraGrid.Views.Base
 			_groupStarts.Clear();
 			for (int i = 0; i < count && _groupColumn != null; i++)
 			{
-				if (i == 0 || DevExpress.Data.Filtering.ValueComparer.Compare(GetListValue(_dataController.GetListSourceRowIndex(i), _groupColumn),
-					GetListValue(_dataController.GetListSourceRowIndex(i - 1), _groupColumn)) != 0)
+				if (i == 0 || DevExpress.Data.Filtering.ValueComparer.Compare(GetSortValue(_dataController.GetListSourceRowIndex(i), _groupColumn),
+					GetSortValue(_dataController.GetListSourceRowIndex(i - 1), _groupColumn)) != 0)
 				{
 					_groupStarts.Add(i);
 					_visible.Add(-_groupStarts.Count);
 				}
 				_visible.Add(i);
 			}
-			int handle = KeepFocusedRow ? _dataController.FindRowHandle(_focusedKey) : GridControl.InvalidRowHandle;
+			// A new sorting keeps the focused data row focused; other changes as KeepFocusedRow says.
+			int handle = KeepFocusedRow || _sorted ? _dataController.FindRowHandle(_focusedKey) : GridControl.InvalidRowHandle;
+			_sorted = false;
 			if (handle == GridControl.InvalidRowHandle && count > 0)
 			{
 				handle = _focused == GridControl.InvalidRowHandle ? 0 : Math.Min(Math.Max(_focused, 0), count - 1);
@@ -230,20 +233,27 @@ namespace DevExpress.XtraGrid.Views.Base
 
 		private int CompareRows(int a, int b)
 		{
-			int g = _groupColumn != null ? DevExpress.Data.Filtering.ValueComparer.Compare(GetListValue(a, _groupColumn), GetListValue(b, _groupColumn)) : 0;
+			int g = _groupColumn != null ? DevExpress.Data.Filtering.ValueComparer.Compare(GetSortValue(a, _groupColumn), GetSortValue(b, _groupColumn)) : 0;
 			if (g != 0)
 			{
 				return g;
 			}
 			foreach (GridColumnSortInfo info in _sortInfo)
 			{
-				int r = DevExpress.Data.Filtering.ValueComparer.Compare(GetListValue(a, info.Column), GetListValue(b, info.Column));
+				int r = DevExpress.Data.Filtering.ValueComparer.Compare(GetSortValue(a, info.Column), GetSortValue(b, info.Column));
 				if (r != 0)
 				{
 					return info.SortOrder == ColumnSortOrder.Descending ? -r : r;
 				}
 			}
 			return 0;
+		}
+
+		/// <summary>What a column sorts and groups by: a lookup column's shown text, else its value.</summary>
+		private object GetSortValue(int listIndex, GridColumn column)
+		{
+			object value = GetListValue(listIndex, column);
+			return column.ColumnEdit is DevExpress.XtraEditors.Repository.RepositoryItemLookUpEdit ? GetDisplayText(column, value) : value;
 		}
 
 		/// <summary>A column's value in a list-source row: the field's value, or what the CustomUnboundColumnData handlers give.</summary>

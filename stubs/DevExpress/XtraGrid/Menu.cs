@@ -117,7 +117,6 @@ namespace DevExpress.XtraGrid.Menu
 			Image[] images = GridMenuImages.Column.Images;
 			Items.Add(CreateMenuItem(Text(GridStringId.MenuColumnSortAscending), images[0], GridStringId.MenuColumnSortAscending, false));
 			Items.Add(CreateMenuItem(Text(GridStringId.MenuColumnSortDescending), images[1], GridStringId.MenuColumnSortDescending, false));
-			// No action of its own: the view's handlers for it show the group panel, where a dropped header groups the rows.
 			Items.Add(CreateMenuItem(Text(GridStringId.MenuColumnGroup), null, GridStringId.MenuColumnGroup, true));
 			Items.Add(CreateMenuItem(Text(GridStringId.MenuColumnColumnCustomization), images[3], GridStringId.MenuColumnColumnCustomization, true));
 			Items.Add(CreateMenuItem(Text(GridStringId.MenuColumnBestFit), images[2], GridStringId.MenuColumnBestFit, true));
@@ -141,6 +140,10 @@ namespace DevExpress.XtraGrid.Menu
 						View.SortInfo.Add(new GridColumnSortInfo(Column, (GridStringId)item.Tag == GridStringId.MenuColumnSortAscending ?
 							ColumnSortOrder.Ascending : ColumnSortOrder.Descending));
 					}
+					break;
+				case GridStringId.MenuColumnGroup:
+					// Groups the rows by the column, as a header dropped on the group panel does.
+					View.GroupColumn = Column;
 					break;
 				case GridStringId.MenuColumnColumnCustomization:
 					View.ColumnsCustomization();
