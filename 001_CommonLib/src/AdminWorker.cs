@@ -156,6 +156,7 @@ namespace CommonLib {
                     if(userRow != null) {
                         userRow.RejectChanges();
                     }
+                    throw;
                 }
                 return id.ToString();
             }
