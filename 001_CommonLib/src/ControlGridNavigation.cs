@@ -66,11 +66,11 @@ namespace CommonLib
                 if (_gridView != null)
                 {
                     int hndl=_gridView.FocusedRowHandle;
-                    // Steps the row handle, not the visible index, so under sorting or grouping
-                    // "previous" follows handle order, and stops at handle 0.
-                    if (hndl != int.MinValue && hndl > 0)
+                    // Steps the visible index, not the row handle, so under sorting or grouping
+                    // "previous" follows screen order, and stops at the first visible row.
+                    if (hndl != int.MinValue && _gridView.GetVisibleIndex(hndl) > 0)
                     {
-                        hndl--;
+                        hndl = _gridView.GetVisibleRowHandle(_gridView.GetVisibleIndex(hndl) - 1);
                         _gridView.FocusedRowHandle = hndl;
                     }
                 }
@@ -88,9 +88,9 @@ namespace CommonLib
                     if (hndl != int.MinValue)
                     {
                         int vi=_gridView.GetVisibleIndex(hndl);
-                        // vi can equal RowCount - 1 here, so the step may ask for a visible index
-                        // past the last row; the resulting handle is focused as returned.
-                        if (vi < _gridView.RowCount)
+                        // The step is taken only while a visible row follows the focused one,
+                        // so the resulting handle is focused as returned.
+                        if (vi < _gridView.RowCount - 1)
                         {
                             vi++;
                             hndl = _gridView.GetVisibleRowHandle(vi);
