@@ -127,7 +127,7 @@ namespace CommonLib.Export {
 
 		void ExportAll() {
 			for(int i = 0; i < _gridView.RowCount; i++) {
-				this.InsertDataRow(((DevExpress.XtraGrid.Views.Base.ColumnView)_gridView).GetDataRow(i));
+				this.UpdateDB(((DevExpress.XtraGrid.Views.Base.ColumnView)_gridView).GetDataRow(i), System.Data.DataRowAction.Add);
 			}
 		}
 
@@ -407,6 +407,24 @@ namespace CommonLib.Export {
 		private void _dt_RowChanging(object sender, DataRowChangeEventArgs e) {
 			try {
 				switch(e.Action) {
+					case System.Data.DataRowAction.Change:
+						// A changed key is moved in the database before RowChanged looks the row
+						// up by its new key.
+						if(e.Row.HasVersion(System.Data.DataRowVersion.Proposed) && e.Row.HasVersion(System.Data.DataRowVersion.Current)) {
+							bool bKeyChanged = false;
+							foreach(String str in _exportParameters.DbFiledToPKField.Values) {
+								if(!object.Equals(e.Row[str, System.Data.DataRowVersion.Proposed], e.Row[str, System.Data.DataRowVersion.Current]))
+									bKeyChanged = true;
+							}
+							if(bKeyChanged) {
+								CommandClass cmd = new CommandClass();
+								cmd.CommandText = "UPDATE " + _exportParameters.DbTableName + " SET " + GetPKColumnsForQuery("=?", ",") + " WHERE " + GetPKColumnsForQuery("=?", " AND ");
+								GetPKValuesForQuery(cmd, e.Row, System.Data.DataRowVersion.Proposed);
+								GetPKValuesForQuery(cmd, e.Row, System.Data.DataRowVersion.Current);
+								ExecuteScalar(cmd);
+							}
+						}
+						break;
 					case System.Data.DataRowAction.Commit:
 						// A deleted row reaches the database only when the deletion is committed
 						// (AcceptChanges). By then RowChanged would be too late, because the row
