@@ -46,7 +46,7 @@ namespace CommonLib.Export
                 retVal = false;
 
                 // Errors are shown over the grid control when there is one.
-                if (_export.GridView != null)
+                if (_export != null && _export.GridView != null)
                 {
                     ownerControl = _export.GridView.GridControl;
                 }
