@@ -147,6 +147,8 @@ namespace CommonLib.Export
 		{
 			if (_xmlConfig == null)
 				_xmlConfig = _xmlData.CreateElement("MetaStock_Export_Form");
+			else if (_xmlConfig.OwnerDocument != _xmlData)
+				_xmlConfig = (XmlElement) _xmlData.ImportNode(_xmlConfig, true);
 
 			XmlElement			xmlElemSub, xmlElem;
 			DataRow				row;
