@@ -421,6 +421,17 @@ namespace CommonLib
                             }
                             break;
 
+                        case ClientSecurity.AccessObject.GatewayTable:
+                            switch (accessMode)
+                            {
+                                case ClientSecurity.AccessMode.Add:
+                                case ClientSecurity.AccessMode.Change:
+                                case ClientSecurity.AccessMode.Delete:
+                                    bRet = this._bAdmin;
+                                    break;
+                            }
+                            break;
+
                         case ClientSecurity.AccessObject.UploadClientVersions:
                             switch (accessMode)
                             {
@@ -491,7 +502,7 @@ namespace CommonLib
         }
 
         /// <summary>
-        /// Unknown, DealTable, GatewayTable, TickerTable and Refresh have no case in AccessCheck.
+        /// Unknown, DealTable, TickerTable and Refresh have no case in AccessCheck.
         /// For non-admins every mode on them is therefore allowed, and so is every table that
         /// ObjFromTableName maps to Unknown.
         /// </summary>
