@@ -74,6 +74,7 @@ namespace Tests
 				RowMenu(orders, Handle(orders, "id", standing.id), ResourceStrings.Instance.CTXT_MENU_DELETE);
 				((Button)Find(Application.OpenForms.OfType<OrderForm>().Single(f => f.Visible), "_btnOK")).PerformClick();
 				Pump(() => standing.deleted);
+				Pump(() => Enumerable.Range(0, orders.RowCount).All(h => (Guid)orders.GetDataRow(h)["id"] != standing.id));
 			});
 		}
 

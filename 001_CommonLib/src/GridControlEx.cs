@@ -109,6 +109,7 @@ namespace CommonLib
 				_strFilter = string.Format("{0} = false", ClientDataCache.Instance.DataSet.UserTable.deletedColumn.ColumnName);
 				_dv.RowFilter = _strFilter;
 			}
+			_strAllFilter = _strFilter;
 			DataSource = _dv;
 
 			_iBSHost = iBSHost;
@@ -135,7 +136,7 @@ namespace CommonLib
 			// Requires a non-null iBSHost. LostFocus and ProcessCmdKey also use it without a null
 			// check.
 			MenuManager = _iBSHost.BarManager;
-			// These subscriptions are never removed, so the cache keeps this grid alive.
+			// These subscriptions are removed in Dispose.
 			ClientDataCache.Instance.DataCache.SuccessTableRefreshed += new EventHandler(DataCache_SuccessTableRefreshed);
             ClientDataCache.Instance.DataCache.Reconnect += new EventHandler(DataCache_Reconnect);
 		}
@@ -499,6 +500,16 @@ namespace CommonLib
             // refresh.
             _bIsLoading = true;
             this.Refresh();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _focusTimer != null)
+            {
+                ClientDataCache.Instance.DataCache.SuccessTableRefreshed -= new EventHandler(DataCache_SuccessTableRefreshed);
+                ClientDataCache.Instance.DataCache.Reconnect -= new EventHandler(DataCache_Reconnect);
+            }
+            base.Dispose(disposing);
         }
 
 	}

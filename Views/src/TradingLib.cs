@@ -160,8 +160,6 @@ namespace Views
 			view.EnableContextMenu = unitWorker != null;
 			owner.Controls.Add(grid);
 			grid.Init(table, iBSHost, owner, bLoadRefresh);
-			// A refresh shows the rows of AllFilter: the grid's own filter of rows not deleted.
-			grid.AllFilter = grid.FilterDataView.RowFilter;
 			view.Init(new ControlGridNavigation(view, unitWorker), owner);
 			owner.Tag = Wrapper(table.TableName, owner);
 			owner.OptimalWidth = 600;
