@@ -781,8 +781,8 @@ namespace CommonLib
 
 		/// <summary>
 		/// Add, Edit, View and Delete need a UnitWorker. Access rights can only narrow what
-		/// ActionSupported allows, and they are checked only when the control's type is exactly
-		/// GridControlEx, so subclasses are not checked. Navigation and export buttons follow
+		/// ActionSupported allows, and they are checked when the control is a GridControlEx or
+		/// derives from it. Navigation and export buttons follow
 		/// ActionSupported alone.
 		/// </summary>
 		private void SetSettings(ActionSupported actionSupported, ControlNavigation controlNavigation)
@@ -793,7 +793,7 @@ namespace CommonLib
 				_barEdit.Enabled = actionSupported._barEdit_Enabled;
                 _barView.Enabled = actionSupported._barView_Enabled;
 				_barDelete.Enabled = actionSupported._barDelete_Enabled;
-				if (controlNavigation.CurrentControl != null && controlNavigation.CurrentControl.GetType() == typeof(GridControlEx))
+				if (controlNavigation.CurrentControl != null && controlNavigation.CurrentControl is GridControlEx)
 				{
 					string tableName = ((GridControlEx)controlNavigation.CurrentControl).TableName;
 					// The access check runs only for a button that is still enabled, so a disabled
