@@ -48,8 +48,8 @@ namespace CommonLib
 
 			this._gridView.RowCellStyle += new RowCellStyleEventHandler(_gridView_RowCellStyle);
             _dt.RowChanged += new DataRowChangeEventHandler(_dt_RowChanged);
-            // This subscription is never removed, not even by Clear, so the settings singleton
-            // keeps this worker alive and colour reloads still reach it.
+            // This subscription is removed by Clear, so the settings singleton no longer keeps
+            // this worker alive once the grid closes.
             MainSettings.Instance.UserColorChanged += new EventHandler(Instance_UserColorChanged);
 
         }
@@ -61,6 +61,7 @@ namespace CommonLib
         {
 			this._gridView.RowCellStyle -= new RowCellStyleEventHandler(_gridView_RowCellStyle);
 			_dt.RowChanged -= new DataRowChangeEventHandler(_dt_RowChanged);
+			MainSettings.Instance.UserColorChanged -= new EventHandler(Instance_UserColorChanged);
 		}
 
 		/// <summary>
