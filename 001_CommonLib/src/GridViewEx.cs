@@ -119,8 +119,7 @@ namespace CommonLib
             {
                 GridControl.MouseDown += OnGridControlMouseDown;
             }
-            // The view stays subscribed to the global settings object, which keeps a reference to
-            // it.
+            // The view stays subscribed to the global settings object until it is disposed.
             MainSettings.Instance.SettingsChanged += Instance_SettingsChanged;
             _bInit = true;
         }
@@ -749,6 +748,15 @@ namespace CommonLib
                 ScrollStyle = ScrollStyleFlags.LiveHorzScroll | ScrollStyleFlags.LiveVertScroll;
             else
                 ScrollStyle = ScrollStyleFlags.None;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                MainSettings.Instance.SettingsChanged -= Instance_SettingsChanged;
+            }
+            base.Dispose(disposing);
         }
 
         void GridViewEx_CustomDrawRowIndicator(object sender, RowIndicatorCustomDrawEventArgs e)
