@@ -86,6 +86,11 @@ namespace Tests
 					false, Guid.Empty, Guid.Empty, Guid.NewGuid(), "telegram", null, Guid.Empty);
 				Pump(() => list.Items.Count == active().Length);
 				Assert.Contains(list.Items.Cast<ListViewItem>(), i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(s => s.Text.Contains("2") && s.Text.Contains("990")));
+				// The navigation toolbar moves through the list once it has the focus.
+				list.Focus();
+				Pump(() => form.CurrentControlNavigation != null && form.CurrentControlNavigation.CurrentControl == list);
+				form.CurrentControlNavigation.Navigate_End();
+				Assert.True(list.Items[list.Items.Count - 1].Selected);
 			});
 		}
 	}

@@ -3,8 +3,8 @@ using System.Windows.Forms;
 namespace CommonLib
 {
     /// <summary>
-    /// List view navigation: only the four movement buttons are enabled, and their methods do
-    /// nothing yet, so the buttons are active but have no effect.
+    /// List view navigation: only the four movement buttons are enabled; they select the first,
+    /// last, previous or next item.
     /// </summary>
     public class ControlListNavigation : ControlNavigation
     {
@@ -30,6 +30,7 @@ namespace CommonLib
 
         public override void Navigate_Begin()
         {
+            SelectItem(0);
         }
 
         public override void Navigate_Del()
@@ -42,14 +43,32 @@ namespace CommonLib
 
         public override void Navigate_End()
         {
+            SelectItem(_listView.Items.Count - 1);
         }
 
         public override void Navigate_Next()
         {
+            SelectItem(FocusedIndex + 1);
         }
 
         public override void Navigate_Prev()
         {
+            SelectItem(FocusedIndex - 1);
+        }
+
+        private int FocusedIndex
+        {
+            get { return _listView.FocusedItem != null ? _listView.FocusedItem.Index : -1; }
+        }
+
+        private void SelectItem(int index)
+        {
+            if (index >= 0 && index < _listView.Items.Count)
+            {
+                _listView.Items[index].Selected = true;
+                _listView.Items[index].Focused = true;
+                _listView.EnsureVisible(index);
+            }
         }
 
         public override Control CurrentControl

@@ -51,7 +51,7 @@ namespace CommonLib
 		{
 					if (_iBSHost != null)
 					{
-						this._iBSHost.CurrentControlNavigation = null;
+						this._iBSHost.CurrentControlNavigation = _controlListNavigation;
 						_bIsApplyFocus = true;
 						// The flag keeps a second GotFocus within the delay from restarting the
 						// timer.
