@@ -69,8 +69,7 @@ namespace CommonLib.Localization
                 case BarString.BarVisualEffectRandom: return "Случайно";
 
             }
-            // Ids without a case return an empty string rather than the base text.
-            return "";
+            return base.GetLocalizedString(id);
         }
     }
 }

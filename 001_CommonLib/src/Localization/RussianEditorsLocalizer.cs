@@ -23,11 +23,10 @@ namespace CommonLib.Localization
         /// <returns>Localized string.</returns>
         public override string GetLocalizedString(DevExpress.XtraEditors.Controls.StringId id)
         {
-            // Every id without a case falls through to an empty string; the base class text is
-            // never used as a fallback.
+            // Every id without a case falls through to the base class text.
             switch (id)
             {
-                // Same empty string as the fallback after the switch.
+                // An empty string for the null id.
                 case StringId.Null: return "";
                 case StringId.PictureEditMenuError: return "Ошибка";
                 case StringId.InvalidValueText: return "Неправильное значение";
@@ -141,7 +140,7 @@ namespace CommonLib.Localization
                     // the wrong range.
                     return "Show all|Show Empty|Filter by a specific date:|Beyond this year|Later this year|Later this month|Next week|Later this week|Tomorrow|Today|Yesterday|Earlier this week|Last week|Earlier this month|Earlier this year|Prior to this year";
             }
-            return "";
+            return base.GetLocalizedString(id);
         }
     }
 }
