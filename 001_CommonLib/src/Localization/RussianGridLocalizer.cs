@@ -31,8 +31,8 @@ namespace CommonLib.Localization
             }
         
             /// <summary>
-            /// Ids without a case get an empty string rather than the stock DevExpress text, so a
-            /// newly added id shows blank until a case is written for it.
+            /// Ids without a case get the stock DevExpress text, so a newly added id shows the
+            /// base text until a case is written for it.
             /// </summary>
             public override string GetLocalizedString(GridStringId id) {
                 string ret = "";
@@ -98,9 +98,9 @@ namespace CommonLib.Localization
 			case GridStringId.NewItemCaption: return "Нажмите здесь для добавления строки";
 			// Semicolon-separated list read by position; the empty entries hold their slots, so
 			// keep every separator when changing the text.
-			case GridStringId.MenuFooterCountGroupFormat: return @"Старше;Прошлый месяц;Три недели тому назад;Две недели тому назад;Прошлая неделя;;;;;;;;Вчера;Сегодня;Завтра;;;;;;;;Следующая неделя;Две недели спустя;Три недели спустя;Следующий месяц;После следующего месяца;";
+			case GridStringId.GridGroupIntervals: return @"Старше;Прошлый месяц;Три недели тому назад;Две недели тому назад;Прошлая неделя;;;;;;;;Вчера;Сегодня;Завтра;;;;;;;;Следующая неделя;Две недели спустя;Три недели спустя;Следующий месяц;После следующего месяца;";
             }
-            return ret;
+            return base.GetLocalizedString(id);
         }
     }
 }

@@ -330,6 +330,7 @@ namespace DevExpress.XtraGrid.Localization
 		FilterIsEmpty,
 		FilterIsNotNull,
 		FilterIsNull,
+		GridGroupIntervals,
 		GroupPanelText,
 		HtmlSortByLabel,
 		MenuBandHeader,
