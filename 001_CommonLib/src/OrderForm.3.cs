@@ -674,6 +674,7 @@ namespace CommonLib
                 returnState.IsMM = _cbIsMM.Enabled;
                 returnState.AddrDeal = _ceAddrDeal.Enabled;
                 returnState.MarketOrder = _rbMarketOrder.Enabled;
+                returnState.ClientBrokerLookUpEnabled = _clientBrokerLookUp.Enabled;
 
                 return returnState;
             }
@@ -706,6 +707,7 @@ namespace CommonLib
                 _cbIsMM.Enabled = fState.IsMM;
                 _ceAddrDeal.Enabled = fState.AddrDeal;
                 _rbMarketOrder.Enabled = fState.MarketOrder;
+                _clientBrokerLookUp.Enabled = fState.ClientBrokerLookUpEnabled;
             }
         }
 	}

@@ -223,6 +223,7 @@ namespace CommonLib
       public bool IsMM;
       public bool AddrDeal;
       public bool MarketOrder;
+      public bool ClientBrokerLookUpEnabled;
       public FormState()
       {
       }
