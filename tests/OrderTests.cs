@@ -65,7 +65,9 @@ namespace Tests
 			MainSettings.Instance.CloseOrderWnd = true;
 			Session(form =>
 			{
-				OrderForm order = NewOrder(form, Sber, Alpha, 25, 290);   // lots of 10
+				OrderForm order = NewOrder(form, Sber, Alpha, 30, 290);   // lots of 10
+				((CalcEdit)Find(order, "_txtCol")).Value = 25;
+				Assert.Equal(25, ((CalcEdit)Find(order, "_txtCol")).Value);
 				Assert.Equal("Кол-во в ед.изм. не соответствует кол-ву в лотах или оно 0", Ok(order));
 				((CalcEdit)Find(order, "_txtCol")).Value = 30;
 				((CalcEdit)Find(order, "_txtPrice")).Value = 0;

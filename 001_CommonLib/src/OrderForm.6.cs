@@ -17,6 +17,8 @@ namespace CommonLib
 {
     public partial class OrderForm : DevExpress.XtraEditors.XtraForm
     {
+        // Set while the lot count is zeroed for a quantity that is not a whole number of lots.
+        private bool _bLotZeroFromCol;
         /// <summary>
         /// Rebuilds the broker-client list for the selected client in the selected section. A
         /// client row is offered only if its brokerClientId equals the selected client and it has a
@@ -903,7 +905,9 @@ namespace CommonLib
                     int nValue = (int)(_txtCol.Value / ticker.lotSize);
                     if (_txtCol.Value / ticker.lotSize != nValue)
                     {
-                        _calcColInLot.Value = 0;
+                        _bLotZeroFromCol = true;
+                        try { _calcColInLot.Value = 0; }
+                        finally { _bLotZeroFromCol = false; }
                     }
                     else
                     {
@@ -936,7 +940,7 @@ namespace CommonLib
             {
                 if (_calcColInLot.Value == 0)
                 {
-                    if (_txtCol.Value != 0)
+                    if (_txtCol.Value != 0 && !_bLotZeroFromCol)
                         _txtCol.Value = 0;
                     return;
                 }
