@@ -226,9 +226,10 @@ namespace CalraNor
 				{
 					tag = (ExNodeTag)_treeView.SelectedNode.Tag;
 
-					if (tag._Type == _customAdminNodeType.Client)
+					if (tag._Type == _customAdminNodeType.LockedClient)
 					{
 						MainDataset.ClientTableRow row = (MainDataset.ClientTableRow) tag._dr;
+						row.disabled = false;
 
 						// Pushes pending dataset changes before the parent's client list is
 						// rebuilt.
@@ -598,7 +599,7 @@ namespace CalraNor
 		/// <summary>
 		/// Used when a client row is the tree root. The given node becomes a gateway-typed node
 		/// (state 6, gateway context menu) with a single child for the client. The gateway tag gets
-		/// no unit worker.
+		/// the gateway unit worker.
 		/// </summary>
 		public void CreateTreeForClient(TreeNode node, DataRow dr)
 		{
@@ -624,6 +625,7 @@ namespace CalraNor
 
 			ExNodeTag tag = new ExNodeTag();
 			tag._contextMenu      = _gateContextMenu;
+			tag._unitWorker       = _gatewayUnitWorker;
 			tag._Type             = 6;
 			tag._dr               = rowGateway;
 			tag._rowUID           = rowGateway.id;
@@ -759,8 +761,9 @@ namespace CalraNor
                     tag = (ExNodeTag)clientNodeNew.Tag;
                     // A new client gets a link row if it has none. updTime of -1 and deleted false
                     // mark the row as not yet sent. An existing link that was earlier marked
-                    // deleted is left unchanged here.
-                    if (ClientDataCache.Instance.DataSet.GroupToClientsTable.FindByclientIdgroupId((Guid)tag._rowUID, groupId) == null)
+                    // deleted has its deleted flag cleared.
+                    oldRow = ClientDataCache.Instance.DataSet.GroupToClientsTable.FindByclientIdgroupId((Guid)tag._rowUID, groupId);
+                    if (oldRow == null)
                     {
                         newRow = ClientDataCache.Instance.DataSet.GroupToClientsTable.NewGroupToClientsTableRow();
                         newRow.clientId = (Guid)tag._rowUID;
@@ -769,6 +772,8 @@ namespace CalraNor
                         newRow.deleted = false;
                         ClientDataCache.Instance.DataSet.GroupToClientsTable.Rows.Add(newRow);
                     }
+                    else if (oldRow.deleted)
+                        oldRow.deleted = false;
 
                     // Clients present in both lists are removed from the old list, so that only
                     // clients dropped from the group remain.
