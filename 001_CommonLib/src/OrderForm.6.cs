@@ -519,7 +519,7 @@ namespace CommonLib
         private void _txtCol_EditValueChanging(object sender, DevExpress.XtraEditors.Controls.ChangingEventArgs e)
         {
             decimal val;
-            string value = e.NewValue.ToString();
+            string value = Convert.ToString(e.NewValue);
             if (value == "") return;
 
             var value_ = value.IndexOf('-');

@@ -265,7 +265,7 @@ namespace MelraVan
 		/// </summary>
 		private void _cePort_EditValueChanging(object sender, DevExpress.XtraEditors.Controls.ChangingEventArgs e)
 		{
-			string strValue = e.NewValue.ToString();
+			string strValue = Convert.ToString(e.NewValue);
 			if(strValue == "")
 			{
 				return;
