@@ -216,6 +216,7 @@ namespace MelraVan
             if (br.ReadBoolean())
             {
                 BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new ServerExceptionBinder();
                 Exception ex = (Exception)formatter.Deserialize(br.BaseStream);
                 throw new Exception(ex.Message, ex);
             }

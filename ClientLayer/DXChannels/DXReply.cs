@@ -32,7 +32,9 @@ namespace DXChannels
 			BinaryReader reader = new BinaryReader(LanveViaDataCompressor.Decompress(reply, decryptor));
 			if (reader.ReadBoolean())
 			{
-				Exception ex = (Exception)new BinaryFormatter().Deserialize(reader.BaseStream);
+				BinaryFormatter formatter = new BinaryFormatter();
+				formatter.Binder = new ServerExceptionBinder();
+				Exception ex = (Exception)formatter.Deserialize(reader.BaseStream);
 				throw new Exception(ex.Message, ex);
 			}
 			reader.ReadInt32();
