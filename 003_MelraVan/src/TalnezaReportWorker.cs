@@ -451,11 +451,12 @@ namespace MelraVan
                 r.Borders[Excel.XlBordersIndex.xlEdgeTop].LineStyle = Excel.XlLineStyle.xlContinuous;
 
                 app.Visible = true;
+                app = null;
             }
             finally
             {
-                // Runs whether or not building the sheet threw, so the Excel process is always
-                // told to quit.
+                // Runs whether or not building the sheet threw; if the report was not shown,
+                // the Excel process is told to quit.
                 if (app != null)
                 {
                     app.Quit();
