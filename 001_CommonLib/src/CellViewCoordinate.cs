@@ -61,7 +61,9 @@ namespace CommonLib
 		{
 			// Rows compare by reference, so the same values in two different row objects are
 			// different cells.
-			CellViewCoordinate cvc = (CellViewCoordinate)obj;
+			CellViewCoordinate cvc = obj as CellViewCoordinate;
+			if (cvc == null)
+				return false;
 			return _dr == cvc.DataRow && _columnName == cvc.ColumnName;
 		}
 

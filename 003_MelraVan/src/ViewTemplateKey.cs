@@ -20,7 +20,9 @@ namespace MelraVan
 		}
 		public override bool Equals(object obj) 
 		{
-			ViewTemplateKey vp = (ViewTemplateKey)obj;
+			ViewTemplateKey vp = obj as ViewTemplateKey;
+			if (vp == null)
+				return false;
 			return vp.TypeName == _strType && vp.WsID == _wsId;
 		}
 
