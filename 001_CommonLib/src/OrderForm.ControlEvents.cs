@@ -522,8 +522,7 @@ namespace CommonLib
             string value = Convert.ToString(e.NewValue);
             if (value == "") return;
 
-            var value_ = value.IndexOf('-');
-            if (value_ >= 0)
+            if (value.IndexOf('-') >= 0)
             {
                 e.Cancel = true;
                 return;

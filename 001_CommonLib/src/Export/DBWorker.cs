@@ -127,7 +127,7 @@ namespace CommonLib.Export {
 
 		void ExportAll() {
 			for(int i = 0; i < _gridView.RowCount; i++) {
-				this.UpdateDB(((DevExpress.XtraGrid.Views.Base.ColumnView)_gridView).GetDataRow(i), System.Data.DataRowAction.Add);
+				this.UpdateDB(_gridView.GetDataRow(i), System.Data.DataRowAction.Add);
 			}
 		}
 
@@ -267,9 +267,9 @@ namespace CommonLib.Export {
 
 					// Looks up the grid column by the mapped field name. An unknown name makes the
 					// lookup fail before any value is read.
-					Type colType = ((DevExpress.XtraGrid.Views.Base.ColumnView)_gridView).Columns[_exportParameters.DbFiledToViewField[str]].ColumnType;
-					if(((DevExpress.XtraGrid.Views.Base.ColumnView)_gridView).Columns[_exportParameters.DbFiledToViewField[str]].UnboundType == DevExpress.Data.UnboundColumnType.Bound)
-						ob = ((DevExpress.XtraGrid.Views.Base.ColumnView)_gridView).GetRowCellValue(nRowHandle, 
+					Type colType = _gridView.Columns[_exportParameters.DbFiledToViewField[str]].ColumnType;
+					if(_gridView.Columns[_exportParameters.DbFiledToViewField[str]].UnboundType == DevExpress.Data.UnboundColumnType.Bound)
+						ob = _gridView.GetRowCellValue(nRowHandle, 
 							_gridView.Columns[_exportParameters.DbFiledToViewField[str]]);
 					else {
 						ob = null;
@@ -277,14 +277,14 @@ namespace CommonLib.Export {
 							// For unbound columns the view's delegate may supply the value. When
 							// it returns false, or there is no delegate, the grid's own cell value
 							// is used.
-							if(!_gridView.GetRowCellValueDelegate((DataRow)((DevExpress.XtraGrid.Views.Base.ColumnView)_gridView).GetDataRow(nRowHandle),
+							if(!_gridView.GetRowCellValueDelegate(_gridView.GetDataRow(nRowHandle),
 								_exportParameters.DbFiledToViewField[str],
 								ref ob))
-								ob = ((DevExpress.XtraGrid.Views.Base.ColumnView)_gridView).GetRowCellValue(nRowHandle, 
+								ob = _gridView.GetRowCellValue(nRowHandle, 
 									_gridView.Columns[_exportParameters.DbFiledToViewField[str]]);
 						}
 						else
-							ob = ((DevExpress.XtraGrid.Views.Base.ColumnView)_gridView).GetRowCellValue(nRowHandle, 
+							ob = _gridView.GetRowCellValue(nRowHandle, 
 								_gridView.Columns[_exportParameters.DbFiledToViewField[str]]);
 					}
 					// Null cell values are sent as database NULL, which routes them through the
@@ -365,7 +365,7 @@ namespace CommonLib.Export {
 		private int GetRowHandle(DataRow dr) {
 			int rowHandle = DevExpress.XtraGrid.GridControl.InvalidRowHandle;
 			for(int i = 0; i < _gridView.RowCount; i++) {
-				if((DataRow)((DevExpress.XtraGrid.Views.Base.ColumnView)_gridView).GetDataRow(i) == dr) {
+				if(_gridView.GetDataRow(i) == dr) {
 					rowHandle = i;
 						break;
 				}
