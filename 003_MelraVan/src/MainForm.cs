@@ -1463,7 +1463,7 @@ namespace MelraVan
 			_errControl = new ErrorListControl(this, this._errStatusDev);
 			this._errForm.Controls.Add(_errControl);
 			_errControl.Dock = DockStyle.Fill;
-			_errTable = ((ErrorListControl)_errControl).ErrorTable;
+			_errTable = _errControl.ErrorTable;
 			UserControlWrapper controlWrapper = new UserControlWrapper(_errTable.TableName, (RSUserControl)_errControl);
 			// The error list supports neither refresh nor font change.
 			controlWrapper._actionSupported._bIsRefreshSupported = false;

@@ -119,7 +119,7 @@ namespace MelraVan
                 ITransportContext context = null;
                 if (null != _genuineTcpChannel)
                 {
-                    context = ((BasicChannelWithSecurity)_genuineTcpChannel).ITransportContext;
+                    context = _genuineTcpChannel.ITransportContext;
                 }
                 return context;
             }
@@ -157,7 +157,7 @@ namespace MelraVan
             }
 
             _strServerUrl = String.Format("gtcp://{0}:{1}", strServer, strPort);
-            _hostInfo = ((BasicChannelWithSecurity)_genuineTcpChannel).ITransportContext.KnownHosts[_strServerUrl];
+            _hostInfo = _genuineTcpChannel.ITransportContext.KnownHosts[_strServerUrl];
             if (null == _keyProvider_ZpaClient)
             {
                 _keyProvider_ZpaClient = new KeyProvider_ZpaClient(ZpaFeatureFlags.None, null, null);
@@ -195,7 +195,7 @@ namespace MelraVan
                 {
                     encrypt = _tdes.CreateEncryptor(_tdes.Key, _tdes.IV);
                 }
-                ((BasicChannelWithSecurity)_genuineTcpChannel).ITransportContext.DirectExchangeManager.SendSync(_hostInfo, "dxchs", LanveViaDataCompressor.Compress(response, encrypt));
+                _genuineTcpChannel.ITransportContext.DirectExchangeManager.SendSync(_hostInfo, "dxchs", LanveViaDataCompressor.Compress(response, encrypt));
             }
             catch
             {
@@ -210,7 +210,7 @@ namespace MelraVan
             DXChannelData channelData = new DXChannelData(login);
             channelData.Serialize(writer);
             request.Seek(0, SeekOrigin.Begin);
-            Stream response = ((BasicChannelWithSecurity)_genuineTcpChannel).ITransportContext.DirectExchangeManager.SendSync(_hostInfo, "dxchs", LanveViaDataCompressor.Compress(request, null));
+            Stream response = _genuineTcpChannel.ITransportContext.DirectExchangeManager.SendSync(_hostInfo, "dxchs", LanveViaDataCompressor.Compress(request, null));
             Logger.Instance.WriteDescriptionString(login.GetDescriptionString(Logger.Instance), null);
             BinaryReader br = new BinaryReader(LanveViaDataCompressor.Decompress(response, null));
             if (br.ReadBoolean())
@@ -235,7 +235,7 @@ namespace MelraVan
                 writer = new BinaryWriter(crypt_request);
                 cryptData.Serialize(writer);
                 crypt_request.Seek(0, SeekOrigin.Begin);
-                ((BasicChannelWithSecurity)_genuineTcpChannel).ITransportContext.DirectExchangeManager.SendSync(_hostInfo, "dxchs", LanveViaDataCompressor.Compress(crypt_request, null));
+                _genuineTcpChannel.ITransportContext.DirectExchangeManager.SendSync(_hostInfo, "dxchs", LanveViaDataCompressor.Compress(crypt_request, null));
             }
             return loginResult;
         }
@@ -244,7 +244,7 @@ namespace MelraVan
         {
             using (SecurityContextKeeper sck = new SecurityContextKeeper(new SecuritySessionParameters("/LanveVia/Login/ZPA")))
             {
-                _hostInfo = ((BasicChannelWithSecurity)_genuineTcpChannel).ITransportContext.KnownHosts[_strServerUrl];
+                _hostInfo = _genuineTcpChannel.ITransportContext.KnownHosts[_strServerUrl];
                 if (_tdes != null)
                 {
                     _serverLoginResult = InternalLogin(true); // relogin with encryption
